@@ -1,0 +1,116 @@
+namespace GarmeVio
+{
+    using LabTech.Interfaces;
+    using System;
+
+    public class ESETLTSync : ISync2
+    {
+        public string Name
+        {
+            get
+            {
+                return "ESET Background Sync";
+            }
+        }
+
+        public void Decommision()
+        {
+        }
+
+        public void Initialize(LabTech.Interfaces.IControlCenter Host)
+        {
+            Global.ControlCenterHost = Host;
+            ELog.Send("-----------------LTAgent Initialize Started-----------------");
+            try
+            {
+                ELog.Send("Ran the ISync2 Initialize");
+                ESETLTDB.SetupDB();
+                ESETLTDB.LtQuery("UPDATE plugin_eset_ra_era SET sync_check = 0");
+                ESETRoles.CheckRoleDefinitions();
+                ELog.Send("Role Definitions Set up.");
+                ESETState.Update(false);
+                ESETLTDB.SendStatistics();
+            }
+            finally
+            {
+                ELog.Send("-----------------LTAgent Initialize Done-----------------");
+            }
+        }
+
+        public void Syncronize()
+        {
+            ELog.Send("-----------------ISync2 Sync Started-----------------");
+            ESETMeld meld;
+            try
+            {
+                meld = new ESETMeld();
+                ESETState.Update(false);
+                if (!(ESETState.DLLsFound && ESETState.ServersFound))
+                {
+                    return;
+                }
+                ESETERASync sync = new ESETERASync();
+                sync.CheckDisconnected();
+                if (sync.connected.Rows.Count > 0)
+                {
+                    ELog.Send("Updating endpoint policies...");
+                    meld.CheckEndpointMelds();
+                    foreach (System.Data.DataRow row in sync.connected.Rows)
+                    {
+                        this.SyncServer((int) row["era_id"]);
+                    }
+                }
+            }
+            catch (Exception exception1)
+            {
+                ELog.Send(exception1.ToString());
+            }
+            finally
+            {
+                ELog.Send("-----------------ISync2 Sync Done-----------------");
+                System.DateTime now = System.DateTime.Now;
+                GarmeVio.ESETLTDB.SetProperty("LastERASync", now.ToString("G"));
+            }
+        }
+
+        public string SyncServer(int era_id)
+        {
+            ESETMeld meld = new ESETMeld();
+            using (ERA iera = new ERA(era_id))
+            {
+                if (iera.SyncCheck())
+                {
+                    try
+                    {
+                        iera.SetSyncCheck(true);
+                        if (iera.isConnected)
+                        {
+                            ELog.Send("{0}:Sync started...", new object[] { iera.server_name });
+                            iera.syncEndpoints();
+                            iera.syncScans(-1);
+                            iera.syncThreats(-1);
+                            iera.SyncTasks(0);
+                            iera.syncLicenses();
+                            meld.UpdateEra(iera);
+                            ELog.Send("{0}:Sync successful.", new object[] { iera.server_name });
+                            return "Sync Successful";
+                        }
+                        ELog.Send(string.Format("Server ID: {0} *DISCONNECTED*", era_id));
+                        return "Server Disconnected";
+                    }
+                    catch (Exception exception1)
+                    {
+                        ELog.Send(string.Format("Error syncing server:{0}", exception1.ToString()));
+                        return "Error Syncing Server - Check ESET logs";
+                    }
+                    finally
+                    {
+                        iera.SetSyncCheck(false);
+                    }
+                }
+                ELog.Send(string.Format("Server ID: {0} synchronizing from another location.", era_id));
+                return "This ERA is already synchronizing from the LT Server or another Control Center instance.";
+            }
+        }
+    }
+}
