@@ -57,7 +57,7 @@ namespace QuasaRa
 		public static Language Arabic = new Language("are", "Arabic", "1025");
 
 		private static Language[] all = new Language[] {
-			English, Czech, Bulgarian, Danish, German, SpanishSpain, SpanishChile, Estonian, Finnish, FrenchFrance, FrenchCanada, Croatian, Hungarian, Italian, Korean, Lithuanian, Norwegian, Dutch, Polish, Portuguese, Romanian, Russian, Slovak, Slovenian, Serbian, Swedish, Thai, Turkish, Ukrainian, ChineseChina, ChineseTaiwan, Kazakh, Greek, Arabic, NA };
+			English, Czech, Bulgarian, Danish, German, SpanishSpain, SpanishChile, Estonian, Finnish, FrenchFrance, FrenchCanada, Croatian, Hungarian, Italian, Korean, Lithuanian, Norwegian, Dutch, Polish, Portuguese, Romanian, Russian, Slovak, Slovenian, Serbian, Swedish, Thai, Turkish, Ukrainian, ChineseChina, ChineseTaiwan, Kazakh, Greek, Arabic, Japanese, NA };
 	}
 
 	public class Language

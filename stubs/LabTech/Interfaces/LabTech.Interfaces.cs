@@ -40,8 +40,12 @@ namespace LabTech.Interfaces
         void Syncronize();
     }
 
-    public interface ISync2 : ISync
+    public interface ISync2
     {
+        string Name { get; }
+        void Decommision();
+        void Initialize(IControlCenter host);
+        void Syncronize();
     }
 
     [Flags]
