@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Installs what is missing (Mono, Xvfb, MariaDB), starts the database, builds and runs the tests.
+set -e
+cd "$(dirname "$0")"
+need=""
+for p in mono-complete libgdiplus xvfb xauth mariadb-server; do
+  dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+done
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+bash stubs/LabTech/db.sh 3306
+export MONO_IOMAP=all
+xvfb-run -a dotnet test tests/Tests.csproj "$@"
