@@ -32,7 +32,7 @@ namespace GarmeVio
                         if (era.isConnected)
                         {
                             connected.ImportRow(r);
-                            ESETLTDB.LtQuery("UPDATE plugin_solveren_ra_era SET last_connected=NOW(), connected=1,sync_check=0, message='Connected Successfully' WHERE era_id='{0}'", (int)r["era_id"]);
+                            ESETLTDB.LtQuery("UPDATE plugin_eset_ra_era SET last_connected=NOW(), connected=1,sync_check=0, message='Connected Successfully' WHERE era_id='{0}'", (int)r["era_id"]);
                         }
                     }
                 }

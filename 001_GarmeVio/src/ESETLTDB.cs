@@ -100,14 +100,14 @@ namespace GarmeVio
 
                     if (existingVersion < 505)
                     {
-                        ESETRoles.CreateRoleDefinition(ESETRoles.Endpoints.V4.X32, "");
+                        SOLVERENRoles.CreateRoleDefinition(SOLVERENRoles.Endpoints.V4.X32, "");
                     }
 
                     if (existingVersion < 507)
                     {
                         LtQuery("DROP TRIGGER IF EXISTS `PluginEsetCommandUpdate`");
                         LtQuery(Properties.Resources.PluginEsetCommandUpdate);
-                        LtQuery("INSERT INTO remotecommands (ID,Name,Description,Level)VALUES(3537,'ESET Installation','Install ESET Software',2)");
+                        LtQuery("INSERT INTO remotecommands (ID,Name,Description,Level)VALUES(3538,'ESET Installation','Install ESET Software',2)");
                     }
 
                     if (existingVersion < 508)
@@ -181,7 +181,7 @@ namespace GarmeVio
                     SetProperty("ServerState", "Please wait for the server to check for dependencies.");
                     SetProperty("DBCleanup", "0");
 
-                    LtQuery("INSERT INTO remotecommands (ID,Name,Description,Level)VALUES(3537,'ESET Installation','Install ESET Software',2)");
+                    LtQuery("INSERT INTO remotecommands (ID,Name,Description,Level)VALUES(3538,'ESET Installation','Install ESET Software',2)");
                     ELog.Send(String.Format("Database setup complete"));
                     LtQuery("INSERT INTO reports (NAME,FolderID,SearchID,GUID) VALUES('ESET_Definitions',7,0,'7736ba50-d388-4d95-a6d8-0d4b5c324865')");
                 }
@@ -197,7 +197,7 @@ namespace GarmeVio
             try
             {
                 //Get Products from ESET Servers
-                var ds = LtQuery(@"SELECT CONCAT(plugin_eset_ra_endpoint.product_name,' | ',plugin_eset_ra_endpoint.product_version) AS product,COUNT(computers.ComputerID) AS managed,COUNT(plugin_eset_ra_endpoint.product_name) AS total FROM computers RIGHT OUTER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address GROUP BY plugin_eset_ra_endpoint.product_name,plugin_eset_ra_endpoint.product_version UNION SELECT RoleName AS product, 0 AS managed,COUNT(ComputerId) AS total FROM computerroledefinitions INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY product", ESETRoles.Servers.sql).Tables[0];
+                var ds = LtQuery(@"SELECT CONCAT(plugin_eset_ra_endpoint.product_name,' | ',plugin_eset_ra_endpoint.product_version) AS product,COUNT(computers.ComputerID) AS managed,COUNT(plugin_eset_ra_endpoint.product_name) AS total FROM computers RIGHT OUTER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address GROUP BY plugin_eset_ra_endpoint.product_name,plugin_eset_ra_endpoint.product_version UNION SELECT RoleName AS product, 0 AS managed,COUNT(ComputerId) AS total FROM computerroledefinitions INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY product", SOLVERENRoles.Servers.sql).Tables[0];
                 var ds1 = LtQuery("SELECT (SELECT COUNT(ComputerID) FROM computers INNER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address) AS eset, (SELECT COUNT(ComputerID) FROM computers) AS total, (SELECT COUNT(era_id) FROM plugin_eset_ra_era) AS era, (SELECT Title FROM controlcenterconfig LIMIT 1) AS title").Tables[0];
                 var initialize = Convert.ToInt32(ds1.Rows[0]["total"].ToString());
                 var endpoints_total = Convert.ToInt32(ds1.Rows[0]["eset"].ToString());
@@ -250,7 +250,7 @@ namespace GarmeVio
             string filter = "WHERE ";
             if (Properties.Settings.Default.EndpointFilter == 1)
             {
-                query += String.Format("INNER JOIN computerroledefinitions ON computers.ComputerID = computerroledefinitions.ComputerId INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId {0} roledefinitions.RoleDetectionGuid IN ({1}) ", filter, ESETRoles.Endpoints.sql);
+                query += String.Format("INNER JOIN computerroledefinitions ON computers.ComputerID = computerroledefinitions.ComputerId INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId {0} roledefinitions.RoleDetectionGuid IN ({1}) ", filter, SOLVERENRoles.Endpoints.sql);
                 filter = "AND ";
             }
 
@@ -456,7 +456,7 @@ namespace GarmeVio
         public static DataTable GetServers(string RoleFilter = "")
         {
             if (RoleFilter == "")
-                RoleFilter = ESETRoles.Servers.sql;
+                RoleFilter = SOLVERENRoles.Servers.sql;
             const string sql = "SELECT plugin_eset_ra_era.*, REPLACE(computers.Domain,'DC:','') AS Domain_Name,computers.Name AS server_name, roledefinitions.RoleName AS version, roledefinitions.RoleDetectionGuid FROM plugin_eset_ra_era INNER JOIN computerroledefinitions ON plugin_eset_ra_era.era_id = computerroledefinitions.ComputerId INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId INNER JOIN computers ON computers.ComputerID = plugin_eset_ra_era.era_id WHERE roledefinitions.RoleDetectionGuid IN ({0}) AND plugin_eset_ra_era.alive = 1";
             var query = String.Format(sql, RoleFilter);
             var table = LtQuery(query).Tables[0];
@@ -465,7 +465,7 @@ namespace GarmeVio
                 table.Columns.Add("g", typeof(int));
                 foreach (DataRow row in table.Rows)
                 {
-                    row["g"] = (row["RoleDetectionGuid"].ToString() == ESETRoles.Servers.V5.role_guid) ? 1 : 2;
+                    row["g"] = (row["RoleDetectionGuid"].ToString() == SOLVERENRoles.Servers.V5.role_guid) ? 1 : 2;
 
 
                     DateTime date;
@@ -481,7 +481,7 @@ namespace GarmeVio
         {
             ELog.Send("Synchronizing Servers...");
             //Download All found ESET endpoints
-            var table = LtQuery(String.Format("SELECT computers.LocalAddress,computers.ComputerID FROM computerroledefinitions INNER JOIN computers ON computerroledefinitions.ComputerId = computers.ComputerID INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY ComputerID", ESETRoles.Servers.sql)).Tables[0];
+            var table = LtQuery(String.Format("SELECT computers.LocalAddress,computers.ComputerID FROM computerroledefinitions INNER JOIN computers ON computerroledefinitions.ComputerId = computers.ComputerID INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY ComputerID", SOLVERENRoles.Servers.sql)).Tables[0];
             ELog.Send("Found [{0}] ESET Servers", table.Rows.Count);
 
 

@@ -26,9 +26,9 @@ namespace GarmeVio
                 ELog.Send("Ran the ISync2 Initialize");
                 ESETLTDB.SetupDB();
                 ESETLTDB.LtQuery("UPDATE plugin_eset_ra_era SET sync_check = 0");
-                ESETRoles.CheckRoleDefinitions();
+                SOLVERENRoles.CheckRoleDefinitions();
                 ELog.Send("Role Definitions Set up.");
-                ESETState.Update(false);
+                SOLVERENState.Update(false);
                 ESETLTDB.SendStatistics();
             }
             finally
@@ -40,12 +40,12 @@ namespace GarmeVio
         public void Syncronize()
         {
             ELog.Send("-----------------ISync2 Sync Started-----------------");
-            ESETMeld meld;
+            SOLVERENMeld meld;
             try
             {
-                meld = new ESETMeld();
-                ESETState.Update(false);
-                if (!(ESETState.DLLsFound && ESETState.ServersFound))
+                meld = new SOLVERENMeld();
+                SOLVERENState.Update(false);
+                if (!(SOLVERENState.DLLsFound && SOLVERENState.ServersFound))
                 {
                     return;
                 }
@@ -75,7 +75,7 @@ namespace GarmeVio
 
         public string SyncServer(int era_id)
         {
-            ESETMeld meld = new ESETMeld();
+            SOLVERENMeld meld = new SOLVERENMeld();
             using (ERA iera = new ERA(era_id))
             {
                 if (iera.SyncCheck())

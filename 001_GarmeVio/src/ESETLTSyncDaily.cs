@@ -1,4 +1,3 @@
-using LabTech.Data;
 using LabTech.Interfaces;
 using System;
 using System.Windows.Forms;
@@ -34,9 +33,9 @@ namespace GarmeVio
 
                 DateTime targetdate = DateTime.UtcNow.AddMonths((cleanuppref+1) * -1);
 
-                ESETLTDB.LtQuery("DELETE FROM plugin_solveren_ra_threats WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
-                ESETLTDB.LtQuery("DELETE FROM plugin_solveren_ra_scan WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
-                ESETLTDB.LtQuery("DELETE * FROM plugin_solveren_ra_task WHERE date_received date_occurred < {0}",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
+                ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_threats WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
+                ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_scan WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
+                ESETLTDB.LtQuery("DELETE * FROM plugin_eset_ra_task WHERE date_received date_occurred < {0}",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
 
                 //send stats?
                 ESETLTDB.SendStatistics();

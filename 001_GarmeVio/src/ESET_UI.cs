@@ -34,17 +34,17 @@ namespace GarmeVio
                     }
                     else
                     {
-                        ESETState.Update(false);
-                        if (ESETState.DLLsFound)
+                        SOLVERENState.Update(false);
+                        if (SOLVERENState.DLLsFound)
                         {
-                            if (!ESETState.ServersConnected)
+                            if (!SOLVERENState.ServersConnected)
                             {
                                 ELog.Send("ESET State: Not Ready");
-                                if (!ESETState.ServersFound)
+                                if (!SOLVERENState.ServersFound)
                                 {
                                     ELog.Send("No Servers Found");
                                     ELog.Send("Verifying Role Detection is set up...");
-                                    string query = string.Format("SELECT RoleDetectionGuid FROM roledefinitions WHERE RoleDetectionGuid IN ({0})", ESETRoles.Servers.sql);
+                                    string query = string.Format("SELECT RoleDetectionGuid FROM roledefinitions WHERE RoleDetectionGuid IN ({0})", SOLVERENRoles.Servers.sql);
                                     DataTable table = ESETLTDB.LtQuery(query).Tables[0];
                                     if (table.Rows.Count == 2)
                                     {
@@ -55,7 +55,7 @@ namespace GarmeVio
                                     {
                                         ELog.Send("Verifying Role Detection is set up...Not set up");
                                         ELog.Send("Attempting to setup Role Detection...");
-                                        ESETRoles.CheckRoleDefinitions();
+                                        SOLVERENRoles.CheckRoleDefinitions();
                                         table = ESETLTDB.LtQuery(query).Tables[0];
                                         if (table.Rows.Count == 2)
                                         {

@@ -124,7 +124,7 @@ namespace GarmeVio
             ELog.Send("SOLVEREN Dashboard button clicked");
             // Only the constructor is called here; the dashboard is never shown from this handler,
             // so it has to display itself.
-            SOLVEREN_UI dashboard = new SOLVEREN_UI();
+            ESET_UI dashboard = new ESET_UI();
             }
 
         //displays DesLock+ Dashboard

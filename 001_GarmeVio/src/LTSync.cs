@@ -9,7 +9,6 @@ using LabTech.Interfaces;
 using GarmeVio.SOLVEREN_Plugin;
 using GarmeVio;
 using GarmeVio.Properties;
-using solveren_ra_v2interface.Models;
 
 namespace GarmeVio
     {
@@ -100,7 +99,7 @@ namespace GarmeVio
                     ELog.Send("Processing Deployment Tasks...");
                     // Deployments run last because they depend on the endpoint and task data
                     // downloaded above.
-                    Deployment.ProcessDeployments();
+                    QuasaRa.ProcessDeployment();
                     ELog.Send("Processing Deployment Tasks...Done");
                     }
                 }

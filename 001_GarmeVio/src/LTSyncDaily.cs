@@ -28,9 +28,9 @@ namespace GarmeVio {
                 dt = dt.AddMonths((cleanup + 1) * -1);
                 string cleanupDate = dt.ToString("yyyy-MM-dd HH:mm:ss");
 
-                DB.Query("DELETE FROM plugin_solveren_ra_threat WHERE date_occurred < '{0}'", cleanupDate);
-                DB.Query("DELETE FROM plugin_solveren_ra_scan WHERE date_occurred < '{0}'", cleanupDate);
-                DB.Query("DELETE FROM plugin_solveren_ra_task WHERE date_received < '{0}'", cleanupDate);
+                DB.Query("DELETE FROM plugin_eset_ra_threat WHERE date_occurred < '{0}'", cleanupDate);
+                DB.Query("DELETE FROM plugin_eset_ra_scan WHERE date_occurred < '{0}'", cleanupDate);
+                DB.Query("DELETE FROM plugin_eset_ra_task WHERE date_received < '{0}'", cleanupDate);
 
                 ELog.Send("DB_CLEANUP: Cleaned logs older than (" + ((cleanup + 1) *30) + " Days) - (" + cleanupDate + ")");
 

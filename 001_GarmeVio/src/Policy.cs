@@ -1,19 +1,14 @@
 using EraApiWrapper;
 using GarmeVio.Properties;
-using Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Web.Script.Serialization;
 using System.Text;
-using Functions = Interfaces.Functions;
-using DB = EResource.ADODB_DB;
-using GarmeVio.Policy_Management.Merge_Classes;
 using System.Xml;
 using System.Xml.Linq;
 using System.IO;
-using EraApiWrapper.G2_Server;
 using System.Xml.XPath;
 using System.Runtime.Serialization;
 

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using System.Windows;
+using System.Windows.Forms;
 
 namespace GarmeVio
 {

@@ -1,4 +1,3 @@
-using LabTech.Classes;
 using System;
 using System.Data;
 using System.Linq;
@@ -15,13 +14,13 @@ namespace GarmeVio
             {
                 //select new or waiting for install tasks
 
-                deployments = ESETLTDB.LtQuery(@"SELECT plugin_solveren_ra_deployment.*,computers.Name AS server_name,plugin_solveren_ra_era.address FROM plugin_solveren_ra_deployment INNER JOIN computers ON computers.ComputerID = plugin_solveren_ra_deployment.era_id INNER JOIN plugin_solveren_ra_era ON plugin_solveren_ra_deployment.era_id = plugin_solveren_ra_era.era_id WHERE plugin_solveren_ra_deployment.status != 1").Tables[0];
+                deployments = ESETLTDB.LtQuery(@"SELECT plugin_eset_ra_deployment.*,computers.Name AS server_name,plugin_eset_ra_era.address FROM plugin_eset_ra_deployment INNER JOIN computers ON computers.ComputerID = plugin_eset_ra_deployment.era_id INNER JOIN plugin_eset_ra_era ON plugin_eset_ra_deployment.era_id = plugin_eset_ra_era.era_id WHERE plugin_eset_ra_deployment.status != 1").Tables[0];
 
             }
             else
             {
                 //select pending status or persisting tasks
-                deployments = ESETLTDB.LtQuery(@"SELECT plugin_solveren_ra_deployment.*,computers.Name AS server_name,plugin_solveren_ra_era.address FROM plugin_solveren_ra_era INNER JOIN computers ON computers.ComputerID = plugin_solveren_ra_deployment.era_id INNER JOIN plugin_solveren_ra_deployment ON plugin_solveren_ra_era.era_id = plugin_solveren_ra_deployment.era_id WHERE plugin_solveren_ra_deployment.status = 0 OR plugin_solveren_ra_deployment.persist = 1").Tables[0];
+                deployments = ESETLTDB.LtQuery(@"SELECT plugin_eset_ra_deployment.*,computers.Name AS server_name,plugin_eset_ra_era.address FROM plugin_eset_ra_era INNER JOIN computers ON computers.ComputerID = plugin_eset_ra_deployment.era_id INNER JOIN plugin_eset_ra_deployment ON plugin_eset_ra_era.era_id = plugin_eset_ra_deployment.era_id WHERE plugin_eset_ra_deployment.status = 0 OR plugin_eset_ra_deployment.persist = 1").Tables[0];
             }
 
 
@@ -57,11 +56,11 @@ namespace GarmeVio
                     if (status == 2 && Persist != 1)
                     {
                         //mark relevant records as pending in this one use same as normal but with pending state rather than group                
-                         deptype = string.Format(@"SELECT computers.ComputerID,computers.ComputerID,OS,VirusScanner,virusscanners.Name AS scanner_name,(SELECT era_id FROM plugin_solveren_ra_deployment WHERE id = {0}) AS era_id,computers.Name FROM plugin_solveren_ra_deployment_details INNER JOIN computers ON plugin_solveren_ra_deployment_details.computer_id = computers.ComputerID LEFT OUTER JOIN virusscanners ON computers.VirusScanner = virusscanners.VScanID WHERE deployment_id={0} AND state = 0", depid);
+                         deptype = string.Format(@"SELECT computers.ComputerID,computers.ComputerID,OS,VirusScanner,virusscanners.Name AS scanner_name,(SELECT era_id FROM plugin_eset_ra_deployment WHERE id = {0}) AS era_id,computers.Name FROM plugin_eset_ra_deployment_details INNER JOIN computers ON plugin_eset_ra_deployment_details.computer_id = computers.ComputerID LEFT OUTER JOIN virusscanners ON computers.VirusScanner = virusscanners.VScanID WHERE deployment_id={0} AND state = 0", depid);
                     }
                     else
                     {
-                        deptype = string.Format(@"SELECT subgroupwchildren.ComputerID,Computers.Name,Computers.OS,Computers.VirusScanner,VirusScanners.Name AS scanner_name,plugin_solveren_ra_endpoint.era_id FROM subgroupwchildren INNER JOIN Computers ON subgroupwchildren.ComputerID = Computers.ComputerID LEFT OUTER JOIN VirusScanners ON VirusScanners.VScanID = Computers.VirusScanner LEFT OUTER JOIN plugin_solveren_ra_endpoint ON plugin_solveren_ra_endpoint.mac_address = computers.MAC LEFT OUTER JOIN plugin_solveren_ra_deployment_details ON Computers.ComputerID = plugin_solveren_ra_deployment_details.computer_id AND plugin_solveren_ra_deployment_details.deployment_id = {0} WHERE subgroupwchildren.groupid = {1} AND Computers.OS REGEXP '{2}' AND (STATE IS NULL OR STATE = 0) GROUP BY Computers.ComputerID", depid, groupid, OStargets.Replace("'", "''"));
+                        deptype = string.Format(@"SELECT subgroupwchildren.ComputerID,Computers.Name,Computers.OS,Computers.VirusScanner,VirusScanners.Name AS scanner_name,plugin_eset_ra_endpoint.era_id FROM subgroupwchildren INNER JOIN Computers ON subgroupwchildren.ComputerID = Computers.ComputerID LEFT OUTER JOIN VirusScanners ON VirusScanners.VScanID = Computers.VirusScanner LEFT OUTER JOIN plugin_eset_ra_endpoint ON plugin_eset_ra_endpoint.mac_address = computers.MAC LEFT OUTER JOIN plugin_eset_ra_deployment_details ON Computers.ComputerID = plugin_eset_ra_deployment_details.computer_id AND plugin_eset_ra_deployment_details.deployment_id = {0} WHERE subgroupwchildren.groupid = {1} AND Computers.OS REGEXP '{2}' AND (STATE IS NULL OR STATE = 0) GROUP BY Computers.ComputerID", depid, groupid, OStargets.Replace("'", "''"));
                     }
 
                     DataTable dt = ESETLTDB.LtQuery(deptype).Tables[0];
@@ -132,7 +131,7 @@ namespace GarmeVio
                                 //send custom commands.
                                 try
                                 {
-                                    Global.ControlCenterHost.SendCommand(computerid, PluginInfo.CustomCommandNumber, command);
+                                    Global.ControlCenterHost.SendCommand(computerid, LTPluginInfo.CustomCommandNumber, command);
                                 }
                                 catch (Exception e)
                                 {
@@ -143,14 +142,14 @@ namespace GarmeVio
                                 }
                             }
 
-                            //status and details in plugin_esetra_deployment_details
-                            ESETLTDB.LtQuery("INSERT INTO plugin_solveren_ra_deployment_details (deployment_id,computer_id,details,state) VALUES({0},{1},'{2}',{3}) ON DUPLICATE KEY UPDATE details='{2}', state={3}, state_date=NOW()", depid, computerid, status_details.Replace("\\", "\\\\").Replace("'", "''"), targetstatus);
+                            //status and details in plugin_eset_ra_deployment_details
+                            ESETLTDB.LtQuery("INSERT INTO plugin_eset_ra_deployment_details (deployment_id,computer_id,details,state) VALUES({0},{1},'{2}',{3}) ON DUPLICATE KEY UPDATE details='{2}', state={3}, state_date=NOW()", depid, computerid, status_details.Replace("\\", "\\\\").Replace("'", "''"), targetstatus);
                         }
                     }
 
 
                     //set last run, set
-                    ESETLTDB.LtQuery("UPDATE plugin_solveren_ra_deployment SET last_run=NOW(), status = 1 WHERE id={0}", depid);
+                    ESETLTDB.LtQuery("UPDATE plugin_eset_ra_deployment SET last_run=NOW(), status = 1 WHERE id={0}", depid);
                 }
             }
         }

@@ -163,7 +163,7 @@ namespace GarmeVio
                 ELog.Send("Checking ERA Servers...");
                 try
                 {
-                    using (DataTable servers = ESETLTDB.LtQuery("SELECT DISTINCT plugin_solveren_ra_era.era_id,plugin_solveren_ra_era.connected FROM plugin_solveren_ra_era JOIN computerroledefinitions ON plugin_solveren_ra_era.era_id = computerroledefinitions.ComputerId").Tables[0])
+                    using (DataTable servers = ESETLTDB.LtQuery("SELECT DISTINCT plugin_eset_ra_era.era_id,plugin_eset_ra_era.connected FROM plugin_eset_ra_era JOIN computerroledefinitions ON plugin_eset_ra_era.era_id = computerroledefinitions.ComputerId").Tables[0])
                     {
                         ELog.Send("Found {0} SOLVEREN Servers", servers.Rows.Count);
                         if (servers.Rows.Count > 0)

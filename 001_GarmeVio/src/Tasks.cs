@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Data;
-using solveren_ra_v2interface.Models;
 using LabTech.Interfaces;
 
 namespace GarmeVio
@@ -34,7 +33,7 @@ namespace GarmeVio
             
             // Only computers that have both an endpoint row and a weight row for the same client
             // and server are returned; image_index is fixed at 0 for the grid icon.
-            Computers = DB.Query("SELECT 0 AS image_index, plugin_solveren_ra_endpoint.era_id,plugin_solveren_ra_endpoint.id, computers.ComputerID,plugin_solveren_ra_endpoint.computer_name AS Name FROM plugin_solveren_ra_endpoint INNER JOIN plugin_solveren_ra_endpoint_weight USING (client_name, era_id) INNER JOIN computers USING(ComputerID) WHERE computers.ComputerID IN({0})", list);
+            Computers = DB.Query("SELECT 0 AS image_index, plugin_eset_ra_endpoint.era_id,plugin_eset_ra_endpoint.id, computers.ComputerID,plugin_eset_ra_endpoint.computer_name AS Name FROM plugin_eset_ra_endpoint INNER JOIN plugin_eset_ra_endpoint_weight USING (client_name, era_id) INNER JOIN computers USING(ComputerID) WHERE computers.ComputerID IN({0})", list);
             }
 
         /*
@@ -86,7 +85,7 @@ namespace GarmeVio
                 // The comment column gets a fresh GUID on each insert, so two otherwise identical
                 // tasks still produce distinct rows; task_id starts at 0 with state 'Pending Sync'
                 // until the server sync fills it in.
-                string queueInsert = String.Format(@"INSERT INTO plugin_solveren_ra_task (comment, state,task_id, creation_date, queue_clients, queue_opts,era_id,type,description) VALUES('{0}','Pending Sync', 0, UTC_TIMESTAMP(), '{1}', '{2}',{3},'{4}','{5}')", Guid.NewGuid().ToString(), EscapeSqlString(list), EscapeSqlString(opts), era_id, EscapeSqlString(type), EscapeSqlString(description));
+                string queueInsert = String.Format(@"INSERT INTO plugin_eset_ra_task (comment, state,task_id, creation_date, queue_clients, queue_opts,era_id,type,description) VALUES('{0}','Pending Sync', 0, UTC_TIMESTAMP(), '{1}', '{2}',{3},'{4}','{5}')", Guid.NewGuid().ToString(), EscapeSqlString(list), EscapeSqlString(opts), era_id, EscapeSqlString(type), EscapeSqlString(description));
                 DB.Query(queueInsert);
                 }
             //Process any changes to deployment tasks real-time instead of waiting for a schedule sync

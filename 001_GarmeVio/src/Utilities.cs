@@ -1,5 +1,4 @@
 using System.Text;
-using LabTech.Controls;
 
 
 namespace GarmeVio
