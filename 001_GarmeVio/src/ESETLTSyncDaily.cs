@@ -33,9 +33,9 @@ namespace GarmeVio
 
                 DateTime targetdate = DateTime.UtcNow.AddMonths((cleanuppref+1) * -1);
 
-                ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_threats WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
+                ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_threat WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
                 ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_scan WHERE date_occurred < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
-                ESETLTDB.LtQuery("DELETE * FROM plugin_eset_ra_task WHERE date_received date_occurred < {0}",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
+                ESETLTDB.LtQuery("DELETE FROM plugin_eset_ra_task WHERE date_received < '{0}'",targetdate.ToString("yyyy-MM-dd HH:mm:ss"));
 
                 //send stats?
                 ESETLTDB.SendStatistics();

@@ -112,9 +112,9 @@ namespace GarmeVio
                 try
                     {
                     ELog.Send("-----------------ISync2 Sync Done-----------------");
-                    // The sync time is recorded even when the sync failed; the value is in UTC
-                    // ticks.
-                    DB.SetProperty("LastERASync", DateTime.UtcNow.Ticks.ToString());
+                    // The sync time is recorded even when the sync failed, as local time in the
+                    // "G" form the dashboard parses.
+                    DB.SetProperty("LastERASync", DateTime.Now.ToString("G"));
                     }
                 catch (Exception)
                     {

@@ -20,7 +20,7 @@ namespace GarmeVio
             else
             {
                 //select pending status or persisting tasks
-                deployments = ESETLTDB.LtQuery(@"SELECT plugin_eset_ra_deployment.*,computers.Name AS server_name,plugin_eset_ra_era.address FROM plugin_eset_ra_era INNER JOIN computers ON computers.ComputerID = plugin_eset_ra_deployment.era_id INNER JOIN plugin_eset_ra_deployment ON plugin_eset_ra_era.era_id = plugin_eset_ra_deployment.era_id WHERE plugin_eset_ra_deployment.status = 0 OR plugin_eset_ra_deployment.persist = 1").Tables[0];
+                deployments = ESETLTDB.LtQuery(@"SELECT plugin_eset_ra_deployment.*,computers.Name AS server_name,plugin_eset_ra_era.address FROM plugin_eset_ra_era INNER JOIN plugin_eset_ra_deployment ON plugin_eset_ra_era.era_id = plugin_eset_ra_deployment.era_id INNER JOIN computers ON computers.ComputerID = plugin_eset_ra_deployment.era_id WHERE plugin_eset_ra_deployment.status = 0 OR plugin_eset_ra_deployment.persist = 1").Tables[0];
             }
 
 
@@ -143,7 +143,7 @@ namespace GarmeVio
                             }
 
                             //status and details in plugin_eset_ra_deployment_details
-                            ESETLTDB.LtQuery("INSERT INTO plugin_eset_ra_deployment_details (deployment_id,computer_id,details,state) VALUES({0},{1},'{2}',{3}) ON DUPLICATE KEY UPDATE details='{2}', state={3}, state_date=NOW()", depid, computerid, status_details.Replace("\\", "\\\\").Replace("'", "''"), targetstatus);
+                            ESETLTDB.LtQuery("INSERT INTO plugin_eset_ra_deployment_details (deployment_id,computer_id,details,state) VALUES({0},{1},'{2}',{3}) ON DUPLICATE KEY UPDATE details='{2}', state={3}, state_date=NOW()", depid, computerid, status_details, targetstatus);
                         }
                     }
 

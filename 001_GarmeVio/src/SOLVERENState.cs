@@ -251,7 +251,7 @@ namespace GarmeVio
                                 }
                                 else
                                 {
-                                    System.IO.File.Replace(localPath, tempPath, null);
+                                    System.IO.File.Replace(tempPath, localPath, null);
                                 }
                             }
                             catch (UnauthorizedAccessException)
@@ -320,7 +320,7 @@ namespace GarmeVio
                 }
 
 
-                if (Dependencies.Select("state < 9").Count() == 0)
+                if (Dependencies.Select("state <> " + (int)Status.Updated + " AND state <> " + (int)Status.UpToDate).Count() == 0)
                 {
                     if (!Global.LTClient)
                     {
