@@ -35,7 +35,7 @@ namespace GarmeVio {
         
         //LabTech Plugin Common Enviroment Variables
         public static string ExecutingPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-        public static string ExecutingDirectory = String.Format("{0}\\",Path.GetDirectoryName(ExecutingPath).Replace("file:\\", ""));
+        public static string ExecutingDirectory = String.Format("{0}\\",Path.GetDirectoryName(ExecutingPath).Replace("file:\\", "").Replace("file:", ""));
         public static string DLLDirectory = ExecutingDirectory.Replace("\\Plugins", "");
 
         //Control Center Variables
@@ -52,6 +52,9 @@ namespace GarmeVio {
         }
         public static string CurrentUserName;
         public static Int32 CurrentUserID;
+        public static string[] CurrentUserGroupPermissions;
+        public static string LTServerAddress = "localhost";
+        public static bool enableSSLv6Config = false;
 
         //Directories
         public static string UserDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\ESET";
@@ -72,6 +75,9 @@ namespace GarmeVio {
         public static Int32 ClientFilter = -1;
         public static String LogFilter = "7";
         public static Boolean ShowArchive = false;
+        public static DateTime LogFilterStart;
+        public static DateTime LogFilterEnd;
+        public static int LogLimit;
         public static Boolean ReCheck = false;
 
         #endregion
@@ -166,6 +172,7 @@ namespace GarmeVio {
         public string product_key = "NA";
 
         public int is_remote = 1;
+        public int osType = 1;
     }
 
     public class Endpoint : SOLVERENRole
@@ -193,6 +200,7 @@ namespace GarmeVio {
     {
         public Server_V5 V5;
         public Server_V6 V6;
+        public Server_V6_Linux V6_Linux;
     }
     public class Server_V5 : SOLVERENRole
     {

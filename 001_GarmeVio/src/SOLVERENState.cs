@@ -32,6 +32,7 @@ namespace GarmeVio
         public static bool DLLsFound = false;
         public static bool Ready = false;
         public static DataTable Dependencies = new DataTable();
+        public static DataTable ERAServers = new DataTable();
         private static Dictionary<WebClient, DataRow> Downloads = new Dictionary<WebClient, DataRow>();
         public static List<string> Errors = new List<string>();
         public static List<DataRow> elevate = new List<DataRow>();
@@ -163,6 +164,7 @@ namespace GarmeVio
                 ELog.Send("Checking ERA Servers...");
                 try
                 {
+                    ERAServers = ESETLTDB.GetServers();
                     using (DataTable servers = ESETLTDB.LtQuery("SELECT DISTINCT plugin_eset_ra_era.era_id,plugin_eset_ra_era.connected FROM plugin_eset_ra_era JOIN computerroledefinitions ON plugin_eset_ra_era.era_id = computerroledefinitions.ComputerId").Tables[0])
                     {
                         ELog.Send("Found {0} SOLVEREN Servers", servers.Rows.Count);
