@@ -32,6 +32,7 @@ namespace GarmeVio
         public static bool DLLsFound = false;
         public static bool Ready = false;
         public static DataTable Dependencies = new DataTable();
+        public static DataTable ERAServers = new DataTable();
         private static Dictionary<WebClient, DataRow> Downloads = new Dictionary<WebClient, DataRow>();
         public static List<string> Errors = new List<string>();
         public static List<DataRow> elevate = new List<DataRow>();
@@ -163,7 +164,8 @@ namespace GarmeVio
                 ELog.Send("Checking ERA Servers...");
                 try
                 {
-                    using (DataTable servers = ESETLTDB.LtQuery("SELECT DISTINCT plugin_solveren_ra_era.era_id,plugin_solveren_ra_era.connected FROM plugin_solveren_ra_era JOIN computerroledefinitions ON plugin_solveren_ra_era.era_id = computerroledefinitions.ComputerId").Tables[0])
+                    ERAServers = ESETLTDB.GetServers();
+                    using (DataTable servers = ESETLTDB.LtQuery("SELECT DISTINCT plugin_eset_ra_era.era_id,plugin_eset_ra_era.connected FROM plugin_eset_ra_era JOIN computerroledefinitions ON plugin_eset_ra_era.era_id = computerroledefinitions.ComputerId").Tables[0])
                     {
                         ELog.Send("Found {0} SOLVEREN Servers", servers.Rows.Count);
                         if (servers.Rows.Count > 0)
@@ -251,7 +253,7 @@ namespace GarmeVio
                                 }
                                 else
                                 {
-                                    System.IO.File.Replace(localPath, tempPath, null);
+                                    System.IO.File.Replace(tempPath, localPath, null);
                                 }
                             }
                             catch (UnauthorizedAccessException)
@@ -320,7 +322,7 @@ namespace GarmeVio
                 }
 
 
-                if (Dependencies.Select("state < 9").Count() == 0)
+                if (Dependencies.Select("state <> " + (int)Status.Updated + " AND state <> " + (int)Status.UpToDate).Count() == 0)
                 {
                     if (!Global.LTClient)
                     {
