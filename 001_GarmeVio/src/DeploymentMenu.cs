@@ -11,7 +11,7 @@ namespace GarmeVio
 {
     public class DeploymentMenu : LabTech.Interfaces.ICustomMenu
     {
-        public DeploymentCreateEdit deploymentUI;
+        public DeploymentCreateFromMenu deploymentUI;
         protected LabTech.Interfaces.IControlCenter controlCenterHost;
 
         public void Initialize(LabTech.Interfaces.IControlCenter host) {
@@ -21,9 +21,9 @@ namespace GarmeVio
         public void Execute(int computerId, System.Windows.Forms.Form sourceForm,
         ref System.Collections.Hashtable replacements) {
 
-            bool done = Application.OpenForms.OfType<DeploymentCreateEdit>().Any();
+            bool done = Application.OpenForms.OfType<DeploymentCreateFromMenu>().Any();
             if (!done) {
-                this.deploymentUI = new DeploymentCreateEdit();
+                this.deploymentUI = new DeploymentCreateFromMenu();
                 if (this.deploymentUI.ready)
                     this.deploymentUI.Show();
             }
@@ -34,7 +34,7 @@ namespace GarmeVio
 
             if (!this.deploymentUI.computers.Contains(computerId)) {
                 this.deploymentUI.computers.Add(computerId);
-                this.deploymentUI.UpdateTitle();
+                this.deploymentUI.Update();
             }
         }
 

@@ -1,10 +1,8 @@
 using System;
-using LabTech.Controls;
 using LabTech;
 using LabTech.Interfaces;
 using GarmeVio.CONTROLS;
 using System.Collections;
-using LabTech.DataAccess;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;

@@ -10,7 +10,6 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraLayout;
-using SOLVEREN_Business_Management_Suite;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -52,6 +51,10 @@ namespace GarmeVio.CONTROLS
         /// </summary>
         public List<int> computers = new List<int>();
         /// <summary>
+        /// Set when the deployment plugin row is enabled for remote agents and a server was loaded.
+        /// </summary>
+        public bool ready;
+        /// <summary>
         /// Maps era_id to server address. The server combo handler and Submit both look addresses
         /// up here, so every listed server needs an entry.
         /// </summary>
@@ -70,6 +73,8 @@ namespace GarmeVio.CONTROLS
                 // once. The casts need integer era_id and g columns.
                 this.ServerAddress.Add((int)row["era_id"], row["address"].ToString());
             }
+            System.Data.DataTable plugin = ESETLTDB.LtQuery("SELECT Enable,RemoteAgent FROM plugins WHERE Name='SOLVEREN Remote Administrator V2 - Deployment'").Tables[0];
+            this.ready = plugin.Rows.Count > 0 && plugin.Rows[0][0].ToString() == "1" && plugin.Rows[0][1].ToString() == "1" && servers.Rows.Count > 0;
         }
 
         private void radioGroup1_SelectedIndexChanged(object sender, EventArgs e)
@@ -118,7 +123,7 @@ namespace GarmeVio.CONTROLS
                 string data = string.Format("SOLVEREN|{0}|{1}|{2}|{3}|{4}", (object)0, (object)this.install, (object)this.product, (object)computer, (object)this.ServerAddress[this.era_id]);
                 try
                 {
-                    Global.ControlCenterHost.SendCommand(computer, PluginInfo.CustomCommandNumber, data);
+                    Global.ControlCenterHost.SendCommand(computer, LTPluginInfo.CustomCommandNumber, data);
                 }
                 catch (Exception)
                 {

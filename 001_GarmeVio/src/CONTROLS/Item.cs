@@ -1,21 +1,24 @@
 namespace GarmeVio.CONTROLS
 {
-    public class Item
+    public partial class DeploymentCreateFromMenu
     {
-        public string Name;
-        public int Value;
-        public int G;
-        public Item(string name, int value, int g)
+        public class Item
         {
-            Name = name;
-            Value = value;
-            G = g;
-        }
+            public string Name;
+            public int Value;
+            public int G;
+            public Item(string name, int value, int g)
+            {
+                Name = name;
+                Value = value;
+                G = g;
+            }
 
 
-        public override string ToString()
-        {
-            return Name;
+            public override string ToString()
+            {
+                return Name;
+            }
         }
     }
 }
