@@ -86,11 +86,11 @@ namespace GarmeVio
         {
             System.Windows.Forms.TabPage page = new TabPage(Name); // ## Needed for plugins. Provides and example of che ControlCenter object definition for a plugin
             page.ImageIndex = 57; //Now this may be buggy fyi!
-            page.Controls.Add(new clientTab("Computer") { Dock = DockStyle.Fill });
+            page.Controls.Add(new clientTab("Computer", computerId) { Dock = DockStyle.Fill });
             
             page.ParentChanged += new System.EventHandler(AddSolverenIcon); //lets use an event handler to set the icon index
 
-            return null;
+            return page;
         }
 
         private void AddSolverenIcon(object sender, System.EventArgs e)
