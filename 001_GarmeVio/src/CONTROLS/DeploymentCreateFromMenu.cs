@@ -51,7 +51,7 @@ namespace GarmeVio.CONTROLS
         /// </summary>
         public List<int> computers = new List<int>();
         /// <summary>
-        /// Set when the deployment plugin row is enabled for remote agents and a server was loaded.
+        /// Set when a server was loaded; Submit checks the deployment plugin row itself.
         /// </summary>
         public bool ready;
         /// <summary>
@@ -73,8 +73,7 @@ namespace GarmeVio.CONTROLS
                 // once. The casts need integer era_id and g columns.
                 this.ServerAddress.Add((int)row["era_id"], row["address"].ToString());
             }
-            System.Data.DataTable plugin = ESETLTDB.LtQuery("SELECT Enable,RemoteAgent FROM plugins WHERE Name='SOLVEREN Remote Administrator V2 - Deployment'").Tables[0];
-            this.ready = plugin.Rows.Count > 0 && plugin.Rows[0][0].ToString() == "1" && plugin.Rows[0][1].ToString() == "1" && servers.Rows.Count > 0;
+            this.ready = servers.Rows.Count > 0;
         }
 
         private void radioGroup1_SelectedIndexChanged(object sender, EventArgs e)
