@@ -1,0 +1,12 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_deployment (
+  id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  name VARCHAR(255) NOT NULL DEFAULT '',
+  era_id INT NOT NULL,
+  product_id INT NOT NULL DEFAULT 0,
+  group_id INT NOT NULL DEFAULT 0,
+  os TEXT NULL,
+  install INT NOT NULL DEFAULT 0,
+  status INT NOT NULL DEFAULT 0,
+  persist INT NOT NULL DEFAULT 0,
+  last_run DATETIME NULL
+)

@@ -1,0 +1,8 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_endpoint_weight (
+  client_name VARCHAR(255) NOT NULL,
+  era_id INT NOT NULL,
+  ComputerID INT NOT NULL,
+  weight INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (era_id, client_name, ComputerID),
+  KEY (ComputerID)
+)

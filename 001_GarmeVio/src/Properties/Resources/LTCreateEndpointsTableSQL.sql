@@ -1,0 +1,21 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_endpoint (
+  id VARCHAR(64) NOT NULL,
+  era_id INT NOT NULL,
+  client_name VARCHAR(255) NOT NULL DEFAULT '',
+  computer_name VARCHAR(255) NOT NULL DEFAULT '',
+  mac_address VARCHAR(50) NOT NULL DEFAULT '',
+  alive INT NOT NULL DEFAULT 1,
+  product_name VARCHAR(255) NOT NULL DEFAULT '',
+  product_version VARCHAR(100) NOT NULL DEFAULT '',
+  virus_signature_db VARCHAR(255) NOT NULL DEFAULT '',
+  last_connected VARCHAR(32) NOT NULL DEFAULT '',
+  last_scan_date VARCHAR(32) NOT NULL DEFAULT '',
+  protection_status_text TEXT NULL,
+  multiple_era_check VARCHAR(255) NOT NULL DEFAULT '',
+  actual_policy_name VARCHAR(255) NULL,
+  requested_policy_name VARCHAR(255) NULL,
+  requested_policy_id INT(11) NULL,
+  PRIMARY KEY (era_id, id),
+  KEY (era_id, client_name),
+  KEY (mac_address)
+)

@@ -1,0 +1,4 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_license_calc (
+  id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  rate DECIMAL(8,2) NULL
+)

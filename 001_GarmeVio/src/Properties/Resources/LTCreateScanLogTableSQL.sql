@@ -1,0 +1,20 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_scan (
+  id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  scan_id INT NOT NULL DEFAULT 0,
+  era_id INT NOT NULL,
+  client_name VARCHAR(255) NOT NULL DEFAULT '',
+  primary_server VARCHAR(255) NOT NULL DEFAULT '',
+  status VARCHAR(255) NOT NULL DEFAULT '',
+  targets TEXT NULL,
+  scanned INT NOT NULL DEFAULT 0,
+  infected INT NOT NULL DEFAULT 0,
+  cleaned INT NOT NULL DEFAULT 0,
+  user VARCHAR(255) NOT NULL DEFAULT '',
+  scanner VARCHAR(255) NOT NULL DEFAULT '',
+  details TEXT NULL,
+  archive INT NULL DEFAULT 0,
+  date_occurred DATETIME NOT NULL,
+  date_received DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  KEY (era_id, client_name),
+  KEY (date_occurred)
+)

@@ -1,0 +1,15 @@
+CREATE TABLE IF NOT EXISTS plugin_eset_ra_era (
+  era_id INT NOT NULL PRIMARY KEY,
+  address VARCHAR(255) NOT NULL DEFAULT '',
+  port INT NOT NULL DEFAULT 0,
+  era_user VARCHAR(255) NOT NULL DEFAULT '',
+  password VARCHAR(255) NOT NULL DEFAULT '',
+  live_check INT NOT NULL DEFAULT 0,
+  alive INT NOT NULL DEFAULT 1,
+  connected INT NOT NULL DEFAULT 0,
+  sync_check INT NOT NULL DEFAULT 0,
+  message VARCHAR(255) NOT NULL DEFAULT '',
+  last_connected DATETIME NULL,
+  last_scan DATETIME NULL,
+  last_task DATETIME NULL
+)
