@@ -4,7 +4,8 @@
 //   LabTechHost          main window (tool strip tsMain, main menu, computer list, computer window with tabs)
 //   LabTechHost sync     Initialize and Syncronize of each ISync2
 //   LabTechHost daily    Initialize and Syncronize of each ISync
-// SendCommand runs the agent plug-in's ISvcCommand with that number and stores its answer in `commands`.
+// SendCommand queues a row in `commands`; the agent plug-in's ISvcCommand with that number runs it once the
+// sending call has returned (a timer in the window, the end of a sync run) and its answer is stored as the row's Output.
 // LT_DB overrides the connection string; LT_USER is the signed-in user's id (default 1).
 using System;
 using System.Collections;
@@ -32,6 +33,7 @@ namespace LabTech.Host
         readonly string connection = Environment.GetEnvironmentVariable("LT_DB")
             ?? "Server=127.0.0.1;Port=3306;Database=labtech;User ID=labtech;Password=labtech;AllowUserVariables=true;ConvertZeroDateTime=true;GuidFormat=None";
         readonly List<object> plugins = new List<object>();
+        readonly Queue<int> pending = new Queue<int>();
         Form main;
 
         public IEnumerable<T> Plugins<T>() { return plugins.OfType<T>(); }
@@ -98,16 +100,27 @@ namespace LabTech.Host
             }
         }
 
+        // The agent picks a command up after the call that sent it has returned, as a real agent does.
         public int SendCommand(int computerId, int commandNumber, string parameters)
         {
-            ISvcCommand agent = Plugins<ISvcCommand>().FirstOrDefault(c => c.CommandNumber == commandNumber);
-            if (agent == null)
+            if (!Plugins<ISvcCommand>().Any(c => c.CommandNumber == commandNumber))
                 throw new ArgumentException("Unknown command number " + commandNumber, "commandNumber");
             int id = (int)Execute("INSERT INTO commands (ComputerID, Command, Parameters, Status) VALUES (@p0, @p1, @p2, 0)", computerId, commandNumber, parameters);
-            int level = 0;
-            string answer = agent.ExecuteCommand(parameters, ref level);
-            Execute("UPDATE commands SET Output = @p0, Status = 3, DateUpdated = NOW() WHERE CmdID = @p1", answer, id);
+            pending.Enqueue(id);
             return id;
+        }
+
+        public void ProcessCommands()
+        {
+            while (pending.Count > 0)
+            {
+                int id = pending.Dequeue();
+                DataRow command = GetDataSet("SELECT Command, Parameters FROM commands WHERE CmdID = " + id).Tables[0].Rows[0];
+                ISvcCommand agent = Plugins<ISvcCommand>().First(c => c.CommandNumber == (int)command["Command"]);
+                int level = 0;
+                string answer = agent.ExecuteCommand(command["Parameters"].ToString(), ref level);
+                Execute("UPDATE commands SET Output = @p0, Status = 3, DateUpdated = NOW() WHERE CmdID = @p1", answer, id);
+            }
         }
 
         public Form FormMain() { return main; }
@@ -128,6 +141,7 @@ namespace LabTech.Host
                 if (!daily && o is ISync2 s2) { s2.Initialize(this); s2.Syncronize(); Console.WriteLine("Synchronized " + s2.Name); }
                 if (daily && o is ISync s) { s.Initialize(this); s.Syncronize(); Console.WriteLine("Synchronized " + s.Name); }
             }
+            ProcessCommands();
         }
 
         public Form MainWindow()
@@ -169,6 +183,8 @@ namespace LabTech.Host
             computers.DoubleClick += (s, e) => { if (computers.SelectedItems.Count > 0) ComputerWindow(int.Parse(computers.SelectedItems[0].Text)).Show(); };
             main.Controls.Add(computers);
             computers.BringToFront();
+            Timer agents = new Timer { Interval = 2000, Enabled = true };
+            agents.Tick += (s, e) => ProcessCommands();
             return main;
         }
 
