@@ -56,7 +56,7 @@ namespace GarmeVio.CONTROLS {
 
 			// Picks one connected server whose role matches either V6 role, taking the first row
 			// ordered by last_connected.
-			DataTable eras = DB.Query( "SELECT c.Name AS server_name, e.*, r.RoleDetectionGuid FROM plugin_solveren_ra_era e INNER JOIN computers c ON e.era_id = c.ComputerID INNER JOIN "
+			DataTable eras = DB.Query( "SELECT c.Name AS server_name, e.*, r.RoleDetectionGuid FROM plugin_eset_ra_era e INNER JOIN computers c ON e.era_id = c.ComputerID INNER JOIN "
 				+ " computerroledefinitions USING ( ComputerID) INNER JOIN roledefinitions r USING (RoleDefinitionId) WHERE connected = 1 AND "
 				+ "RoleDetectionGuid IN (" + Roles.Servers.V6.sql + ", "+ Roles.Servers.V6_Linux.sql + ") ORDER BY last_connected LIMIT 1"
 			 );
@@ -184,7 +184,7 @@ namespace GarmeVio.CONTROLS {
 							Match res = reg.Match( text );
 
 							// Always save to tester file for debugging purposes
-							File.WriteAllText( @"C:\ProgramData\SOLVEREN\SOLVEREN Remote Administrator Plugin for LabTech\tester.json", text );
+							File.WriteAllText( Path.Combine( Path.GetTempPath(), "tester.json" ), text );
 
 							if ( res.Success ) {
 								string data = res.Groups[1].Value;
