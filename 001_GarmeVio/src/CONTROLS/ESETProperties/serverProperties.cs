@@ -1,0 +1,27 @@
+using System.Data;
+using GarmeVio.Forms.Settings;
+
+namespace GarmeVio.CONTROLS.ESETProperties
+{
+    /// <summary>
+    /// One server as ESETLTDB.GetServers lists it (without its stored password); Connection opens its
+    /// connection settings.
+    /// </summary>
+    public class serverProperties : PropertiesForm
+    {
+        public serverProperties(int era_id)
+        {
+            this.Text = "Server Properties";
+            DataTable servers = ESETLTDB.GetServers();
+            if (servers.Columns.Contains("password"))
+                servers.Columns.Remove("password");
+            servers.DefaultView.RowFilter = "era_id = " + era_id;
+            this.ShowRow(servers.DefaultView);
+            this.AddButton("Connection...", (sender, e) =>
+            {
+                new serverConnection(era_id).ShowDialog();
+                this.Close();
+            });
+        }
+    }
+}

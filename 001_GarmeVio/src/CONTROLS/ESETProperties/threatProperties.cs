@@ -1,0 +1,17 @@
+using MySqlConnector;
+
+namespace GarmeVio.CONTROLS.ESETProperties
+{
+    /// <summary>
+    /// One plugin_eset_ra_threat row by id; it can be archived from here.
+    /// </summary>
+    public class threatProperties : PropertiesForm
+    {
+        public threatProperties(int id)
+        {
+            this.Text = "Threat Properties";
+            this.ShowRow(DB.Query("SELECT * FROM plugin_eset_ra_threat WHERE id=@id", new MySqlParameter("@id", id)).DefaultView);
+            this.AddArchiveButton("plugin_eset_ra_threat", id);
+        }
+    }
+}
