@@ -24,8 +24,8 @@ namespace GarmeVio
             return table.Rows.Count > 0 ? table.Rows[0][0].ToString() : "";
         }
 
-        //e.g. DB.QueryParams("UPDATE plugin_eset_ra_era SET message=@message WHERE era_id=@id", new MySqlParameter("@message", text), new MySqlParameter("@id", id))
-        public static DataTable QueryParams(string sql, params MySqlParameter[] parameters)
+        //e.g. DB.Query("UPDATE plugin_eset_ra_era SET message=@message WHERE era_id=@id", new MySqlParameter("@message", text), new MySqlParameter("@id", id))
+        public static DataTable Query(string sql, params MySqlParameter[] parameters)
         {
             using (var connection = new MySqlConnection(Properties.Settings.Default.DbConnection))
             using (var command = new MySqlCommand(sql, connection))

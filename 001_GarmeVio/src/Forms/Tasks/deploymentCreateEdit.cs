@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using GarmeVio.CONTROLS;
 using GarmeVio.SOLVEREN_Plugin;
 using MySqlConnector;
+using Item = GarmeVio.CONTROLS.DeploymentCreateFromMenu.Item;
 
 namespace GarmeVio.Forms.Tasks
 {
