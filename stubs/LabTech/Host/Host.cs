@@ -40,7 +40,7 @@ namespace LabTech.Host
 
         public void Load(string folders)
         {
-            List<string> loaded = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name).ToList();
+            List<string> scanned = new List<string>();
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
             {
                 string name = new AssemblyName(e.Name).Name + ".dll";
@@ -51,14 +51,15 @@ namespace LabTech.Host
                 foreach (string file in Directory.GetFiles(folder, "*.dll"))
                 {
                     string name = AssemblyName.GetAssemblyName(file).Name;
-                    if (loaded.Contains(name))
+                    if (scanned.Contains(name))
                         continue;
-                    loaded.Add(name);
+                    scanned.Add(name);
+                    Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? Assembly.LoadFrom(file);
                     Type[] types;
-                    try { types = Assembly.LoadFrom(file).GetTypes(); }
+                    try { types = assembly.GetTypes(); }
                     catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                     foreach (Type t in types)
-                        if (t.IsClass && !t.IsAbstract && t.IsPublic && t.GetInterfaces().Any(i => i.Namespace == "LabTech.Interfaces" && i != typeof(IUser)))
+                        if (t.IsClass && !t.IsAbstract && t.IsPublic && t.GetInterfaces().Any(i => i.Namespace == "LabTech.Interfaces"))
                         {
                             plugins.Add(Activator.CreateInstance(t));
                             Console.WriteLine("Loaded {0} from {1}", t.FullName, Path.GetFileName(file));
