@@ -149,7 +149,7 @@ namespace GarmeVio.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to CREATE TABLE IF NOT EXISTS plugin_eset_ra_license ( id INT NOT NULL AUTO_INCREMENT PRIMARY KEY, era_ [rest of string was truncated].
+        ///   Looks up a localized string similar to CREATE TABLE IF NOT EXISTS plugin_eset_ra_license ( id INT NOT NULL AUTO_INCREMENT PRIMARY KEY, era_id INT NOT NULL DEFAULT 0, license_key [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string LTCreateLicenseTableSQL {
             get {
