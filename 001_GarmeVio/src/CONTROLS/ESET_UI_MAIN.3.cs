@@ -9,11 +9,9 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using DevExpress.Data.Filtering;
 using System.Globalization;
 using DevExpress.XtraGrid;
 using System.Collections.Generic;
-using DevExpress.XtraTabbedMdi;
 using DevExpress.XtraTreeList;
 namespace GarmeVio.CONTROLS
 {

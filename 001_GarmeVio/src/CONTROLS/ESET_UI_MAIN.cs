@@ -9,7 +9,6 @@ using System.Drawing;
 using System.ComponentModel;
 using DevExpress.XtraEditors;
 using GarmeVio.Helpers;
-using DevExpress.XtraBars.Helpers;
 using GarmeVio.CONTROLS;
 using GarmeVio;
 using GarmeVio.Forms.Settings;
