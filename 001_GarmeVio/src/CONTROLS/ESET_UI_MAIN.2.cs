@@ -2,6 +2,12 @@
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraTreeList.Nodes;
+using GarmeVio.CONTROLS.ESETProperties;
+using GarmeVio.Forms;
+using GarmeVio.Forms.Actions;
+using GarmeVio.Forms.Settings;
+using MySqlConnector;
 using System;
 using System.Data;
 using System.Drawing;
@@ -96,7 +102,7 @@ namespace GarmeVio.CONTROLS
             }
             DataSet protection = ESETLTDB.LtQuery(
     String.Format(
-"SELECT (SELECT COUNT(DISTINCT(ComputerID)) FROM computers INNER JOIN clients ON computers.ClientID = clients.ClientID WHERE{0} ) AS total,(SELECT COUNT(ComputerID) FROM computers INNER JOIN clients ON computers.ClientID = clients.ClientID WHERE{0} AND virusscanner > 0 ) AS scanner, (SELECT COUNT(computers.Name) FROM computers WHERE VirusScanner IN (SELECT VScanID FROM virusscanners WHERE DefLocation LIKE '%\\ESET\\%' ESCAPE '|')) AS eset", ClientPredicate));
+"SELECT (SELECT COUNT(DISTINCT(ComputerID)) FROM computers INNER JOIN clients ON computers.ClientID = clients.ClientID WHERE{0} ) AS total,(SELECT COUNT(ComputerID) FROM computers INNER JOIN clients ON computers.ClientID = clients.ClientID WHERE{0} AND virusscanner > 0 ) AS scanner, (SELECT COUNT(computers.Name) FROM computers WHERE{0} AND VirusScanner IN (SELECT VScanID FROM virusscanners WHERE DefLocation LIKE '%\\ESET\\%' ESCAPE '|')) AS eset", ClientPredicate));
             DataTable protectionData = protection.Tables[0];
             int total = Convert.ToInt32(protectionData.Rows[0]["total"].ToString());
             int scanners = Convert.ToInt32(protectionData.Rows[0]["scanner"].ToString());
@@ -217,7 +223,7 @@ namespace GarmeVio.CONTROLS
             Scans.AcceptChanges();
         }
 
-        private void barButtonItem16_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        private void barButtonItem99_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             GridView view = gridViewScans;
             int[] rowHandles = view.GetSelectedRows();
@@ -458,17 +464,17 @@ namespace GarmeVio.CONTROLS
             int rowhandle = rowHandles[0];
             int id = (int)view.GetRowCellValue(rowhandle, "templateID");
 
-            if (!LTEDITEditor.EditorFound())
+            if (!PolicyEditorV5.EditorFound())
             {
                 MessageBox.Show("Configuration Editor or it's dependencies not found, please run the update tool\n\n LabTech Control Center -> ESET -> Updates");
                 return;
             }
 
-            LTEDITEditor editor = new LTEDITEditor();
+            PolicyEditorV5 editor = new PolicyEditorV5();
 
-            DataSet xData = ESETLTDB.LtQuery(@"SELECT xml_policy FROM plugin_eset_ra_template WHERE template_id={0}", id);
+            DataSet xData = ESETLTDB.LtQuery(@"SELECT policy FROM plugin_eset_ra_template WHERE template_id={0}", id);
 
-            string config = ESETPolicy.SQLtoXMLString((byte[])xData.Tables[0].Rows[0]["xml_policy"]);
+            string config = Policy.V5.SQLToString((byte[])xData.Tables[0].Rows[0]["policy"]);
             editor.SetConfig(config);
             editor.ShowResult();
         }
@@ -479,7 +485,7 @@ namespace GarmeVio.CONTROLS
             int[] rowHandles = view.GetSelectedRows();
             int rowhandle = rowHandles[0];
             int id = (int)view.GetRowCellValue(rowhandle, "templateID");
-            int newTemplateID = ESETPolicy.Clone(id);
+            int newTemplateID = new Policy(id).Clone();
 
 
             templateCreateEdit temp = new templateCreateEdit(newTemplateID, "");
@@ -530,7 +536,7 @@ namespace GarmeVio.CONTROLS
                 count++;
             }
             {
-                ESETMeld ems = new ESETMeld();
+                SOLVERENMeld ems = new SOLVERENMeld();
                 ems.CheckEndpointMelds();
                 ems = null;
                 loadTemplateAssignment();
@@ -614,7 +620,7 @@ namespace GarmeVio.CONTROLS
 
         private void popupThreats_BeforePopup(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            var view = gridViewThreats;
+            var view = ThreatGrid();
             Int32[] selectedRowsHandles = view.SelectedRowsCount > 0 ? view.GetSelectedRows() : null;
             bool selectionExists = selectedRowsHandles != null;
             bool IsMultiSession = selectedRowsHandles != null && selectedRowsHandles.Length > 1;
@@ -673,5 +679,163 @@ namespace GarmeVio.CONTROLS
             }
         }
         #endregion
+
+        #region -: Endpoints Tab :-
+
+        public void loadEndpoints()
+        {
+            Endpoints = ESETLTDB.GetClients(currentClient);
+            gridEndpoints.DataSource = Endpoints;
+        }
+
+        private void btnEndpointProperties_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            DataRow row = gridViewEndpoints.GetDataRow(gridViewEndpoints.GetSelectedRows()[0]);
+            endpointProperties ep = new endpointProperties((int)row["ComputerID"]);
+            ep.ShowDialog();
+        }
+
+        private void btnEndpointScan_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            SubmitEndpointTask("Scan", "On-demand scan");
+        }
+
+        private void btnEndpointUpdate_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            SubmitEndpointTask("Update", "Virus signature database update");
+        }
+
+        private void SubmitEndpointTask(string type, string description)
+        {
+            int[] computers = gridViewEndpoints.GetSelectedRows().Select(r => (int)gridViewEndpoints.GetDataRow(r)["ComputerID"]).ToArray();
+            ESETTask task = new ESETTask(type, computers);
+            task.description = description;
+            task.SubmitTask();
+            loadTasks();
+            MessageBox.Show(String.Format("{0} task sent for {1} endpoint(s).", description, computers.Length));
+        }
+        #endregion
+
+        #region -: Servers Tab :-
+
+        public void loadServers()
+        {
+            allServers = ESETLTDB.GetServers();
+            gridConnectedServers.DataSource = allServers;
+        }
+
+        private DataRow SelectedServer()
+        {
+            return gridViewServers.GetDataRow(gridViewServers.GetSelectedRows()[0]);
+        }
+
+        private void barButtonItem11_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            DataRow row = SelectedServer();
+            if (!ASyncERASync.IsBusy)
+            {
+                ASyncERASync.RunWorkerAsync(new object[] { (int)row["era_id"], row["server_name"].ToString() });
+            }
+        }
+
+        private void barButtonItem12_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            serverConnection sc = new serverConnection((int)SelectedServer()["era_id"]);
+            sc.ShowDialog();
+            loadServers();
+        }
+
+        private void barButtonItem19_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            serverProperties sp = new serverProperties((int)SelectedServer()["era_id"]);
+            sp.ShowDialog();
+            loadServers();
+        }
+
+        private void barButtonItem22_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            DataRow row = SelectedServer();
+            using (ERA era = new ERA((int)row["era_id"]))
+            {
+                MessageBox.Show(era.isConnected ? dictionary[2] : dictionary[-1], row["server_name"].ToString());
+            }
+        }
+        #endregion
+
+        #region -: Groups Tab :-
+
+        public void loadGroups()
+        {
+            Groups = ESETLTDB.GetGroups();
+            treeGroups.DataSource = Groups;
+        }
+
+        private void barButtonItemGroupsLTScreen_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            object templateID = treeGroups.FocusedNode.GetValue("template_id");
+            if (templateID == null || templateID == DBNull.Value)
+            {
+                MessageBox.Show("No policy is assigned to this group.");
+                return;
+            }
+            templateCreateEdit temp = new templateCreateEdit(Convert.ToInt32(templateID), "");
+            temp.ShowDialog();
+            loadTemplates();
+            loadGroups();
+        }
+
+        private void barButtonItem9_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            object[] groupIDs = treeGroups.Selection.Cast<TreeListNode>().Select(n => n.GetValue("GroupID")).ToArray();
+            DialogResult dialogResult = MessageBox.Show("Are you sure to remove the policies of the selected groups?", "Confirm", MessageBoxButtons.YesNo);
+            if (dialogResult == DialogResult.Yes)
+            {
+                QueryForIds("DELETE FROM plugin_eset_ra_group WHERE group_id IN ({0})", groupIDs);
+                new SOLVERENMeld().CheckEndpointMelds();
+                loadTemplates();
+                loadTemplateAssignment();
+                loadGroups();
+            }
+        }
+
+        private void barButtonItem10_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            new SOLVERENMeld().CheckEndpointMelds();
+            MessageBox.Show("The group policies are melded; the next sync sends them to the servers.");
+        }
+        #endregion
+
+        #region -: Tasks Tab :-
+
+        public void loadTasks()
+        {
+            Tasks = ESETLTDB.GetTasks(currentClient);
+            gridTasks.DataSource = Tasks;
+        }
+
+        private void barButtonItem16_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            DataRow row = gridViewTasks.GetDataRow(gridViewTasks.GetSelectedRows()[0]);
+            taskProperties tP = new taskProperties(row["task_id"].ToString(), (int)row["era_id"]);
+            tP.ShowDialog();
+        }
+
+        private void barButtonItem15_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            DataRow[] rows = gridViewTasks.GetSelectedRows().Select(r => gridViewTasks.GetDataRow(r)).ToArray();
+            QueryForIds("UPDATE plugin_eset_ra_task SET archive=1 WHERE id IN ({0})", rows.Select(r => r["id"]).ToArray());
+            foreach (DataRow row in rows)
+            {
+                row.Delete();
+            }
+            Tasks.AcceptChanges();
+        }
+        #endregion
+
+        private static void QueryForIds(string sql, object[] ids)
+        {
+            MySqlParameter[] parameters = ids.Select((id, i) => new MySqlParameter("@id" + i, id)).ToArray();
+            DB.Query(String.Format(sql, String.Join(",", parameters.Select(p => p.ParameterName))), parameters);
+        }
     }
 };

@@ -2,6 +2,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList.Nodes;
 using GarmeVio.CONTROLS.ESETProperties;
+using GarmeVio.Forms;
+using GarmeVio.Forms.Settings;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -9,11 +11,9 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using DevExpress.Data.Filtering;
 using System.Globalization;
 using DevExpress.XtraGrid;
 using System.Collections.Generic;
-using DevExpress.XtraTabbedMdi;
 using DevExpress.XtraTreeList;
 namespace GarmeVio.CONTROLS
 {
@@ -58,10 +58,20 @@ namespace GarmeVio.CONTROLS
                 treeList2.ExpandAll();
                 
                 checkBox1.Checked = Properties.Settings.Default.HideGroups;
+                checkBox2.Checked = Properties.Settings.Default.HideScans;
                 checkBox3.Checked = Properties.Settings.Default.ShowArchived; Global.ShowArchive = Properties.Settings.Default.ShowArchived;
                 TableRefresh = RefreshInts[Properties.Settings.Default.RefreshInterval];
                 TablesRefreshComboBox.SelectedIndex = Properties.Settings.Default.RefreshInterval;
                 ComboEndpointFilter.SelectedIndex = Properties.Settings.Default.EndpointFilter;
+                string seperator = Properties.Settings.Default.Seperator;
+                int seperatorIndex = ListSeparatorComboBox.Items.IndexOf(seperator == "\t" ? "<TAB>" : seperator == Environment.NewLine ? "New Line" : seperator == " " ? "Space" : seperator);
+                if (seperatorIndex < 0 && seperator != "")
+                {
+                    seperatorIndex = ListSeparatorComboBox.Items.IndexOf("Other");
+                    OtherSeparator.Text = seperator;
+                }
+                if (seperatorIndex > -1)
+                    ListSeparatorComboBox.SelectedIndex = seperatorIndex;
                 FilterLogs(false);
 
 
@@ -114,6 +124,8 @@ namespace GarmeVio.CONTROLS
                     Location = Properties.Settings.Default.Location;
                 }
                 Size = Properties.Settings.Default.Size;
+                if (Properties.Settings.Default.Maximized)
+                    WindowState = FormWindowState.Maximized;
             }
             catch(Exception exc)
             {
@@ -272,7 +284,7 @@ namespace GarmeVio.CONTROLS
 
         private void button1_Click(object sender, EventArgs e)
         {
-            LTEDITEditor ed = new LTEDITEditor();
+            PolicyEditorV5 ed = new PolicyEditorV5();
             ed.Start();
             MessageBox.Show(ed.GetConfig());
         }
@@ -399,6 +411,15 @@ namespace GarmeVio.CONTROLS
             }
         }
 
+        private void popupOpen(object sender, DevExpress.XtraGrid.Views.Grid.PopupMenuShowingEventArgs e)
+        {
+            GridView view = (GridView)sender;
+            if (e.MenuType == GridMenuType.Row && view.CalcHitInfo(e.Point).InRow)
+            {
+                (view == gridViewEndpoints ? popupEndpoints : view == gridViewServers ? popupServers : popupTasks).ShowPopup(Cursor.Position);
+            }
+        }
+
         private DevExpress.XtraGrid.Views.Grid.GridView ThreatGrid()
         {
             if (TopTabs.SelectedTabPageIndex == 1)
@@ -497,7 +518,7 @@ namespace GarmeVio.CONTROLS
         {
             DevExpress.XtraEditors.TextEdit tEdit = (DevExpress.XtraEditors.TextEdit)sender;
             string tLow = tEdit.Text.ToLower();
-            
+            Clients.DefaultView.RowFilter = String.Format("ClientID = -1 OR Name LIKE '%{0}%'", tLow.Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]"));
         }
 
         private void dropDownButton1_Click(object sender, EventArgs e)
@@ -657,8 +678,8 @@ namespace GarmeVio.CONTROLS
 
         private void button3_Click(object sender, EventArgs e)
         {
-            ESETLTDB.LtQuery(String.Format("DELETE FROM roledefinitions WHERE RoleDetectionGuid IN ({0},{1})", ESETRoles.Endpoints, ESETRoles.Servers));
-            ESETRoles.CheckRoleDefinitions();
+            ESETLTDB.LtQuery(String.Format("DELETE FROM roledefinitions WHERE RoleDetectionGuid IN ({0},{1})", SOLVERENRoles.Endpoints.sql, SOLVERENRoles.Servers.sql));
+            SOLVERENRoles.CheckRoleDefinitions();
 
         }
 

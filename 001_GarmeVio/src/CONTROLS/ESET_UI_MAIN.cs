@@ -8,8 +8,6 @@ using System.Threading;
 using System.Drawing;
 using System.ComponentModel;
 using DevExpress.XtraEditors;
-using GarmeVio.Helpers;
-using DevExpress.XtraBars.Helpers;
 using GarmeVio.CONTROLS;
 using GarmeVio;
 using GarmeVio.Forms.Settings;
@@ -20,9 +18,6 @@ using System.Resources;
 using System.Linq;
 using GarmeVio.Forms.Tasks;
 using DevExpress.XtraTreeList.Columns;
-using Interfaces;
-using ESET_RA_2.api.v1;
-using ESET_RA_2.api.v1.types;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
 using System.Dynamic;
@@ -491,7 +486,25 @@ namespace GarmeVio.CONTROLS
             deploymentProperties frmProperties = new deploymentProperties((int)row["id"]);
             frmProperties.ShowDialog();
         }
+
+        private void barButtonDeploymentDelete_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        {
+            object[] ids = this.gridViewDeployment.GetSelectedRows().Select(r => this.gridViewDeployment.GetDataRow(r)["id"]).ToArray();
+            DialogResult dialogResult = MessageBox.Show(String.Format("Are you sure to delete {0} deployment task(s)?", ids.Length), "Confirm", MessageBoxButtons.YesNo);
+            if (dialogResult == DialogResult.Yes)
+            {
+                QueryForIds("DELETE FROM plugin_eset_ra_deployment_details WHERE deployment_id IN ({0})", ids);
+                QueryForIds("DELETE FROM plugin_eset_ra_deployment WHERE id IN ({0})", ids);
+                LoadDeploymentTasks();
+            }
+        }
         #endregion
+
+        private void LoadDeploymentTasks()
+        {
+            DeploymentTasks = ESETLTDB.GetDeploymentTasks();
+            gridDeployment.DataSource = DeploymentTasks;
+        }
 
         #endregion
         #endregion        

@@ -10,8 +10,9 @@
 namespace GarmeVio.CONTROLS
 {
     using System;
+    using GarmeVio.Forms.Actions;
 
-    public partial class SOLVEREN_UI_MAIN : System.Windows.Forms.Form
+    public partial class ESET_UI_MAIN : System.Windows.Forms.Form
     {
         /// <summary>
         /// Rebuilds EndpointThreats as the Threats rows whose mac_address matches any selected
@@ -626,8 +627,8 @@ namespace GarmeVio.CONTROLS
                     (this.LeftNavTabs).SelectedTabPageIndex = 2;
                     (this.lblLTShare).Text = (System.IO.Directory.Exists(Global.ReportDirectory) ? "OK" : "Missing");
                     (this.lblLTShare).ForeColor = (System.IO.Directory.Exists(Global.ReportDirectory) ? System.Drawing.Color.Green : System.Drawing.Color.Red);
-                    (this.lblSOLVERENReports).Text = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? "OK" : "Missing");
-                    (this.lblSOLVERENReports).ForeColor = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? System.Drawing.Color.Green : System.Drawing.Color.Red);
+                    (this.lblESETReports).Text = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? "OK" : "Missing");
+                    (this.lblESETReports).ForeColor = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? System.Drawing.Color.Green : System.Drawing.Color.Red);
                     break;
                 case 13:
                     (this.LeftNavTabs).SelectedTabPageIndex = 5;
