@@ -1495,24 +1495,24 @@ namespace GarmeVio.CONTROLS
             this.barButtonDate.Caption = "Date Range...";
             this.barButtonDate.ItemClick += this.barButtonDate_ItemClick;
 
-            this.popupEndpoints.AddItems(new BarItem[] { this.btnEndpointProperties, this.btnEndpointScan, this.btnEndpointUpdate });
+            this.popupEndpoints.ItemLinks.AddRange(new BarItem[] { this.btnEndpointProperties, this.btnEndpointScan, this.btnEndpointUpdate });
 
-            this.popupServers.AddItems(new BarItem[] { this.barButtonItem11, this.barButtonItem12, this.barButtonItem19, this.barButtonItem22 });
+            this.popupServers.ItemLinks.AddRange(new BarItem[] { this.barButtonItem11, this.barButtonItem12, this.barButtonItem19, this.barButtonItem22 });
             this.popupServers.BeforePopup += this.popupServers_BeforePopup;
 
-            this.popupTemplates.AddItems(new BarItem[] { this.barLargeButtonItem2, this.barButtonItem8, this.barButtonItem7, this.barButtonItem20, this.barButtonItem17, this.barButtonItem24, this.barButtonItem6 });
+            this.popupTemplates.ItemLinks.AddRange(new BarItem[] { this.barLargeButtonItem2, this.barButtonItem8, this.barButtonItem7, this.barButtonItem20, this.barButtonItem17, this.barButtonItem24, this.barButtonItem6 });
             this.popupTemplates.BeforePopup += this.popupTemplates_BeforePopup;
 
-            this.popupThreats.AddItems(new BarItem[] { this.barButtonItem13, this.barButtonItem14 });
+            this.popupThreats.ItemLinks.AddRange(new BarItem[] { this.barButtonItem13, this.barButtonItem14 });
             this.popupThreats.BeforePopup += this.popupThreats_BeforePopup;
 
-            this.popupScans.AddItems(new BarItem[] { this.barButtonItem99, this.barButtonItem23 });
+            this.popupScans.ItemLinks.AddRange(new BarItem[] { this.barButtonItem99, this.barButtonItem23 });
 
-            this.popupTasks.AddItems(new BarItem[] { this.barButtonItem16, this.barButtonItem15 });
+            this.popupTasks.ItemLinks.AddRange(new BarItem[] { this.barButtonItem16, this.barButtonItem15 });
 
-            this.popupDeployment.AddItems(new BarItem[] { this.barButtonItemDeployDetails, this.barButtonItemDeployRR, this.barButtonDeploymentDelete });
+            this.popupDeployment.ItemLinks.AddRange(new BarItem[] { this.barButtonItemDeployDetails, this.barButtonItemDeployRR, this.barButtonDeploymentDelete });
 
-            this.popupLogFilter.AddItems(new BarItem[] { this.barButtonLast7, this.barButton50, this.barButton100, this.barButton500, this.barButton1000, this.barButtonDate });
+            this.popupLogFilter.ItemLinks.AddRange(new BarItem[] { this.barButtonLast7, this.barButton50, this.barButton100, this.barButton500, this.barButton1000, this.barButtonDate });
 
             this.refreshTimer.Tick += this.refreshTimer_Tick;
 
