@@ -146,6 +146,8 @@ namespace GarmeVio
                         era.SyncScans(-1);
                         //Download threat logs
                         era.SyncThreats(-1);
+                        //Send queued tasks
+                        era.ProcessTaskQueue();
                         //Download deployment tasks 
                         era.SyncTasks();
                         //Download license keys
