@@ -247,6 +247,7 @@ namespace GarmeVio
                             //handle permission exception
                             try
                             {
+                                Directory.CreateDirectory(row["directory"].ToString());
                                 if (!File.Exists(localPath))
                                 {
                                     System.IO.File.Copy(tempPath, localPath);
