@@ -492,7 +492,7 @@ namespace GarmeVio
                                                     );
                                         } else {
                                             // setting already exists, append the incoming nodes and tasks to it
-                                            foreach (XElement taskNode in node.Elements("NODE").Elements().Where(e => e.Name.LocalName == "NODE" || e.Name.LocalName == "TASK"))
+                                            foreach (XElement taskNode in node2.Elements().Where(e => e.Name.LocalName == "NODE" || e.Name.LocalName == "TASK"))
                                             {
                                                 mergeDoc.XPathSelectElement(string.Format(".//SECTION[@ID='{0}']/SETTINGS/{1}S/{1}[@ID='{2}']/PROFILES/NODE[@NAME='{3}']/NODE[@NAME='{4}']", dstsection, dstprodname, dstprofile, currentprofilename, valueattrname2)).Add(taskNode);
                                             }
