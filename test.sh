@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
-# Installs what is missing (Mono, Xvfb, MariaDB), starts the database, builds and runs the tests.
+# Installs what is missing (Mono, Xvfb, MariaDB, curl), starts the database and the web server stand-in,
+# builds and runs the tests.
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-complete libgdiplus xvfb xauth mariadb-server; do
+for p in mono-complete libgdiplus xvfb xauth mariadb-server curl; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
@@ -11,5 +12,6 @@ if [ -n "$need" ]; then
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 bash stubs/LabTech/db.sh 3306
+bash stubs/WebServer/start.sh
 export MONO_IOMAP=all
 xvfb-run -a dotnet test tests/Tests.csproj "$@"

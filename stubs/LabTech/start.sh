@@ -4,6 +4,7 @@
 set -e
 root=$(cd "$(dirname "$0")/../.." && pwd)
 bash "$root/stubs/LabTech/db.sh" 3306
+bash "$root/stubs/WebServer/start.sh"
 dotnet build "$root/stubs/LabTech/Host/Host.csproj" -v q -nologo >/dev/null
 dotnet build "$root/002_QuasaRa/QuasaRa.csproj" -v q -nologo >/dev/null
 export LT_PLUGINS="$root/002_QuasaRa/bin/Debug/net48"
