@@ -44,7 +44,6 @@ namespace GarmeVio.CONTROLS
             this.MainTabHelp = new XtraTabPage();
             this.MainTabAlerts = new XtraTabPage();
             this.MainTabSettings = new XtraTabPage();
-            this.MainTabNoShow = new XtraTabPage();
             this.TopTabs = new XtraTabControl();
             this.DashTabOverview = new XtraTabPage();
             this.DashTabEndpoints = new XtraTabPage();
@@ -372,10 +371,11 @@ namespace GarmeVio.CONTROLS
 
             this.treeListColumn1.Caption = "Navigation";
             this.treeListColumn1.FieldName = "Navigation";
+            this.treeListColumn1.Width = 165;
             this.treeListColumn1.VisibleIndex = 0;
 
             this.LeftNavTabs.Dock = DockStyle.Fill;
-            this.LeftNavTabs.TabPages.AddRange(new XtraTabPage[] { this.MainTabDashboard, this.MainTabDeployment, this.MainTabReports, this.MainTabHelp, this.MainTabAlerts, this.MainTabSettings, this.MainTabNoShow });
+            this.LeftNavTabs.TabPages.AddRange(new XtraTabPage[] { this.MainTabDashboard, this.MainTabDeployment, this.MainTabReports, this.MainTabHelp, this.MainTabAlerts, this.MainTabSettings });
 
             this.MainTabDashboard.Controls.Add(this.TopTabs);
             this.MainTabDashboard.Text = "Dashboard";
@@ -533,6 +533,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnEndpointName.Caption = "Endpoint";
             this.columnEndpointName.FieldName = "computer_name";
+            this.columnEndpointName.Width = 110;
             this.columnEndpointName.VisibleIndex = 0;
 
             this.columnEndpointLTID.Caption = "LT ID";
@@ -541,6 +542,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnEndpointProduct.Caption = "Product";
             this.columnEndpointProduct.FieldName = "product_name";
+            this.columnEndpointProduct.Width = 140;
             this.columnEndpointProduct.VisibleIndex = 2;
 
             this.columnEndpointVersion.Caption = "Version";
@@ -549,14 +551,17 @@ namespace GarmeVio.CONTROLS
 
             this.columnEndpointVirusDB.Caption = "Virus DB";
             this.columnEndpointVirusDB.FieldName = "virus_signature_db";
+            this.columnEndpointVirusDB.Width = 130;
             this.columnEndpointVirusDB.VisibleIndex = 4;
 
             this.columnEndpointLastConnected.Caption = "Last Connected";
             this.columnEndpointLastConnected.FieldName = "last_connected";
+            this.columnEndpointLastConnected.Width = 140;
             this.columnEndpointLastConnected.VisibleIndex = 5;
 
             this.columnEndpointLastScanned.Caption = "Last Scan";
             this.columnEndpointLastScanned.FieldName = "last_scan_date";
+            this.columnEndpointLastScanned.Width = 140;
             this.columnEndpointLastScanned.VisibleIndex = 6;
 
             this.columnEndpointThreats.Caption = "Threats";
@@ -569,14 +574,17 @@ namespace GarmeVio.CONTROLS
 
             this.columnEndpointLastThreat.Caption = "Last Threat";
             this.columnEndpointLastThreat.FieldName = "threattt";
+            this.columnEndpointLastThreat.Width = 130;
             this.columnEndpointLastThreat.VisibleIndex = 9;
 
             this.columnEndpointProtectionStatusText.Caption = "Protection Status";
             this.columnEndpointProtectionStatusText.FieldName = "protection_status_text";
+            this.columnEndpointProtectionStatusText.Width = 130;
             this.columnEndpointProtectionStatusText.VisibleIndex = 10;
 
             this.mac_address.Caption = "MAC Address";
             this.mac_address.FieldName = "mac_address";
+            this.mac_address.Width = 130;
             this.mac_address.VisibleIndex = 11;
 
             this.gridEndpointThreats.Dock = DockStyle.Bottom;
@@ -596,6 +604,7 @@ namespace GarmeVio.CONTROLS
 
             this.gridColumn36.Caption = "Occurred";
             this.gridColumn36.FieldName = "date_occurred";
+            this.gridColumn36.Width = 140;
             this.gridColumn36.VisibleIndex = 1;
 
             this.gridColumn37.Caption = "Endpoint";
@@ -604,14 +613,17 @@ namespace GarmeVio.CONTROLS
 
             this.gridColumn38.Caption = "Threat";
             this.gridColumn38.FieldName = "threat";
+            this.gridColumn38.Width = 180;
             this.gridColumn38.VisibleIndex = 3;
 
             this.gridColumn39.Caption = "Level";
             this.gridColumn39.FieldName = "level";
+            this.gridColumn39.Width = 120;
             this.gridColumn39.VisibleIndex = 4;
 
             this.gridColumn41.Caption = "Action";
             this.gridColumn41.FieldName = "action";
+            this.gridColumn41.Width = 130;
             this.gridColumn41.VisibleIndex = 5;
 
             this.gridColumn40.Caption = "Server";
@@ -691,18 +703,22 @@ namespace GarmeVio.CONTROLS
 
             this.columnConnectedServerUser.Caption = "User";
             this.columnConnectedServerUser.FieldName = "era_user";
+            this.columnConnectedServerUser.Width = 110;
             this.columnConnectedServerUser.VisibleIndex = 5;
 
             this.columnConnectedServerVersion.Caption = "Version";
             this.columnConnectedServerVersion.FieldName = "version";
+            this.columnConnectedServerVersion.Width = 150;
             this.columnConnectedServerVersion.VisibleIndex = 6;
 
             this.columnConnectedServerLastConnected.Caption = "Last Connected";
             this.columnConnectedServerLastConnected.FieldName = "last_connected";
+            this.columnConnectedServerLastConnected.Width = 140;
             this.columnConnectedServerLastConnected.VisibleIndex = 7;
 
             this.columnConnectedServerStatus.Caption = "Status";
             this.columnConnectedServerStatus.FieldName = "message";
+            this.columnConnectedServerStatus.Width = 180;
             this.columnConnectedServerStatus.VisibleIndex = 8;
 
             this.DashTabGroups.Controls.Add(this.treeGroups);
@@ -765,10 +781,12 @@ namespace GarmeVio.CONTROLS
 
             this.columnTreeGroupsName.Caption = "Group";
             this.columnTreeGroupsName.FieldName = "Name";
+            this.columnTreeGroupsName.Width = 300;
             this.columnTreeGroupsName.VisibleIndex = 0;
 
             this.columnTreeTemplateName.Caption = "Policy";
             this.columnTreeTemplateName.FieldName = "template_name";
+            this.columnTreeTemplateName.Width = 200;
             this.columnTreeTemplateName.VisibleIndex = 1;
 
             this.columnTreePriority.Caption = "Priority";
@@ -871,10 +889,12 @@ namespace GarmeVio.CONTROLS
 
             this.columnTemplatesName.Caption = "Name";
             this.columnTemplatesName.FieldName = "template_name";
+            this.columnTemplatesName.Width = 200;
             this.columnTemplatesName.VisibleIndex = 1;
 
             this.columnTemplatesGroup.Caption = "Groups";
             this.columnTemplatesGroup.FieldName = "groups";
+            this.columnTemplatesGroup.Width = 300;
             this.columnTemplatesGroup.VisibleIndex = 2;
 
             this.PolicyTabAssignments.Controls.Add(this.gridTemplateAssignment);
@@ -930,10 +950,12 @@ namespace GarmeVio.CONTROLS
 
             this.gridColumn1.Caption = "Group";
             this.gridColumn1.FieldName = "group_name";
+            this.gridColumn1.Width = 200;
             this.gridColumn1.VisibleIndex = 0;
 
             this.gridColumn2.Caption = "Policy";
             this.gridColumn2.FieldName = "template_name";
+            this.gridColumn2.Width = 200;
             this.gridColumn2.VisibleIndex = 1;
 
             this.gridColumn3.Caption = "Priority";
@@ -984,6 +1006,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnThreatOccurred.Caption = "Occurred";
             this.columnThreatOccurred.FieldName = "date_occurred";
+            this.columnThreatOccurred.Width = 140;
             this.columnThreatOccurred.VisibleIndex = 1;
 
             this.columnThreatClientName.Caption = "Endpoint";
@@ -992,14 +1015,17 @@ namespace GarmeVio.CONTROLS
 
             this.columnThreatName.Caption = "Threat";
             this.columnThreatName.FieldName = "threat";
+            this.columnThreatName.Width = 180;
             this.columnThreatName.VisibleIndex = 3;
 
             this.columnThreatLevel.Caption = "Level";
             this.columnThreatLevel.FieldName = "level";
+            this.columnThreatLevel.Width = 120;
             this.columnThreatLevel.VisibleIndex = 4;
 
             this.columnThreatAction.Caption = "Action";
             this.columnThreatAction.FieldName = "action";
+            this.columnThreatAction.Width = 130;
             this.columnThreatAction.VisibleIndex = 5;
 
             this.columnThreatServer.Caption = "Server";
@@ -1052,6 +1078,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnScansOccurred.Caption = "Occurred";
             this.columnScansOccurred.FieldName = "date_occurred";
+            this.columnScansOccurred.Width = 140;
             this.columnScansOccurred.VisibleIndex = 1;
 
             this.columnScansName.Caption = "Endpoint";
@@ -1084,10 +1111,12 @@ namespace GarmeVio.CONTROLS
 
             this.columnScansScanner.Caption = "Scanner";
             this.columnScansScanner.FieldName = "scanner";
+            this.columnScansScanner.Width = 140;
             this.columnScansScanner.VisibleIndex = 9;
 
             this.columnScansDetails.Caption = "Details";
             this.columnScansDetails.FieldName = "details";
+            this.columnScansDetails.Width = 180;
             this.columnScansDetails.VisibleIndex = 10;
 
             this.columnScanServer.Caption = "Server";
@@ -1138,6 +1167,7 @@ namespace GarmeVio.CONTROLS
 
             this.gridColumn8.Caption = "Description";
             this.gridColumn8.FieldName = "description";
+            this.gridColumn8.Width = 180;
             this.gridColumn8.VisibleIndex = 2;
 
             this.gridColumn9.Caption = "Completed";
@@ -1146,10 +1176,12 @@ namespace GarmeVio.CONTROLS
 
             this.gridColumn10.Caption = "Created";
             this.gridColumn10.FieldName = "creation_date";
+            this.gridColumn10.Width = 140;
             this.gridColumn10.VisibleIndex = 4;
 
             this.gridColumn11.Caption = "Received";
             this.gridColumn11.FieldName = "date_received";
+            this.gridColumn11.Width = 140;
             this.gridColumn11.VisibleIndex = 5;
 
             this.gridColumn33.Caption = "Server";
@@ -1215,6 +1247,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnDeploymentName.Caption = "Name";
             this.columnDeploymentName.FieldName = "name";
+            this.columnDeploymentName.Width = 140;
             this.columnDeploymentName.VisibleIndex = 1;
 
             this.columnDeploymentType.Caption = "Method";
@@ -1223,6 +1256,7 @@ namespace GarmeVio.CONTROLS
 
             this.columnDeploymentProduct.Caption = "Product";
             this.columnDeploymentProduct.FieldName = "product";
+            this.columnDeploymentProduct.Width = 200;
             this.columnDeploymentProduct.VisibleIndex = 3;
 
             this.columnDeploymentServer.Caption = "Server";
@@ -1231,14 +1265,17 @@ namespace GarmeVio.CONTROLS
 
             this.columnDeploymentGroup.Caption = "Group";
             this.columnDeploymentGroup.FieldName = "group_name";
+            this.columnDeploymentGroup.Width = 120;
             this.columnDeploymentGroup.VisibleIndex = 5;
 
             this.columnDeploymentOS.Caption = "OS";
             this.columnDeploymentOS.FieldName = "os";
+            this.columnDeploymentOS.Width = 140;
             this.columnDeploymentOS.VisibleIndex = 6;
 
             this.columnDeploymentRan.Caption = "Last Run";
             this.columnDeploymentRan.FieldName = "last_run";
+            this.columnDeploymentRan.Width = 140;
             this.columnDeploymentRan.VisibleIndex = 7;
 
             this.columnDeploymentTotal.Caption = "Completed";
