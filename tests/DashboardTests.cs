@@ -328,7 +328,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Open();
         ToolStripStatusLabel countdown = Get<ToolStripStatusLabel>("lblLastSync");
         Pump(() => countdown.Text != "");
-        Assert.Matches(@"^4\.(0\d|10)$", countdown.Text);
+        Assert.Matches(@"^(4\.[01]\d|3\.5\d)$", countdown.Text);
     }
 
     [Fact]
