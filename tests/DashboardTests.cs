@@ -74,7 +74,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     // Dashboard clicked on the toolbar, then "All Clients" picked in the client list; returns the message boxes raised
     string[] Open(string button = "ESET Dashboard", bool allClients = true)
     {
-        string[] boxes = Boxes(() => ((ToolStrip)host.FormMain().Controls["tsMain"]).Items[button].PerformClick());
+        string[] boxes = Lab.Answering(() => ((ToolStrip)host.FormMain().Controls["tsMain"]).Items[button].PerformClick());
         dash = Application.OpenForms.OfType<ESET_UI_MAIN>().SingleOrDefault();
         if (dash != null && allClients)
             Get<ListBox>("clientList").SelectedIndex = 1;
@@ -113,26 +113,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     string[] Navigate(int id)
     {
         TreeList tree = Get<TreeList>("treeList2");
-        return Boxes(() => tree.SetFocusedNode(Node(tree.Nodes, id)));
-    }
-
-    // Lab.Answering, reading the message of each box (Mono's message box draws it and keeps it in msgbox_text)
-    static string[] Boxes(Action action)
-    {
-        var texts = new System.Collections.Generic.List<string>();
-        var timer = new System.Windows.Forms.Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
-            {
-                texts.Add(Lab.Get<string>(f, "msgbox_text"));
-                f.Close();
-            }
-        };
-        timer.Start();
-        try { action(); }
-        finally { timer.Stop(); }
-        return texts.ToArray();
+        return Lab.Answering(() => tree.SetFocusedNode(Node(tree.Nodes, id)));
     }
 
     // Runs the action while the first modal form of type T that it opens is handed to drive, which closes it
@@ -171,7 +152,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         ESET_UI_MAIN last = null;
         foreach (Action click in clicks)
         {
-            Assert.Empty(Boxes(click));
+            Assert.Empty(Lab.Answering(click));
             ESET_UI_MAIN shown = Application.OpenForms.OfType<ESET_UI_MAIN>().Single();
             Assert.True(shown.Visible && shown != last);
             last = shown;
@@ -195,7 +176,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         ServerSetup setup = Application.OpenForms.OfType<ServerSetup>().Single();
         Assert.Equal(1, Lab.Get<DataGridView>(setup, "dataGridView1").Rows.Count);
         Lab.Sql("UPDATE labtech.plugin_eset_ra_era SET connected = 1;");
-        Boxes(() => Lab.Get<Button>(setup, "button2").PerformClick());
+        Lab.Answering(() => Lab.Get<Button>(setup, "button2").PerformClick());
         Assert.Empty(Application.OpenForms.OfType<ServerSetup>());
         Assert.Single(Application.OpenForms.OfType<ESET_UI_MAIN>());
     }
@@ -415,7 +396,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         File.WriteAllText(data, server(10));
         Navigate(3);
         Get<GridView>("gridViewServers").FocusedRowHandle = 0;
-        string[] boxes = Boxes(() =>
+        string[] boxes = Lab.Answering(() =>
         {
             Click("simpleButton9Primary");
             Pump(() => !Get<System.ComponentModel.BackgroundWorker>("ASyncERASync").IsBusy);
@@ -425,12 +406,12 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Assert.Equal("Threat 10", Lab.Value(synced));
 
         File.WriteAllText(data, server(11));
-        Boxes(() => Click("pictureBox2"));
+        Lab.Answering(() => Click("pictureBox2"));
         Assert.Equal("Threat 10,Threat 11", Lab.Value(synced));
 
         File.WriteAllText(data, server(12));
         Navigate(13);
-        Boxes(() => Click("Settings_btn_era_sync"));
+        Lab.Answering(() => Click("Settings_btn_era_sync"));
         Assert.Equal("Threat 10,Threat 11,Threat 12", Lab.Value(synced));
     }
 

@@ -72,7 +72,7 @@ static class Lab
         return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
     }
 
-    // Runs the action while message boxes it raises are answered with their first button; returns their texts
+    // Runs the action while message boxes it raises are closed; returns their messages (Mono's box keeps it in msgbox_text)
     public static string[] Answering(Action action)
     {
         var texts = new System.Collections.Generic.List<string>();
@@ -81,7 +81,7 @@ static class Lab
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
             {
-                texts.Add(string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
+                texts.Add(Get<string>(f, "msgbox_text"));
                 f.Close();
             }
         };
