@@ -107,14 +107,14 @@ namespace DevExpress.XtraEditors
     {
         public BorderStyles ButtonStyle { get; set; }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-        public bool AllowFocus { get => GetStyle(ControlStyles.Selectable); set => SetStyle(ControlStyles.Selectable, value); }
+        public bool AllowFocus { get => TabStop; set => TabStop = value; }
         public IStyleController StyleController { get; set; }
     }
 
     public class DropDownButton : Button
     {
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-        public bool AllowFocus { get => GetStyle(ControlStyles.Selectable); set => SetStyle(ControlStyles.Selectable, value); }
+        public bool AllowFocus { get => TabStop; set => TabStop = value; }
         /// <summary>A PopupMenu or PopupControlContainer shown under the button.</summary>
         public Component DropDownControl { get; set; }
 
