@@ -135,12 +135,6 @@ public class MenuTests
         return texts.ToArray();
     }
 
-    // Mono draws a message box's text: it is no control's text
-    static string[] Messages(Action action)
-    {
-        return Closing("MessageBoxForm", f => Lab.Get<string>(f, "msgbox_text"), action);
-    }
-
     [Fact]
     public void DeploymentMenuOnTwoComputersOpensOneWindow()
     {
@@ -163,7 +157,7 @@ public class MenuTests
         Start(plugin);
         DeploymentCreateFromMenu window = Deploy(host.Plugins<ICustomMenu>().First(), 2);
 
-        Assert.Contains(message, Assert.Single(Messages(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty))));
+        Assert.Contains(message, Assert.Single(Lab.Answering(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty))));
         Assert.Equal(0, Lab.Rows("SELECT * FROM commands").Rows.Count);
         window.Close();
     }
@@ -175,7 +169,7 @@ public class MenuTests
         DeploymentCreateFromMenu window = Deploy(host.Plugins<ICustomMenu>().First(), 2, 3);
         Lab.Get<ComboBox>(window, "comboBoxEdit2").SelectedIndex = 0;
 
-        Assert.Equal(new[] { "Deployment command has been sent." }, Messages(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty)));
+        Assert.Equal(new[] { "Deployment command has been sent." }, Lab.Answering(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty)));
         host.ProcessCommands();
 
         var commands = Lab.Rows("SELECT ComputerID, Command, Parameters, Output FROM commands ORDER BY CmdID").Rows.Cast<System.Data.DataRow>();
@@ -223,7 +217,7 @@ public class MenuTests
         Lab.Get<TextBox>(form, "textBody").Text = "Works well";
         Lab.Get<TextBox>(form, "textEmail").Text = "tech@example.com";
 
-        Assert.Equal(new[] { "Thank you, your feedback has been sent." }, Messages(() => Lab.Get<Button>(form, "btnSend").PerformClick()));
+        Assert.Equal(new[] { "Thank you, your feedback has been sent." }, Lab.Answering(() => Lab.Get<Button>(form, "btnSend").PerformClick()));
 
         string[] lines = File.ReadAllLines(log);
         Assert.Equal(before + 1, lines.Length);
