@@ -28,7 +28,7 @@ INSERT INTO computers (ComputerID,ClientID,Name,MAC,OS,VirusScanner,LocalAddress
  (2,1,'PC-02','00-15-5D-00-00-02','Windows 10',1,'10.0.0.22',''),(3,1,'PC-03','00-15-5D-00-00-03','Windows 10',1,'10.0.0.23',''),
  (4,2,'PC-04','00-15-5D-00-00-04','Windows 10',2,'10.0.0.24',''),(5,1,'PC-05','00-15-5D-00-00-05','Windows 10',0,'10.0.0.25','');
 INSERT INTO mastergroups (GroupID,ParentID,Name) VALUES (1,0,'Servers'),(2,0,'Workstations'),(3,2,'Sales');
-INSERT INTO config VALUES ('{0}','{0}');";
+DELETE FROM config; INSERT INTO config VALUES ('{0}','{0}');";
 
     // What the syncs store: the server's row (connected, password as the plug-in keeps it), its endpoints, logs, tasks, licences
     const string Synced = @"USE labtech;

@@ -20,7 +20,7 @@ public class SyncTests
     // A first sync on the host's tables (with its config row: the share) sets up the plug-in's tables and role definitions
     static ControlCenter Setup()
     {
-        ControlCenter host = Lab.Start("INSERT INTO config VALUES ('" + Share + "','" + Share + "');");
+        ControlCenter host = Lab.Start("DELETE FROM config; INSERT INTO config VALUES ('" + Share + "','" + Share + "');");
         host.Sync(false);
         while (SOLVERENState.DownloadInProgress)
             Thread.Sleep(100);
