@@ -120,6 +120,11 @@ namespace GarmeVio
                                     }
                                 }
                             }
+                            else
+                            {
+                                targetstatus = 1; //queued: a removal needs no checks
+                                status_details = "Task sent to agent...";
+                            }
                             #endregion
 
                             if (targetstatus == 1)
