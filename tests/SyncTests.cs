@@ -203,4 +203,14 @@ public class SyncTests
 
         Assert.Equal("NB-07 5 1,WS-02 4 2", Cells("SELECT client_name, ComputerID, weight FROM plugin_eset_ra_endpoint_weight WHERE era_id = 2 ORDER BY client_name"));
     }
+
+    [Fact]
+    public void RemovalTaskIsSentWithoutTheInstallChecks()
+    {
+        ControlCenter host = Example();
+        Lab.Sql("UPDATE labtech.plugin_eset_ra_deployment SET install = 1");
+        host.Sync(false);
+        Assert.Equal("3 3 Success: Product 4 removed (server era6.example),4 3 Success: Product 4 removed (server era6.example),5 3 Success: Product 4 removed (server era6.example)",
+            Cells("SELECT computer_id, state, details FROM plugin_eset_ra_deployment_details ORDER BY computer_id"));
+    }
 }
