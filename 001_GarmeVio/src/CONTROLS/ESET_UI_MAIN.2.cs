@@ -532,7 +532,7 @@ namespace GarmeVio.CONTROLS
             foreach (DataRow row in Assignment.Rows)
             {
                 int group_id = Convert.ToInt32(row["group_id"].ToString());
-                ESETLTDB.LtQuery("UPDATE plugin_eset_ra_group SET sub_priority={1} WHERE group_id={0}", group_id, count);
+                ESETLTDB.LtQuery("UPDATE plugin_eset_ra_group SET sub_priority={1} WHERE group_id={0} AND template_id={2}", group_id, count, row["template_id"]);
                 count++;
             }
             {
