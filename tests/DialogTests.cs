@@ -1,0 +1,503 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraGrid;
+using DevExpress.XtraTab;
+using GarmeVio;
+using GarmeVio.CONTROLS;
+using LabTech.Host;
+using Xunit;
+
+// The dashboard's dialogs on data that a sync made from a V6 server of the stand-in's data file
+public class DialogTests : IDisposable
+{
+    // No window of a test outlives it (the dashboard's timers would read the next test's database)
+    public void Dispose()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            f.Close();
+    }
+
+    // Files of these tests, one folder a test database
+    static readonly string Dir = "/tmp/dialogtests-" + (Environment.GetEnvironmentVariable("LT_PORT") ?? "3306") + "/", EraFile = Dir + "era.json";
+    const string EraData = @"{ 'servers': [ { 'address': '10.0.0.6', 'user': 'Administrator', 'password': 'secret', 'productVersion': '6.5',
+  'computers': [ { 'id': '201', 'client_name': 'PC-02', 'computer_name': 'PC-02', 'mac_address': '00-15-5D-00-00-02', 'adapters': [ { 'mac_address': '00-15-5D-00-00-02' } ] } ],
+  'scans': [ { 'id': 7, 'client_name': 'PC-02', 'date_occurred': 'NOW', 'scanned': 900, 'infected': 0, 'cleaned': 0, 'scanner': 'On-demand scanner' } ],
+  'threats': [ { 'id': 3, 'client_name': 'PC-02', 'date_occurred': 'NOW', 'threat': 'Eicar test file' } ],
+  'tasks': [ { 'id': 'task-1', 'name': 'Update - PC-02', 'state': 'Finished', 'creation_date': 'NOW', 'clients': [ { 'id': '201', 'state': 'Finished' } ] } ] } ] }";
+
+    const string Rows = @"USE labtech;
+INSERT INTO clients VALUES (1,'Acme');
+INSERT INTO users (UserID,Name,ClientID) VALUES (1,'admin','1');
+INSERT INTO usersec VALUES (1,1,0);
+INSERT INTO computers (ComputerID,ClientID,Name,MAC,OS,LocalAddress) VALUES (1,1,'ERA-01','00-15-5D-00-00-01','Microsoft Windows Server 2012 R2','10.0.0.6'),(2,1,'PC-02','00-15-5D-00-00-02','Microsoft Windows 10 Pro','10.0.0.22');
+INSERT INTO mastergroups (GroupID,ParentID,Name) VALUES (1,0,'Workstations'),(2,0,'Servers');
+INSERT INTO subgroupwchildren VALUES (1,2),(2,1);
+INSERT INTO roledefinitions (RoleDefinitionId,RoleName,RoleDetectionGuid) VALUES (50,'SOLVEREN Server V6','b221ddde-fcad-0250-9e87-338909261183');
+INSERT INTO computerroledefinitions VALUES (1,50);
+";
+
+    // The host with both plug-ins after a sync of the server (its connection stored as the connection dialog stores it)
+    static ControlCenter Synced()
+    {
+        Directory.CreateDirectory(Dir);
+        File.WriteAllText(EraFile, EraData.Replace('\'', '"').Replace("NOW", DateTime.UtcNow.AddMinutes(-30).ToString("yyyy-MM-dd HH:mm:ss")));
+        Environment.SetEnvironmentVariable("ERA_DATA", EraFile);
+        ControlCenter host = Lab.Start(Rows + "INSERT INTO config VALUES ('" + Dir + "','" + Dir + "');");
+        SOLVERENState.DLLsFound = false; // a fresh start of the plug-in
+        host.MainWindow().Show();
+        // the server's dependencies as their download leaves them
+        Directory.CreateDirectory(Global.BinDirectory);
+        Directory.CreateDirectory(Global.ReportDirectory);
+        File.WriteAllBytes(Global.BinDirectory + "vcredist_x86.exe", new byte[1024]);
+        File.WriteAllBytes(Global.ReportDirectory + "SOLVEREN_Definitions.rpt", new byte[512]);
+        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_era (era_id,era_user,password) VALUES (1,'Administrator','" + ESETCrypto.encryptString("secret", "1") + "')");
+        host.Sync(false);
+        return host;
+    }
+
+    static ESET_UI_MAIN Dashboard(ControlCenter host)
+    {
+        ((ToolStrip)host.FormMain().Controls["tsMain"]).Items["ESET Dashboard"].PerformClick();
+        ESET_UI_MAIN dash = Application.OpenForms.OfType<ESET_UI_MAIN>().Single();
+        Field<ListBox>(dash, "clientList").SelectedIndex = 1;
+        return dash;
+    }
+
+    // Runs the action while the first new window it shows is handed to drive and then closed; returns that window
+    static Form Showing(Action action, Action<Form> drive = null)
+    {
+        var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+        Form shown = null;
+        Exception failure = null;
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !x.GetType().Name.Contains("MessageBox"));
+            if (f == null || shown != null) return;
+            shown = f;
+            try { drive?.Invoke(f); }
+            catch (Exception ex) { failure = ex; }
+            if (!f.IsDisposed && f.Visible) f.Close();
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Stop(); }
+        if (failure != null) throw failure;
+        return shown;
+    }
+
+    // Runs the action while its message boxes are answered with the given button; returns their messages
+    static List<string> Answering(string button, Action action)
+    {
+        var texts = new List<string>();
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+            {
+                texts.Add(Lab.Get<string>(f, "msgbox_text"));
+                Click(f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button));
+            }
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Stop(); }
+        return texts;
+    }
+
+    static T Field<T>(object o, string name) { return Lab.Get<T>(o, name); }
+
+    static void Type(Form f, string box, string text) { Field<TextBox>(f, box).Text = text; }
+
+    static void Press(Form f, string button) { Click(Field<Button>(f, button)); }
+
+    // What a mouse click on the button does
+    static void Click(Button button)
+    {
+        Assert.True(button.Enabled, button.Name + " is disabled");
+        Lab.Call(button, "OnClick", EventArgs.Empty);
+    }
+
+    // Brings the dashboard's page (and the pages it lies on) to the front
+    static void Open(ESET_UI_MAIN dash, string page)
+    {
+        for (Control c = Field<XtraTabPage>(dash, page); c != dash; c = c.Parent)
+            if (c is TabPage tab)
+                ((TabControl)tab.Parent).SelectedTab = tab;
+    }
+
+    static int FirstRow(GridControl grid) { return grid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is DataRow).Index; }
+
+    static void DoubleClick(GridControl grid)
+    {
+        Lab.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(0, FirstRow(grid), 1, 1, new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0)));
+    }
+
+    static void MenuItem(GridControl grid, PopupMenu popup, BarItem item)
+    {
+        Rectangle cell = grid.GetCellDisplayRectangle(0, FirstRow(grid), false);
+        Lab.Call(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0));
+        Lab.Get<ContextMenuStrip>(popup, "menu").Items.Cast<ToolStripItem>().First(i => i.Text == item.Caption).PerformClick();
+    }
+
+    [Fact]
+    public void EachDialogOpensFromItsButtonMenuItemAndDoubleClick()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Base + Assigned + "INSERT INTO labtech.plugin_eset_ra_deployment (id,name,era_id,product_id,group_id,os) VALUES (1,'Roll-out',1,4,1,'Windows 10')");
+        ESET_UI_MAIN dash = Dashboard(host);
+        TreeView groups = Field<TreeView>(dash, "treeGroups");
+        var failed = new List<string>();
+        // page, button, grid, its menu, menu item, whether a double-click on the grid opens the dialog too, dialog
+        foreach (string line in new[] {
+            "DashTabEndpoints simpleButton5Primary gridEndpoints popupEndpoints btnEndpointProperties 2 endpointProperties",
+            "DashTabServers simpleButton10 gridConnectedServers popupServers barButtonItem19 2 serverProperties",
+            "DashTabServers simpleButton11 gridConnectedServers popupServers barButtonItem12 - serverConnection",
+            "DashTabPolicies simpleButton17 gridTemplates popupTemplates barButtonItem20 2 templateCreateEdit",
+            "DashTabPolicies Primary gridTemplates popupTemplates barLargeButtonItem2 - templateCreateEdit",
+            "DashTabPolicies simpleButton16 gridTemplates popupTemplates barButtonItem8 - templateUpload",
+            "DashTabPolicies simpleButton14 gridTemplates popupTemplates barButtonItem7 - templateAssign",
+            "DashTabPolicies policyImportButtonPrimary - - - - policyImport",
+            "DashTabGroups simpleButton6Primary - - - - templateCreateEdit",
+            "DashTabThreats simpleButton20Primary gridThreats popupThreats barButtonItem13 2 threatProperties",
+            "DashTabScans simpleButton22Primary gridScans popupScans barButtonItem99 2 scanProperties",
+            "DashTabTasks simpleButton24Primary gridTasks popupTasks barButtonItem16 2 taskProperties",
+            "MainTabDeployment simpleButton2Primary - - - - deploymentCreateEdit",
+            "MainTabDeployment simpleButton30 gridDeployment popupDeployment barButtonItemDeployDetails 2 deploymentProperties" })
+        {
+            string[] c = line.Split(' ');
+            Open(dash, c[0]);
+            GridControl grid = c[2] == "-" ? null : Field<GridControl>(dash, c[2]);
+            // The user picks the first row (the group with a policy) before each way
+            Action select = () =>
+            {
+                if (grid != null)
+                    ((DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView).FocusedRowHandle = 0;
+                groups.SelectedNode = groups.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().First(n => n.GetValue("template_id") != DBNull.Value);
+            };
+            var ways = new Dictionary<string, Action> { { c[1], () => Press(dash, c[1]) } };
+            if (grid != null)
+                ways[c[4]] = () => MenuItem(grid, Field<PopupMenu>(dash, c[3]), Field<BarItem>(dash, c[4]));
+            if (c[5] == "2")
+                ways[c[2]] = () => DoubleClick(grid);
+            foreach (var way in ways)
+            {
+                string got;
+                select();
+                try { got = Showing(way.Value)?.GetType().Name ?? "nothing"; }
+                catch (Exception e) { got = e.ToString(); }
+                if (got != c[6])
+                    failed.Add(way.Key + ": " + got);
+            }
+        }
+        Assert.True(failed.Count == 0, string.Join("\n", failed));
+    }
+
+    static T Show<T>(T dialog) where T : Form
+    {
+        dialog.Show();
+        return dialog;
+    }
+
+    static Button Button(Form dialog, string text)
+    {
+        return Field<FlowLayoutPanel>(dialog, "panelButtons").Controls.OfType<Button>().First(b => b.Text == text);
+    }
+
+    static DataView Grid(Form dialog, int tab)
+    {
+        return ((DataTable)((DataGridView)Field<TabControl>(dialog, "tabControl1").TabPages[tab].Controls[0]).DataSource).DefaultView;
+    }
+
+    static object Shown(Form dialog, string column)
+    {
+        return ((DataRowView)Field<PropertyGrid>(dialog, "propertyGrid1").SelectedObject)[column];
+    }
+
+    // The V5 configuration editor: a program that runs the given shell lines on the policy file ($1)
+    static void Editor(string lines)
+    {
+        Global.CfgEditor = Dir + "editor.sh";
+        File.WriteAllText(Global.CfgEditor, "#!/bin/sh\n" + lines + "\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Global.CfgEditor).WaitForExit();
+    }
+
+    const string Base = "INSERT INTO labtech.plugin_eset_ra_template (template_id,template_name,policy) VALUES (1,'Base','<ESET/>');", Assigned = "INSERT INTO labtech.plugin_eset_ra_group VALUES (1,1,1,1);";
+
+    const string V5Policy = "<?xml version=\"1.0\" encoding=\"utf-8\"?><ESET><SECTION ID=\"1\" /></ESET>";
+
+    static string V6(string json) { return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json)); }
+
+    static string Blob(string sql) { return System.Text.Encoding.UTF8.GetString((byte[])Lab.Value(sql)); }
+
+    [Fact]
+    public void ServerConnectsWithGoodCredentialsAndIsRefusedWithBadOnes()
+    {
+        Synced();
+        Lab.Sql("UPDATE labtech.plugin_eset_ra_era SET connected=0, era_user='', password=''");
+        var dialog = Show(new GarmeVio.Forms.Settings.serverConnection(1));
+        Type(dialog, "textUser", "Administrator");
+        Type(dialog, "textPassword", "guess");
+        Assert.Equal(new[] { "Login failed: wrong user name or password." }, Answering("OK", () => Press(dialog, "buttonConnectPrimary")));
+        Assert.Equal("0 Login failed: wrong user name or password.", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era"));
+
+        Type(dialog, "textPassword", "secret");
+        Press(dialog, "buttonConnectPrimary");
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Assert.Equal("1 Connected Successfully", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era WHERE last_connected IS NOT NULL"));
+        Assert.Equal("secret", ESETCrypto.decryptString(Lab.Value("SELECT password FROM plugin_eset_ra_era").ToString(), "1"));
+    }
+
+    [Fact]
+    public void NewPolicyIsStoredWithItsNameAndMergeFlag()
+    {
+        Synced();
+        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(-1, ""));
+        Type(dialog, "textName", "Workstations");
+        Field<CheckBox>(dialog, "checkMerge").Checked = true;
+        Press(dialog, "buttonSavePrimary");
+        Assert.Equal("Workstations 1", Lab.Value("SELECT CONCAT(template_name,' ',`merge`) FROM plugin_eset_ra_template"));
+    }
+
+    [Fact]
+    public void PolicyIsEditedInTheV5AndV6Editors()
+    {
+        Synced();
+        Lab.Sql(Base);
+        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
+        Editor("printf '%s' '" + V5Policy + "' > \"$1\"");
+        Press(dialog, "buttonV5");
+        Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
+        Form editor = Showing(() => Press(dialog, "buttonV6"), f => ((PolicyEditor)f).UpdatePolicy(V6("{\"x\":1}")));
+        Assert.IsType<PolicyEditor>(editor);
+        Press(dialog, "buttonSavePrimary");
+        Assert.Equal(V5Policy, Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
+        Assert.Equal(V6("{\"x\":1}"), Blob("SELECT policy FROM plugin_eset_ra_template_config WHERE template_id=1 AND product_id=1"));
+    }
+
+    [Fact]
+    public void V6EditorWithoutAConnectedServerIsReportedAndNotOpened()
+    {
+        Synced();
+        Lab.Sql("UPDATE labtech.plugin_eset_ra_era SET connected=0");
+        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(-1, ""));
+        Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
+        Form editor = null;
+        Assert.Contains("No V6 ERA servers are currently connected.", Answering("OK", () => editor = Showing(() => Press(dialog, "buttonV6"))).Single());
+        Assert.Null(editor);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void V5EditorThatIsMissingOrCannotStartIsReportedAndThePolicyKept(bool placeholder)
+    {
+        Synced();
+        Lab.Sql(Base);
+        Global.CfgEditor = Dir + "CfgEdit.exe";
+        File.Delete(Global.CfgEditor);
+        if (placeholder)
+            File.WriteAllBytes(Global.CfgEditor, new byte[4096]);
+        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
+        Assert.Contains("Configuration Editor", Answering("OK", () => Press(dialog, "buttonV5")).Single());
+        Press(dialog, "buttonSavePrimary");
+        Assert.Equal("<ESET/>", Blob("SELECT policy FROM plugin_eset_ra_template"));
+    }
+
+    [Fact]
+    public void V5PolicyFileIsUploaded()
+    {
+        Synced();
+        File.WriteAllText(Dir + "policy.xml", V5Policy);
+        var dialog = Show(new GarmeVio.Forms.Actions.templateUpload(null));
+        Type(dialog, "textFile", Dir + "policy.xml");
+        Type(dialog, "textName", "Uploaded");
+        Press(dialog, "buttonUploadPrimary");
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Assert.Equal(V5Policy, Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_name='Uploaded'"));
+    }
+
+    [Fact]
+    public void UploadOfAnotherXmlFileIsRefused()
+    {
+        Synced();
+        File.WriteAllText(Dir + "other.xml", "<other/>");
+        var dialog = Show(new GarmeVio.Forms.Actions.templateUpload(null));
+        Type(dialog, "textFile", Dir + "other.xml");
+        Type(dialog, "textName", "Other");
+        Assert.Equal(new[] { "File does not appear to be a valid ESET XML File." }, Answering("OK", () => Press(dialog, "buttonUploadPrimary")));
+        Assert.Equal(0L, Lab.Value("SELECT COUNT(*) FROM plugin_eset_ra_template"));
+    }
+
+    [Fact]
+    public void PolicyExportIsImported()
+    {
+        Synced();
+        // A .pol file as the policy editor's export writes it
+        File.WriteAllText(Dir + "export.pol", "{\"name\":\"\",\"merge\":false,\"v5\":{\"data\":\"\"},\"v6\":{\"products\":[{\"id\":1,\"name\":\"Security Product - Windows\","
+            + "\"value\":\"eset.local.products.endpoint\",\"policy_data\":{\"data\":\"" + V6("{\"x\":1}") + "\"}}]},\"template_id\":0}");
+        var dialog = Show(new GarmeVio.Forms.Actions.policyImport());
+        Type(dialog, "textFile", Dir + "export.pol");
+        Type(dialog, "textName", "Imported");
+        Press(dialog, "buttonUploadPrimary");
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Assert.Equal(V6("{\"x\":1}"), Blob("SELECT c.policy FROM plugin_eset_ra_template t JOIN plugin_eset_ra_template_config c USING (template_id) WHERE t.template_name='Imported' AND c.product_id=1"));
+    }
+
+    [Fact]
+    public void PolicyIsClonedAndOpenedForEditing()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Base + "INSERT INTO labtech.plugin_eset_ra_template_config (template_id,product_id,policy) VALUES (1,1,'" + V6("{\"x\":1}") + "')");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "DashTabPolicies");
+        Form edit = Showing(() => Press(dash, "simpleButton27"), f => Press(f, "buttonSavePrimary"));
+        Assert.Equal("Edit Policy - Base", edit.Text);
+        Assert.Equal("Base <ESET/> " + V6("{\"x\":1}"), Blob("SELECT CONCAT(t.template_name,' ',t.policy,' ',c.policy) FROM plugin_eset_ra_template t JOIN plugin_eset_ra_template_config c USING (template_id) WHERE template_id=2"));
+    }
+
+    [Fact]
+    public void V5PolicyIsViewedReadOnlyInTheEditor()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Base.Replace("<ESET/>", V5Policy));
+        Editor("cp \"$1\" " + Dir + "viewed.xml; echo \"$2 $3 $4\" > " + Dir + "args");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "DashTabPolicies");
+        Press(dash, "simpleButton19");
+        Assert.Equal(V5Policy, File.ReadAllText(Dir + "viewed.xml"));
+        Assert.Equal("-readonly -console -disablefilechange", File.ReadAllText(Dir + "args").Trim());
+    }
+
+    [Fact]
+    public void PolicyIsDeletedWithItsGroupAssignments()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Base + Assigned);
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "DashTabPolicies");
+        Assert.Single(Answering("Yes", () => Press(dash, "simpleButton18")));
+        Assert.Equal("0 0", Lab.Value("SELECT CONCAT((SELECT COUNT(*) FROM plugin_eset_ra_template),' ',(SELECT COUNT(*) FROM plugin_eset_ra_group))"));
+        Assert.Equal(0, Field<GridControl>(dash, "gridTemplates").Rows.Count);
+    }
+
+    [Fact]
+    public void PolicyIsAssignedToTwoGroups()
+    {
+        Synced();
+        Lab.Sql(Base);
+        var dialog = Show(new GarmeVio.Forms.Actions.templateAssign(1, "Base"));
+        foreach (TreeNode group in Field<TreeView>(dialog, "treeGroups").Nodes)
+            group.Checked = true;
+        Field<NumericUpDown>(dialog, "numericPriority").Value = 3;
+        Press(dialog, "buttonSavePrimary");
+        Assert.Equal("1:3,2:3", Lab.Value("SELECT GROUP_CONCAT(group_id,':',priority ORDER BY group_id) FROM plugin_eset_ra_group WHERE template_id=1"));
+    }
+
+    [Fact]
+    public void AssignmentOrderIsSavedAndTheMeldSentToTheServer()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_template (template_id,template_name) VALUES (1,'A'),(2,'B');"
+            + "INSERT INTO labtech.plugin_eset_ra_template_config (template_id,product_id,policy) VALUES (1,1,'" + V6("{\"x\":1}") + "'),(2,1,'" + V6("{\"x\":2}") + "');"
+            + "INSERT INTO labtech.plugin_eset_ra_group VALUES (1,1,1,1),(1,2,1,2)");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "PolicyTabAssignments");
+        Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, "gridViewTemplateAssignment").FocusedRowHandle = 1;
+        Press(dash, "moveUp");
+        Press(dash, "button1");
+        Assert.Equal("1:1,2:0", Lab.Value("SELECT GROUP_CONCAT(template_id,':',sub_priority ORDER BY template_id) FROM plugin_eset_ra_group"));
+        // B comes first now, so A's setting wins in the meld the endpoint gets
+        var meld = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(EraFile))["servers"][0]["policies"].Single();
+        Assert.Equal(V6("{\"x\":1}") + " 201", meld["data"] + " " + string.Join(",", meld["clients"]));
+    }
+
+    [Theory]
+    [InlineData("DashTabThreats", "gridThreats", "threat", "Eicar test file", "plugin_eset_ra_threat")]
+    [InlineData("DashTabScans", "gridScans", "scanner", "On-demand scanner", "plugin_eset_ra_scan")]
+    public void LogIsViewedAndArchived(string page, string grid, string column, string value, string table)
+    {
+        ESET_UI_MAIN dash = Dashboard(Synced());
+        Open(dash, page);
+        Showing(() => DoubleClick(Field<GridControl>(dash, grid)), f =>
+        {
+            Assert.Equal(value, Shown(f, column));
+            Click(Button(f, "Archive"));
+        });
+        Assert.Equal(1, Lab.Value("SELECT archive FROM " + table));
+        Assert.Equal(0, Field<GridControl>(dash, grid).Rows.Count);
+    }
+
+    [Fact]
+    public void TaskIsViewedWithItsClients()
+    {
+        Synced();
+        var dialog = Show(new GarmeVio.CONTROLS.ESETProperties.taskProperties("task-1", 1));
+        Assert.Equal("Update - PC-02", Shown(dialog, "name"));
+        Assert.Equal("201 Finished", Grid(dialog, 1)[0]["client_id"] + " " + Grid(dialog, 1)[0]["client_state_text"]);
+    }
+
+    [Fact]
+    public void EndpointIsViewedWithItsComputerThreatsAndScans()
+    {
+        Synced();
+        var dialog = Show(new GarmeVio.CONTROLS.ESETProperties.endpointProperties(2));
+        Assert.Equal("PC-02 201", Shown(dialog, "computer") + " " + Shown(dialog, "id"));
+        Assert.Equal("Eicar test file", Grid(dialog, 1)[0]["threat"]);
+        Assert.Equal("On-demand scanner", Grid(dialog, 2)[0]["scanner"]);
+    }
+
+    [Fact]
+    public void DeploymentTaskIsCreatedOnceEveryFieldIsFilled()
+    {
+        Synced();
+        var dialog = Show(new GarmeVio.Forms.Tasks.deploymentCreateEdit());
+        Type(dialog, "textName", "Roll-out");
+        Field<ComboBox>(dialog, "comboServer").SelectedIndex = 0;
+        Field<ComboBox>(dialog, "comboProduct").SelectedIndex = 0;
+        Field<ComboBox>(dialog, "comboGroup").SelectedItem = Field<ComboBox>(dialog, "comboGroup").Items.Cast<object>().Single(i => i.ToString() == "Workstations");
+        Assert.False(Field<Button>(dialog, "buttonOKPrimary").Enabled);
+        CheckedListBox systems = Field<CheckedListBox>(dialog, "checkedListOS");
+        systems.SetItemChecked(systems.Items.IndexOf("Windows 10"), true);
+        Press(dialog, "buttonOKPrimary");
+        Assert.Equal("Roll-out 1 4 1 Windows 10 0 0 0", Lab.Value("SELECT CONCAT_WS(' ',name,era_id,product_id,group_id,os,install,persist,status) FROM plugin_eset_ra_deployment"));
+    }
+
+    const string Deployment = "INSERT INTO labtech.plugin_eset_ra_deployment (id,name,era_id,product_id,group_id,os,status) VALUES (1,'Roll-out',1,4,1,'Windows 10',1)";
+
+    [Fact]
+    public void DeploymentTaskIsRerunAndShownWithItsComputersStates()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Deployment);
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SOLVERENInstaller.exe"), QuasaRa.Global.BinDirectory + "SOLVERENInstaller.exe", true);
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "MainTabDeployment");
+        Press(dash, "simpleButton1");
+        Assert.Equal("1 Task sent to agent...", Lab.Value("SELECT CONCAT(state,' ',details) FROM plugin_eset_ra_deployment_details WHERE computer_id=2"));
+        host.ProcessCommands();
+        Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, "gridViewDeployment").FocusedRowHandle = 0;
+        Showing(() => Press(dash, "simpleButton30"), f =>
+        {
+            DataRowView computer = Grid(f, 1).Cast<DataRowView>().Single();
+            Assert.Equal("PC-02 Success / Success: Product 4 installed (server 10.0.0.6)", computer["computer"] + " " + computer["state"] + " / " + computer["details"]);
+        });
+    }
+
+    [Fact]
+    public void DeploymentTaskIsDeleted()
+    {
+        ControlCenter host = Synced();
+        Lab.Sql(Deployment + "; INSERT INTO labtech.plugin_eset_ra_deployment_details (deployment_id,computer_id,state) VALUES (1,2,3)");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Open(dash, "MainTabDeployment");
+        Assert.Single(Answering("Yes", () => Press(dash, "simpleButton29")));
+        Assert.Equal(0L, Lab.Value("SELECT (SELECT COUNT(*) FROM plugin_eset_ra_deployment) + (SELECT COUNT(*) FROM plugin_eset_ra_deployment_details)"));
+    }
+}
