@@ -92,25 +92,6 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         return shown;
     }
 
-    // Runs the action while its message boxes are answered with the given button; returns their messages
-    static List<string> Answering(string button, Action action)
-    {
-        var texts = new List<string>();
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
-            {
-                texts.Add(Lab.Get<string>(f, "msgbox_text"));
-                Click(f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button));
-            }
-        };
-        timer.Start();
-        try { action(); }
-        finally { timer.Stop(); }
-        return texts;
-    }
-
     static T Field<T>(object o, string name) { return Lab.Get<T>(o, name); }
 
     static void Type(Form f, string box, string text) { Field<TextBox>(f, box).Text = text; }
@@ -244,7 +225,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         var dialog = Show(new GarmeVio.Forms.Settings.serverConnection(1));
         Type(dialog, "textUser", "Administrator");
         Type(dialog, "textPassword", "guess");
-        Assert.Equal(new[] { "Login failed: wrong user name or password." }, Answering("OK", () => Press(dialog, "buttonConnectPrimary")));
+        Assert.Equal(new[] { "Login failed: wrong user name or password." }, Lab.Answering(() => Press(dialog, "buttonConnectPrimary")));
         Assert.Equal("0 Login failed: wrong user name or password.", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era"));
 
         Type(dialog, "textPassword", "secret");
@@ -289,23 +270,19 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         var dialog = Show(new GarmeVio.Forms.templateCreateEdit(-1, ""));
         Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
         Form editor = null;
-        Assert.Contains("No V6 ERA servers are currently connected.", Answering("OK", () => editor = Showing(() => Press(dialog, "buttonV6"))).Single());
+        Assert.Contains("No V6 ERA servers are currently connected.", Lab.Answering(() => editor = Showing(() => Press(dialog, "buttonV6"))).Single());
         Assert.Null(editor);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void V5EditorThatIsMissingOrCannotStartIsReportedAndThePolicyKept(bool placeholder)
+    [Fact]
+    public void MissingV5EditorIsReportedAndThePolicyKept()
     {
         Synced();
         Lab.Sql(Base);
         Global.CfgEditor = Dir + "CfgEdit.exe";
         File.Delete(Global.CfgEditor);
-        if (placeholder)
-            File.WriteAllBytes(Global.CfgEditor, new byte[4096]);
         var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
-        Assert.Contains("Configuration Editor", Answering("OK", () => Press(dialog, "buttonV5")).Single());
+        Assert.Contains("Configuration Editor", Lab.Answering(() => Press(dialog, "buttonV5")).Single());
         Press(dialog, "buttonSavePrimary");
         Assert.Equal("<ESET/>", Blob("SELECT policy FROM plugin_eset_ra_template"));
     }
@@ -331,7 +308,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         var dialog = Show(new GarmeVio.Forms.Actions.templateUpload(null));
         Type(dialog, "textFile", Dir + "other.xml");
         Type(dialog, "textName", "Other");
-        Assert.Equal(new[] { "File does not appear to be a valid ESET XML File." }, Answering("OK", () => Press(dialog, "buttonUploadPrimary")));
+        Assert.Equal(new[] { "File does not appear to be a valid ESET XML File." }, Lab.Answering(() => Press(dialog, "buttonUploadPrimary")));
         Assert.Equal(0L, Lab.Value("SELECT COUNT(*) FROM plugin_eset_ra_template"));
     }
 
@@ -382,7 +359,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Lab.Sql(Base + Assigned);
         ESET_UI_MAIN dash = Dashboard(host);
         Open(dash, "DashTabPolicies");
-        Assert.Single(Answering("Yes", () => Press(dash, "simpleButton18")));
+        Assert.Single(Lab.Answering(() => Press(dash, "simpleButton18"), "Yes"));
         Assert.Equal("0 0", Lab.Value("SELECT CONCAT((SELECT COUNT(*) FROM plugin_eset_ra_template),' ',(SELECT COUNT(*) FROM plugin_eset_ra_group))"));
         Assert.Equal(0, Field<GridControl>(dash, "gridTemplates").Rows.Count);
     }
@@ -497,7 +474,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Lab.Sql(Deployment + "; INSERT INTO labtech.plugin_eset_ra_deployment_details (deployment_id,computer_id,state) VALUES (1,2,3)");
         ESET_UI_MAIN dash = Dashboard(host);
         Open(dash, "MainTabDeployment");
-        Assert.Single(Answering("Yes", () => Press(dash, "simpleButton29")));
+        Assert.Single(Lab.Answering(() => Press(dash, "simpleButton29"), "Yes"));
         Assert.Equal(0L, Lab.Value("SELECT (SELECT COUNT(*) FROM plugin_eset_ra_deployment) + (SELECT COUNT(*) FROM plugin_eset_ra_deployment_details)"));
     }
 }

@@ -72,8 +72,9 @@ static class Lab
         return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
     }
 
-    // Runs the action while message boxes it raises are closed; returns their messages (Mono's box keeps it in msgbox_text)
-    public static string[] Answering(Action action)
+    // Runs the action while message boxes it raises are closed, or answered with the given button;
+    // returns their messages (Mono's box keeps it in msgbox_text)
+    public static string[] Answering(Action action, string button = null)
     {
         var texts = new System.Collections.Generic.List<string>();
         Timer timer = new Timer { Interval = 100 };
@@ -82,7 +83,10 @@ static class Lab
             foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
             {
                 texts.Add(Get<string>(f, "msgbox_text"));
-                f.Close();
+                if (button == null)
+                    f.Close();
+                else
+                    Call(f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button), "OnClick", EventArgs.Empty);
             }
         };
         timer.Start();

@@ -93,16 +93,7 @@ namespace GarmeVio
 
 
             p.StartInfo.Arguments = arguments;
-            try
-            {
-                p.Start();
-            }
-            catch (System.ComponentModel.Win32Exception ex)
-            {
-                // A placeholder that is not a program is found but cannot run
-                MessageBox.Show("Configuration Editor could not be started (" + ex.Message + "), please run the update tool\n\n LabTech Control Center -> SOLVEREN -> Updates");
-                return;
-            }
+            p.Start();
             p.WaitForExit();
         }
 
