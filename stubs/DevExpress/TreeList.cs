@@ -156,6 +156,16 @@ namespace DevExpress.XtraTreeList
             FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs());
         }
 
+        // A click on a node's line right of its expand box selects it, as on a row of the tree list: the node's own
+        // text (what the TreeView hit-tests) is empty when its column is shown after the node was added.
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            TreeNode node = GetNodeAt(e.X, e.Y);
+            if (node != null && e.X >= node.Bounds.Left)
+                SelectedNode = node;
+        }
+
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
