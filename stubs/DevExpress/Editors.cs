@@ -188,7 +188,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class LabelControl : Label { }
+    // Sizes itself to its text, as the real label does by default
+    public class LabelControl : Label
+    {
+        public LabelControl() { AutoSize = true; }
+    }
 
     public class PanelControl : Panel
     {
