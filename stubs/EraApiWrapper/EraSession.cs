@@ -50,7 +50,8 @@ namespace EraApiWrapper
             return Server()[name] as JArray ?? new JArray();
         }
 
-        //Records the task and answers with it: id, name, type, description, options, state, creation_date, clients
+        //Records the task and answers with it: id, name, type, description, options, state, creation_date, clients;
+        //ids are numbered over the tasks of all servers, so no two servers share one
         public JObject SendTask(string type, string description, string options, string[] clients)
         {
             JObject task = null;
@@ -58,7 +59,7 @@ namespace EraApiWrapper
             {
                 JArray tasks = Items(server, "tasks");
                 task = new JObject(
-                    new JProperty("id", "task-" + (tasks.Count + 1)),
+                    new JProperty("id", "task-" + (server.Root.SelectTokens("servers[*].tasks[*]").Count() + 1)),
                     new JProperty("name", type + " - " + description),
                     new JProperty("type", type), new JProperty("description", description), new JProperty("options", options),
                     new JProperty("state", "Sent"),
