@@ -378,6 +378,30 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     }
 
     [Fact]
+    public void UserWithoutTheEditRightAssignsThePolicyToTheirGroupOnly()
+    {
+        ControlCenter host = Synced();
+        // The host started anew for a user whose class lacks the Edit right and who may change Workstations only
+        Lab.Sql(Base + "INSERT INTO labtech.users (UserID,Name,ClientID,Secondary) VALUES (2,'tech','2','1'); INSERT INTO labtech.userclasses VALUES (2,0);");
+        Environment.SetEnvironmentVariable("LT_USER", "2");
+        string[] boxes = null;
+        try
+        {
+            host.MainWindow();
+            ESET_UI_MAIN dash = Dashboard(host);
+            Open(dash, "DashTabPolicies");
+            Showing(() => Press(dash, "simpleButton14"), f =>
+            {
+                boxes = Lab.Answering(() => { foreach (TreeNode group in Field<TreeView>(f, "treeGroups").Nodes) group.Checked = true; });
+                Press(f, "buttonSavePrimary");
+            });
+        }
+        finally { Environment.SetEnvironmentVariable("LT_USER", null); }
+        Assert.Equal(new[] { "You do not have permissions to modify this group" }, boxes);
+        Assert.Equal("1", Lab.Value("SELECT GROUP_CONCAT(group_id) FROM plugin_eset_ra_group WHERE template_id=1"));
+    }
+
+    [Fact]
     public void AssignmentOrderIsSavedAndTheMeldSentToTheServer()
     {
         ControlCenter host = Synced();

@@ -2,9 +2,11 @@
 -- `sync` has set up the plug-in's tables and role definitions; the ERA stand-in data is stubs/EraApiWrapper/example.json.
 USE labtech;
 INSERT INTO clients (ClientID, Name) VALUES (1, 'Example Ltd');
-INSERT INTO users (UserID, Name, ClientID, Secondary) VALUES (1, 'admin', '1', '1');
-INSERT INTO userclasses (ClassID, Permissions) VALUES (1, 1);
-INSERT INTO usersec (UserID, ClientID, ComputerID) VALUES (1, 1, 0);
+-- admin in the host's admin class 1 (host.sql: the Edit right); tech (LT_USER=2) in class 2 without it, who may
+-- change the group Workstations (users.Secondary) and not Servers
+INSERT INTO users (UserID, Name, ClientID, Secondary) VALUES (1, 'admin', '1', '1'), (2, 'tech', '2', '1');
+INSERT INTO userclasses (ClassID, Permissions) VALUES (2, 0);
+INSERT INTO usersec (UserID, ClientID, ComputerID) VALUES (1, 1, 0), (2, 1, 0);
 INSERT INTO config (LTShare, LocalLTShare) SELECT '/var/tmp/LTShare', '/var/tmp/LTShare' FROM DUAL WHERE NOT EXISTS (SELECT * FROM config);
 INSERT INTO controlcenterconfig (Title) VALUES ('Example');
 INSERT INTO plugins (Name, Enable, RemoteAgent) VALUES ('SOLVEREN Remote Administrator V2 - Deployment', 1, 1);
@@ -19,8 +21,8 @@ INSERT INTO computers (ComputerID, ClientID, Name, MAC, OS, VirusScanner, LocalA
 INSERT INTO computerroledefinitions (ComputerId, RoleDefinitionId)
   SELECT 1, RoleDefinitionId FROM roledefinitions WHERE RoleDetectionGuid = '2e80ce22-3e95-fba1-8ae1-1f5b16691525'
   UNION SELECT 2, RoleDefinitionId FROM roledefinitions WHERE RoleDetectionGuid = 'b221ddde-fcad-0250-9e87-338909261183';
-INSERT INTO mastergroups (GroupID, ParentID, Name, Children, Parents) VALUES (1, 0, 'Workstations', '', '');
-INSERT INTO subgroupwchildren (GroupID, ComputerID) VALUES (1, 3), (1, 4), (1, 5);
+INSERT INTO mastergroups (GroupID, ParentID, Name, Children, Parents) VALUES (1, 0, 'Workstations', '', ''), (2, 0, 'Servers', '', '');
+INSERT INTO subgroupwchildren (GroupID, ComputerID) VALUES (1, 3), (1, 4), (1, 5), (2, 1), (2, 2);
 
 -- Server logins as the server dialog stores them: password = ESETCrypto.encryptString("secret", era_id)
 INSERT INTO plugin_eset_ra_era (era_id, address, port, era_user, password) VALUES

@@ -16,12 +16,15 @@ CREATE TABLE IF NOT EXISTS computers (
 );
 CREATE TABLE IF NOT EXISTS clients (ClientID INT NOT NULL AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255) NOT NULL DEFAULT '');
 CREATE TABLE IF NOT EXISTS users (UserID INT NOT NULL AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255) NOT NULL DEFAULT '',
-  ClientID VARCHAR(255) NOT NULL DEFAULT '',  -- used as FIND_IN_SET list of userclasses.ClassID
+  ClientID VARCHAR(255) NOT NULL DEFAULT '1', -- used as FIND_IN_SET list of userclasses.ClassID (unless given: 1)
   Secondary TEXT);                              -- comma list of mastergroups.GroupID
 CREATE TABLE IF NOT EXISTS usersec (UserID INT NOT NULL, ClientID INT NOT NULL, ComputerID INT NOT NULL DEFAULT 0, KEY(UserID), KEY(ClientID));
 CREATE TABLE IF NOT EXISTS userclasses (ClassID INT NOT NULL PRIMARY KEY, Permissions BIGINT NOT NULL DEFAULT 0);
+-- the host's admin class: the Edit right (bit 1 of Permissions)
+INSERT IGNORE INTO userclasses (ClassID, Permissions) VALUES (1, 1);
+-- Children, Parents: comma lists of GroupID, empty for none
 CREATE TABLE IF NOT EXISTS mastergroups (GroupID INT NOT NULL AUTO_INCREMENT PRIMARY KEY, ParentID INT NOT NULL DEFAULT 0,
-  Name VARCHAR(255) NOT NULL DEFAULT '', Children TEXT, Parents TEXT, GroupType INT NOT NULL DEFAULT 0);
+  Name VARCHAR(255) NOT NULL DEFAULT '', Children TEXT NOT NULL DEFAULT '', Parents TEXT NOT NULL DEFAULT '', GroupType INT NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS subgroupwchildren (GroupID INT NOT NULL, ComputerID INT NOT NULL, PRIMARY KEY (GroupID, ComputerID));
 CREATE TABLE IF NOT EXISTS roledefinitions (
   RoleDefinitionId INT NOT NULL AUTO_INCREMENT PRIMARY KEY,

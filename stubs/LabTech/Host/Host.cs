@@ -6,7 +6,8 @@
 //   LabTechHost daily    Initialize and Syncronize of each ISync
 // SendCommand queues a row in `commands`; the agent plug-in's ISvcCommand with that number runs it once the
 // sending call has returned (a timer in the window, the end of a sync run) and its answer is stored as the row's Output.
-// LT_DB overrides the connection string; LT_USER is the signed-in user's id (default 1).
+// LT_DB overrides the connection string; LT_USER is the signed-in user's id (default 1), whose rights come from
+// the users and userclasses tables.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,7 +134,14 @@ namespace LabTech.Host
             return new User { ID = id, Name = t.Rows.Count > 0 ? t.Rows[0][0].ToString() : "admin" };
         }
 
-        public bool UserSystemAccess(UserPermissions permission) { return true; }
+        // The signed-in user has a right when one of their classes (users.ClientID, a list of userclasses.ClassID)
+        // has its bit in Permissions
+        public bool UserSystemAccess(UserPermissions permission)
+        {
+            string sql = "SELECT COUNT(*) FROM users JOIN userclasses ON FIND_IN_SET(userclasses.ClassID, users.ClientID) "
+                + "WHERE users.UserID = {0} AND userclasses.Permissions & {1}";
+            return Convert.ToInt32(GetDataSet(string.Format(sql, GetUser(0).ID, (int)permission)).Tables[0].Rows[0][0]) > 0;
+        }
 
         public void Sync(bool daily)
         {
