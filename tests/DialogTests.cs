@@ -35,14 +35,15 @@ public class DialogTests : IDisposable
 INSERT INTO clients VALUES (1,'Acme');
 INSERT INTO users (UserID,Name,ClientID) VALUES (1,'admin','1');
 INSERT INTO usersec VALUES (1,1,0);
-INSERT INTO computers (ComputerID,ClientID,Name,MAC,OS,LocalAddress) VALUES (1,1,'ERA-01','00-15-5D-00-00-01','Microsoft Windows Server 2012 R2','10.0.0.6'),(2,1,'PC-02','00-15-5D-00-00-02','Microsoft Windows 10 Pro','10.0.0.22');
+INSERT INTO computers (ComputerID,ClientID,Name,MAC,OS,LocalAddress) VALUES (1,1,'ERA-01','00-15-5D-00-00-01','Microsoft Windows Server 2012 R2','192.168.0.6'),(2,1,'PC-02','00-15-5D-00-00-02','Microsoft Windows 10 Pro','10.0.0.22');
 INSERT INTO mastergroups (GroupID,ParentID,Name) VALUES (1,0,'Workstations'),(2,0,'Servers');
 INSERT INTO subgroupwchildren VALUES (1,2),(2,1);
 INSERT INTO roledefinitions (RoleDefinitionId,RoleName,RoleDetectionGuid) VALUES (50,'SOLVEREN Server V6','b221ddde-fcad-0250-9e87-338909261183');
 INSERT INTO computerroledefinitions VALUES (1,50);
 ";
 
-    // The host with both plug-ins after a sync of the server (its connection stored as the connection dialog stores it)
+    // The host with both plug-ins after a sync of the server (its connection stored as the connection dialog stores it,
+    // at another address than the host's; it was missing at the sync before)
     static ControlCenter Synced()
     {
         Directory.CreateDirectory(Dir);
@@ -56,7 +57,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Directory.CreateDirectory(Global.ReportDirectory);
         File.WriteAllBytes(Global.BinDirectory + "vcredist_x86.exe", new byte[1024]);
         File.WriteAllBytes(Global.ReportDirectory + "SOLVEREN_Definitions.rpt", new byte[512]);
-        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_era (era_id,era_user,password) VALUES (1,'Administrator','" + ESETCrypto.encryptString("secret", "1") + "')");
+        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_era (era_id,address,alive,era_user,password) VALUES (1,'10.0.0.6',0,'Administrator','" + ESETCrypto.encryptString("secret", "1") + "')");
         host.Sync(false);
         return host;
     }

@@ -496,7 +496,7 @@ namespace GarmeVio
                 id = Convert.ToInt32(row["ComputerID"].ToString());
                 name = row["LocalAddress"].ToString();
 
-                var query = stringReplace("INSERT INTO plugin_eset_ra_era (era_id,address,live_check,alive) VALUES({0},'{1}',1,1) ON DUPLICATE KEY UPDATE live_check=1, alive=1, address='{1}'", id, name);
+                var query = stringReplace("INSERT INTO plugin_eset_ra_era (era_id,address,live_check) VALUES({0},'{1}',1) ON DUPLICATE KEY UPDATE live_check=1, alive=1", id, name);
                 LtQuery(query);
             }
 
