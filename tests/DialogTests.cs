@@ -187,11 +187,6 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         return dialog;
     }
 
-    static Button Button(Form dialog, string text)
-    {
-        return Field<FlowLayoutPanel>(dialog, "panelButtons").Controls.OfType<Button>().First(b => b.Text == text);
-    }
-
     static DataView Grid(Form dialog, int tab)
     {
         return ((DataTable)((DataGridView)Field<TabControl>(dialog, "tabControl1").TabPages[tab].Controls[0]).DataSource).DefaultView;
@@ -397,19 +392,13 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     }
 
     [Theory]
-    [InlineData("DashTabThreats", "gridThreats", "threat", "Eicar test file", "plugin_eset_ra_threat")]
-    [InlineData("DashTabScans", "gridScans", "scanner", "On-demand scanner", "plugin_eset_ra_scan")]
-    public void LogIsViewedAndArchived(string page, string grid, string column, string value, string table)
+    [InlineData("DashTabThreats", "gridThreats", "threat", "Eicar test file")]
+    [InlineData("DashTabScans", "gridScans", "scanner", "On-demand scanner")]
+    public void LogIsViewed(string page, string grid, string column, string value)
     {
         ESET_UI_MAIN dash = Dashboard(Synced());
         Open(dash, page);
-        Showing(() => DoubleClick(Field<GridControl>(dash, grid)), f =>
-        {
-            Assert.Equal(value, Shown(f, column));
-            Click(Button(f, "Archive"));
-        });
-        Assert.Equal(1, Lab.Value("SELECT archive FROM " + table));
-        Assert.Equal(0, Field<GridControl>(dash, grid).Rows.Count);
+        Assert.Equal(value, Shown(Showing(() => DoubleClick(Field<GridControl>(dash, grid))), column));
     }
 
     [Fact]

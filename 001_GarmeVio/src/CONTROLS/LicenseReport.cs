@@ -1,16 +1,11 @@
 /*
  * The licence report: the licences that the last sync stored for each server, and the endpoints
- * that use them, counted per client (of the clients the user may see) and product. Export writes
- * the per-client list with the list separator chosen on the settings tab.
+ * that use them, counted per client (of the clients the user may see) and product.
  */
 using MySqlConnector;
 using System;
 using System.ComponentModel;
-using System.Data;
 using System.Drawing;
-using System.Globalization;
-using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace GarmeVio.CONTROLS
@@ -23,25 +18,13 @@ namespace GarmeVio.CONTROLS
         private Label label2;
         private DataGridView dataGridView2;
         private Panel panel1;
-        private Button button1;
         private Button button2;
-        private SaveFileDialog saveFileDialog1;
 
         public LicenseReport()
         {
             this.InitializeComponent();
             this.dataGridView1.DataSource = DB.Query("SELECT computers.Name AS Server, licensed_to AS `Licensed To`, product AS Product, expires AS Expires, clients AS Clients, used AS Used FROM plugin_eset_ra_license LEFT JOIN computers ON computers.ComputerID = plugin_eset_ra_license.era_id ORDER BY Server");
             this.dataGridView2.DataSource = DB.Query("SELECT clients.Name AS Client, plugin_eset_ra_endpoint.product_name AS Product, COUNT(DISTINCT computers.ComputerID) AS Endpoints FROM plugin_eset_ra_endpoint INNER JOIN computers ON plugin_eset_ra_endpoint.mac_address = computers.MAC INNER JOIN clients ON computers.ClientID = clients.ClientID WHERE plugin_eset_ra_endpoint.alive = 1 AND clients.ClientID IN (SELECT ClientID FROM usersec WHERE UserID = @user AND ComputerID = 0) GROUP BY clients.ClientID, clients.Name, plugin_eset_ra_endpoint.product_name ORDER BY clients.Name, Product", new MySqlParameter("@user", Global.CurrentUserID));
-        }
-
-        private void button1_Click(object sender, EventArgs e)
-        {
-            if (this.saveFileDialog1.ShowDialog() != DialogResult.OK)
-                return;
-            string seperator = Properties.Settings.Default.Seperator != "" ? Properties.Settings.Default.Seperator : CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-            DataTable table = (DataTable)this.dataGridView2.DataSource;
-            File.WriteAllLines(this.saveFileDialog1.FileName, new[] { string.Join(seperator, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName)) }
-                .Concat(table.Rows.Cast<DataRow>().Select(r => string.Join(seperator, r.ItemArray))));
         }
 
         private void button2_Click(object sender, EventArgs e) => this.Close();
@@ -60,9 +43,7 @@ namespace GarmeVio.CONTROLS
             this.label2 = new Label();
             this.dataGridView2 = new DataGridView();
             this.panel1 = new Panel();
-            this.button1 = new Button();
             this.button2 = new Button();
-            this.saveFileDialog1 = new SaveFileDialog();
             ((ISupportInitialize)this.dataGridView1).BeginInit();
             ((ISupportInitialize)this.dataGridView2).BeginInit();
             this.panel1.SuspendLayout();
@@ -96,28 +77,17 @@ namespace GarmeVio.CONTROLS
             this.dataGridView2.RowHeadersVisible = false;
             this.dataGridView2.TabIndex = 1;
 
-            this.panel1.Controls.Add(this.button1);
             this.panel1.Controls.Add(this.button2);
             this.panel1.Dock = DockStyle.Bottom;
             this.panel1.Name = "panel1";
             this.panel1.Size = new Size(600, 44);
 
-            this.button1.Location = new Point(6, 6);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(100, 30);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "Export...";
-            this.button1.Click += new EventHandler(this.button1_Click);
-
-            this.button2.Location = new Point(112, 6);
+            this.button2.Location = new Point(6, 6);
             this.button2.Name = "button2";
             this.button2.Size = new Size(100, 30);
             this.button2.TabIndex = 3;
             this.button2.Text = "Close";
             this.button2.Click += new EventHandler(this.button2_Click);
-
-            this.saveFileDialog1.DefaultExt = "csv";
-            this.saveFileDialog1.FileName = "licenses.csv";
 
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;

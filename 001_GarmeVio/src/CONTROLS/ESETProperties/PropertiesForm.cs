@@ -1,15 +1,13 @@
-using System;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using MySqlConnector;
 
 namespace GarmeVio.CONTROLS.ESETProperties
 {
     /// <summary>
     /// Read-only view of one row (first tab) and of the rows that belong to it (one tab each),
-    /// with a row of buttons along the bottom.
+    /// with a Close button along the bottom.
     /// </summary>
     public class PropertiesForm : Form
     {
@@ -46,27 +44,6 @@ namespace GarmeVio.CONTROLS.ESETProperties
             TabPage page = new TabPage(title);
             page.Controls.Add(grid);
             this.tabControl1.TabPages.Add(page);
-        }
-
-        protected void AddButton(string text, EventHandler click)
-        {
-            Button button = new Button();
-            button.AutoSize = true;
-            button.Text = text;
-            button.Click += click;
-            this.panelButtons.Controls.Add(button);
-        }
-
-        /// <summary>
-        /// Adds an Archive button that sets archive=1 on the row of the given log table and closes with OK.
-        /// </summary>
-        protected void AddArchiveButton(string table, int id)
-        {
-            this.AddButton("Archive", (sender, e) =>
-            {
-                DB.Query("UPDATE " + table + " SET archive=1 WHERE id=@id", new MySqlParameter("@id", id));
-                this.DialogResult = DialogResult.OK;
-            });
         }
 
         protected override void Dispose(bool disposing)

@@ -1,11 +1,9 @@
 using System.Data;
-using GarmeVio.Forms.Settings;
 
 namespace GarmeVio.CONTROLS.ESETProperties
 {
     /// <summary>
-    /// One server as ESETLTDB.GetServers lists it (without its stored password); Connection opens its
-    /// connection settings.
+    /// One server as ESETLTDB.GetServers lists it (without its stored password).
     /// </summary>
     public class serverProperties : PropertiesForm
     {
@@ -17,11 +15,6 @@ namespace GarmeVio.CONTROLS.ESETProperties
                 servers.Columns.Remove("password");
             servers.DefaultView.RowFilter = "era_id = " + era_id;
             this.ShowRow(servers.DefaultView);
-            this.AddButton("Connection...", (sender, e) =>
-            {
-                new serverConnection(era_id).ShowDialog();
-                this.Close();
-            });
         }
     }
 }

@@ -3,7 +3,7 @@ using MySqlConnector;
 namespace GarmeVio.CONTROLS.ESETProperties
 {
     /// <summary>
-    /// One plugin_eset_ra_threat row by id; it can be archived from here.
+    /// One plugin_eset_ra_threat row by id.
     /// </summary>
     public class threatProperties : PropertiesForm
     {
@@ -11,7 +11,6 @@ namespace GarmeVio.CONTROLS.ESETProperties
         {
             this.Text = "Threat Properties";
             this.ShowRow(DB.Query("SELECT * FROM plugin_eset_ra_threat WHERE id=@id", new MySqlParameter("@id", id)).DefaultView);
-            this.AddArchiveButton("plugin_eset_ra_threat", id);
         }
     }
 }
