@@ -3,8 +3,8 @@ using MySqlConnector;
 
 namespace GarmeVio
 {
-    //The plugin's database calls: the given SQL goes through the host (ESETLTDB),
-    //new SQL binds its values as parameters on the connection in the DbConnection setting
+    //The plugin's database calls: a query string goes through the host (ESETLTDB); a query that
+    //takes MySqlParameters binds them on the connection in the DbConnection setting
     static class DB
     {
         public static DataTable Query(string sql)

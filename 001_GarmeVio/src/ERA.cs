@@ -273,7 +273,7 @@ namespace GarmeVio
             return row.Table.Columns.Contains(name) ? row[name].ToString() : "";
         }
 
-        //Runs new SQL with its values bound as parameters; @era_id and @server are always bound
+        //Runs the query with the given names and values bound as parameters; @era_id and @server are always bound
         private DataTable Run(string sql, params object[] namesAndValues)
         {
             List<MySqlParameter> args = new List<MySqlParameter> { new MySqlParameter("@era_id", era_id), new MySqlParameter("@server", server_name) };
