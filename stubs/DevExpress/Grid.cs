@@ -35,7 +35,6 @@ namespace DevExpress.XtraGrid
         }
 
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-        public List<BaseView> ViewCollection { get; } = new List<BaseView>();
         public BaseView MainView { get => mainView; set { mainView = value; if (value != null) value.GridControl = this; } }
         GridView View => mainView as GridView;
         internal DataTable Table => table;

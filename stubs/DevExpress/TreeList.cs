@@ -68,7 +68,6 @@ namespace DevExpress.XtraTreeList
         public List<TreeListColumn> Columns { get; } = new List<TreeListColumn>();
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
         public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
-        public new ImageList StateImageList { get => ImageList; set => ImageList = value; }
         public List<TreeListNode> Selection { get; } = new List<TreeListNode>();
         public TreeListNode FocusedNode => focused;
         public event FocusedNodeChangedEventHandler FocusedNodeChanged;
@@ -104,9 +103,6 @@ namespace DevExpress.XtraTreeList
                 SelectionChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public void BeginUnboundLoad() => BeginUpdate();
-        public void EndUnboundLoad() => EndUpdate();
 
         /// <summary>Adds a node holding one value per column (nodeData is an object[] or a single value) under the node
         /// with the given Id, or at the root for -1.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the EO.WebBrowser embedded browser. It renders no pages: a WebControl shows its WebView's address,
-// the WebView keeps its Url and raises JSExtInvoke when a page function is called through CallJSExt.
+// the WebView keeps its Url; no page calls the program, so JSExtInvoke is never raised.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -11,7 +11,6 @@ namespace EO.WebBrowser
 
     public class JSExtInvokeArgs : EventArgs
     {
-        internal JSExtInvokeArgs(string functionName, object[] arguments) { FunctionName = functionName; Arguments = arguments; }
         public string FunctionName { get; }
         public object[] Arguments { get; }
         public object ReturnValue { get; set; }
@@ -37,21 +36,13 @@ namespace EO.WebBrowser
         internal Control Host;
 
         public event EventHandler Closed;
-        public event JSExtInvokeHandler JSExtInvoke;
+        public event JSExtInvokeHandler JSExtInvoke { add { } remove { } }
 
         public string Url { get => url; set { url = value; Host?.Invalidate(); } }
         public void RegisterResourceHandler(ResourceHandler handler) { }
         public object EvalScript(string script) => null;
 
         public void ShowDevTools(IntPtr parentWindow) { }
-
-        /// <summary>What a page does when it calls a function of the program: returns the handler's ReturnValue.</summary>
-        public object CallJSExt(string functionName, params object[] arguments)
-        {
-            var e = new JSExtInvokeArgs(functionName, arguments);
-            JSExtInvoke?.Invoke(this, e);
-            return e.ReturnValue;
-        }
 
         protected override void Dispose(bool disposing)
         {

@@ -1,6 +1,6 @@
 // Stand-in for the plug-in's outside web servers (the *.example hosts in 001_GarmeVio/src): the
-// dependency download server, the statistics server and the update server, on one HTTP listener
-// of this machine. README.md says how the host names reach it.
+// dependency download server and the statistics server, on one HTTP listener of this machine.
+// README.md says how the host names reach it.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,9 +17,8 @@ namespace WebServer
     {
         const string DependencyPath = "/RMM/Resources/LT_DEPENDENCY/";
         const string StatisticsPath = "/plugin_statistics/";
-        const string UpdaterPath = "/UPDATER/";
 
-        static string files, statistics, releases;
+        static string files, statistics;
 
         //WebServer.exe [port] [dependencies.xml] [data folder]
         static void Main(string[] args)
@@ -29,7 +28,6 @@ namespace WebServer
             string data = args.Length > 2 ? args[2] : Path.Combine(Path.GetTempPath(), "webserver");
             files = Path.GetFullPath(Path.Combine(data, "files"));
             statistics = Path.Combine(data, "statistics.log");
-            releases = Path.Combine(data, "releases.json");
 
             //Every listed dependency is served under its download_v folder with its listed byte size
             foreach (XElement dependency in XDocument.Load(dependencies).Descendants("DEPENDENCY"))
@@ -86,18 +84,6 @@ namespace WebServer
                     sent[name] = values[name];
                 File.AppendAllText(statistics, sent.ToString(Formatting.None) + Environment.NewLine);
                 Reply(context, 200, "OK");
-            }
-            else if (path.StartsWith(UpdaterPath) && context.Request.HttpMethod == "POST")
-            {
-                //Release codes of the updater: "0" the version is current, "1" no data for that app
-                var values = HttpUtility.ParseQueryString(Body(context));
-                JObject known = File.Exists(releases) ? JObject.Parse(File.ReadAllText(releases)) : new JObject();
-                JToken release = known[values["app"] ?? ""];
-                if (release == null)
-                    release = new JObject(new JProperty("version", "1"));
-                else if ((string)release["version"] == values["version"])
-                    release = new JObject(new JProperty("version", "0"));
-                Reply(context, 200, release.ToString(Formatting.None));
             }
             else
                 Reply(context, 404, "Not found");

@@ -3,10 +3,10 @@
 # already answers there, and maps the *.example host names to this machine in /etc/hosts where missing.
 set -e
 cd "$(dirname "$0")/../.."
-for name in updates.example statistics.example updater.example stats.vendor.example; do
+for name in updates.example statistics.example updater.example; do
   grep -qw "$name" /etc/hosts || echo "127.0.0.1 $name" >> /etc/hosts
 done
-up() { curl -s -m 2 -d app= http://updater.example/UPDATER/ | grep -q version; }
+up() { curl -sf -m 2 -o /dev/null http://updates.example/RMM/Resources/LT_DEPENDENCY/601/SOLVEREN_Definitions.rpt; }
 up && exit 0
 dotnet build stubs/WebServer/WebServer.csproj -v q -nologo >/dev/null
 (setsid mono stubs/WebServer/bin/Debug/net48/WebServer.exe 80 001_GarmeVio/src/Properties/Resources/dependencies.xml \
