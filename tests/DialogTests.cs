@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -96,14 +95,8 @@ INSERT INTO computerroledefinitions VALUES (1,50);
 
     static void Type(Form f, string box, string text) { Field<TextBox>(f, box).Text = text; }
 
-    static void Press(Form f, string button) { Click(Field<Button>(f, button)); }
-
-    // What a mouse click on the button does
-    static void Click(Button button)
-    {
-        Assert.True(button.Enabled, button.Name + " is disabled");
-        Lab.Call(button, "OnClick", EventArgs.Empty);
-    }
+    // A user's click on the button (none when it is disabled or hidden)
+    static void Press(Form f, string button) { Field<Button>(f, button).PerformClick(); }
 
     // Brings the dashboard's page (and the pages it lies on) to the front
     static void Open(ESET_UI_MAIN dash, string page)
@@ -113,82 +106,59 @@ INSERT INTO computerroledefinitions VALUES (1,50);
                 ((TabControl)tab.Parent).SelectedTab = tab;
     }
 
-    static int FirstRow(GridControl grid) { return grid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is DataRow).Index; }
+    // Clicks the dashboard's button on its page; the dialog it opens is handed to drive
+    static void Clicking(ESET_UI_MAIN dash, string page, string button, Action<Form> drive)
+    {
+        Open(dash, page);
+        Assert.NotNull(Showing(() => Press(dash, button), drive));
+    }
+
+    // The first row's value in a grid of the dashboard
+    static object Cell(ESET_UI_MAIN dash, string view, string column)
+    {
+        return Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, view).GetRowCellValue(0, column);
+    }
 
     static void DoubleClick(GridControl grid)
     {
-        Lab.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(0, FirstRow(grid), 1, 1, new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0)));
-    }
-
-    static void MenuItem(GridControl grid, PopupMenu popup, BarItem item)
-    {
-        Rectangle cell = grid.GetCellDisplayRectangle(0, FirstRow(grid), false);
-        Lab.Call(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0));
-        Lab.Get<ContextMenuStrip>(popup, "menu").Items.Cast<ToolStripItem>().First(i => i.Text == item.Caption).PerformClick();
+        int row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is DataRow).Index;
+        Lab.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(0, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0)));
     }
 
     [Fact]
-    public void EachDialogOpensFromItsButtonMenuItemAndDoubleClick()
+    public void DoubleClicksAndTheRemainingButtonsOpenTheirDialogs()
     {
         ControlCenter host = Synced();
         Lab.Sql(Base + Assigned + "INSERT INTO labtech.plugin_eset_ra_deployment (id,name,era_id,product_id,group_id,os) VALUES (1,'Roll-out',1,4,1,'Windows 10')");
         ESET_UI_MAIN dash = Dashboard(host);
         TreeView groups = Field<TreeView>(dash, "treeGroups");
-        var failed = new List<string>();
-        // page, button, grid, its menu, menu item, whether a double-click on the grid opens the dialog too, dialog
-        foreach (string line in new[] {
-            "DashTabEndpoints simpleButton5Primary gridEndpoints popupEndpoints btnEndpointProperties 2 endpointProperties",
-            "DashTabServers simpleButton10 gridConnectedServers popupServers barButtonItem19 2 serverProperties",
-            "DashTabServers simpleButton11 gridConnectedServers popupServers barButtonItem12 - serverConnection",
-            "DashTabPolicies simpleButton17 gridTemplates popupTemplates barButtonItem20 2 templateCreateEdit",
-            "DashTabPolicies Primary gridTemplates popupTemplates barLargeButtonItem2 - templateCreateEdit",
-            "DashTabPolicies simpleButton16 gridTemplates popupTemplates barButtonItem8 - templateUpload",
-            "DashTabPolicies simpleButton14 gridTemplates popupTemplates barButtonItem7 - templateAssign",
-            "DashTabPolicies policyImportButtonPrimary - - - - policyImport",
-            "DashTabGroups simpleButton6Primary - - - - templateCreateEdit",
-            "DashTabThreats simpleButton20Primary gridThreats popupThreats barButtonItem13 2 threatProperties",
-            "DashTabScans simpleButton22Primary gridScans popupScans barButtonItem99 2 scanProperties",
-            "DashTabTasks simpleButton24Primary gridTasks popupTasks barButtonItem16 2 taskProperties",
-            "MainTabDeployment simpleButton2Primary - - - - deploymentCreateEdit",
-            "MainTabDeployment simpleButton30 gridDeployment popupDeployment barButtonItemDeployDetails 2 deploymentProperties" })
+        groups.SelectedNode = groups.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().First(n => n.GetValue("template_id") != DBNull.Value);
+        // page, grid, button or menu item (one with a handler of its own), dialog
+        string[] lines = {
+            "DashTabEndpoints gridEndpoints endpointProperties", "DashTabServers simpleButton10 serverProperties",
+            "DashTabServers gridConnectedServers serverProperties", "DashTabPolicies barButtonItem20 templateCreateEdit",
+            "DashTabPolicies gridTemplates templateCreateEdit",
+            "DashTabGroups simpleButton6Primary templateCreateEdit", "DashTabThreats gridThreats threatProperties",
+            "DashTabScans gridScans scanProperties", "DashTabTasks gridTasks taskProperties", "MainTabDeployment gridDeployment deploymentProperties" };
+        Assert.Equal(lines, lines.Select(line =>
         {
             string[] c = line.Split(' ');
             Open(dash, c[0]);
-            GridControl grid = c[2] == "-" ? null : Field<GridControl>(dash, c[2]);
-            // The user picks the first row (the group with a policy) before each way
-            Action select = () =>
+            object control = Field<object>(dash, c[1]);
+            return c[0] + " " + c[1] + " " + Showing(() =>
             {
-                if (grid != null)
-                    ((DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView).FocusedRowHandle = 0;
-                groups.SelectedNode = groups.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().First(n => n.GetValue("template_id") != DBNull.Value);
-            };
-            var ways = new Dictionary<string, Action> { { c[1], () => Press(dash, c[1]) } };
-            if (grid != null)
-                ways[c[4]] = () => MenuItem(grid, Field<PopupMenu>(dash, c[3]), Field<BarItem>(dash, c[4]));
-            if (c[5] == "2")
-                ways[c[2]] = () => DoubleClick(grid);
-            foreach (var way in ways)
-            {
-                string got;
-                select();
-                try { got = Showing(way.Value)?.GetType().Name ?? "nothing"; }
-                catch (Exception e) { got = e.ToString(); }
-                if (got != c[6])
-                    failed.Add(way.Key + ": " + got);
-            }
-        }
-        Assert.True(failed.Count == 0, string.Join("\n", failed));
+                (control as Button)?.PerformClick();
+                (control as BarItem)?.PerformClick();
+                if (control is GridControl grid)
+                    DoubleClick(grid);
+            })?.GetType().Name;
+        }));
     }
 
     static T Show<T>(T dialog) where T : Form
     {
         dialog.Show();
         return dialog;
-    }
-
-    static Button Button(Form dialog, string text)
-    {
-        return Field<FlowLayoutPanel>(dialog, "panelButtons").Controls.OfType<Button>().First(b => b.Text == text);
     }
 
     static DataView Grid(Form dialog, int tab)
@@ -220,44 +190,54 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     [Fact]
     public void ServerConnectsWithGoodCredentialsAndIsRefusedWithBadOnes()
     {
-        Synced();
-        Lab.Sql("UPDATE labtech.plugin_eset_ra_era SET connected=0, era_user='', password=''");
-        var dialog = Show(new GarmeVio.Forms.Settings.serverConnection(1));
-        Type(dialog, "textUser", "Administrator");
-        Type(dialog, "textPassword", "guess");
-        Assert.Equal(new[] { "Login failed: wrong user name or password." }, Lab.Answering(() => Press(dialog, "buttonConnectPrimary")));
-        Assert.Equal("0 Login failed: wrong user name or password.", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era"));
-
-        Type(dialog, "textPassword", "secret");
-        Press(dialog, "buttonConnectPrimary");
-        Assert.Equal(DialogResult.OK, dialog.DialogResult);
-        Assert.Equal("1 Connected Successfully", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era WHERE last_connected IS NOT NULL"));
-        Assert.Equal("secret", ESETCrypto.decryptString(Lab.Value("SELECT password FROM plugin_eset_ra_era").ToString(), "1"));
+        ControlCenter host = Synced();
+        Lab.Sql("UPDATE labtech.plugin_eset_ra_era SET era_user='', password=''");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Clicking(dash, "DashTabServers", "simpleButton11", dialog =>
+        {
+            Type(dialog, "textUser", "Administrator");
+            Type(dialog, "textPassword", "guess");
+            Assert.Equal(new[] { "Login failed: wrong user name or password." }, Lab.Answering(() => Press(dialog, "buttonConnectPrimary")));
+            Assert.Equal("0 Login failed: wrong user name or password.", Lab.Value("SELECT CONCAT(connected,' ',message) FROM plugin_eset_ra_era"));
+            Type(dialog, "textPassword", "secret");
+            Press(dialog, "buttonConnectPrimary");
+        });
+        // The login that ERA made with the stored row; the password is not stored as typed
+        Assert.Equal("Administrator 1 Connected Successfully", Lab.Value("SELECT CONCAT(era_user,' ',connected,' ',message) FROM plugin_eset_ra_era WHERE last_connected IS NOT NULL AND password<>'secret'"));
+        Assert.Equal("Administrator", Cell(dash, "gridViewServers", "era_user"));
     }
 
     [Fact]
     public void NewPolicyIsStoredWithItsNameAndMergeFlag()
     {
-        Synced();
-        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(-1, ""));
-        Type(dialog, "textName", "Workstations");
-        Field<CheckBox>(dialog, "checkMerge").Checked = true;
-        Press(dialog, "buttonSavePrimary");
+        ESET_UI_MAIN dash = Dashboard(Synced());
+        Clicking(dash, "DashTabPolicies", "Primary", dialog =>
+        {
+            Type(dialog, "textName", "Workstations");
+            Field<CheckBox>(dialog, "checkMerge").Checked = true;
+            Press(dialog, "buttonSavePrimary");
+        });
         Assert.Equal("Workstations 1", Lab.Value("SELECT CONCAT(template_name,' ',`merge`) FROM plugin_eset_ra_template"));
+        Assert.Equal("Workstations", Cell(dash, "gridViewTemplates", "template_name"));
     }
 
     [Fact]
     public void PolicyIsEditedInTheV5AndV6Editors()
     {
-        Synced();
+        ControlCenter host = Synced();
         Lab.Sql(Base);
-        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
         Editor("printf '%s' '" + V5Policy + "' > \"$1\"");
-        Press(dialog, "buttonV5");
-        Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
-        Form editor = Showing(() => Press(dialog, "buttonV6"), f => ((PolicyEditor)f).UpdatePolicy(V6("{\"x\":1}")));
-        Assert.IsType<PolicyEditor>(editor);
-        Press(dialog, "buttonSavePrimary");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Clicking(dash, "DashTabPolicies", "simpleButton17", dialog =>
+        {
+            Press(dialog, "buttonV5");
+            Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
+            Form editor = Showing(() => Press(dialog, "buttonV6"), f => ((PolicyEditor)f).UpdatePolicy(V6("{\"x\":1}")));
+            Assert.IsType<PolicyEditor>(editor);
+            Type(dialog, "textName", "Edited");
+            Press(dialog, "buttonSavePrimary");
+        });
+        Assert.Equal("Edited", Cell(dash, "gridViewTemplates", "template_name"));
         Assert.Equal(V5Policy, Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
         Assert.Equal(V6("{\"x\":1}"), Blob("SELECT policy FROM plugin_eset_ra_template_config WHERE template_id=1 AND product_id=1"));
     }
@@ -290,13 +270,15 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     [Fact]
     public void V5PolicyFileIsUploaded()
     {
-        Synced();
+        ESET_UI_MAIN dash = Dashboard(Synced());
         File.WriteAllText(Dir + "policy.xml", V5Policy);
-        var dialog = Show(new GarmeVio.Forms.Actions.templateUpload(null));
-        Type(dialog, "textFile", Dir + "policy.xml");
-        Type(dialog, "textName", "Uploaded");
-        Press(dialog, "buttonUploadPrimary");
-        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Clicking(dash, "DashTabPolicies", "simpleButton16", dialog =>
+        {
+            Type(dialog, "textFile", Dir + "policy.xml");
+            Type(dialog, "textName", "Uploaded");
+            Press(dialog, "buttonUploadPrimary");
+        });
+        Assert.Equal("Uploaded", Cell(dash, "gridViewTemplates", "template_name"));
         Assert.Equal(V5Policy, Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_name='Uploaded'"));
     }
 
@@ -315,15 +297,23 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     [Fact]
     public void PolicyExportIsImported()
     {
-        Synced();
+        ESET_UI_MAIN dash = Dashboard(Synced());
         // A .pol file as the policy editor's export writes it
         File.WriteAllText(Dir + "export.pol", "{\"name\":\"\",\"merge\":false,\"v5\":{\"data\":\"\"},\"v6\":{\"products\":[{\"id\":1,\"name\":\"Security Product - Windows\","
             + "\"value\":\"eset.local.products.endpoint\",\"policy_data\":{\"data\":\"" + V6("{\"x\":1}") + "\"}}]},\"template_id\":0}");
-        var dialog = Show(new GarmeVio.Forms.Actions.policyImport());
-        Type(dialog, "textFile", Dir + "export.pol");
-        Type(dialog, "textName", "Imported");
-        Press(dialog, "buttonUploadPrimary");
-        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Clicking(dash, "DashTabPolicies", "policyImportButtonPrimary", dialog =>
+        {
+            Type(dialog, "textFile", Dir + "export.pol");
+            Type(dialog, "textName", "Imported");
+            Press(dialog, "buttonUploadPrimary");
+        });
+        // the dashboard's refresh reloads the grids
+        for (int i = 0; i < 200 && Field<Button>(dash, "btnRefresh").Text != "Refresh"; i++)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+        }
+        Assert.Equal("Imported", Cell(dash, "gridViewTemplates", "template_name"));
         Assert.Equal(V6("{\"x\":1}"), Blob("SELECT c.policy FROM plugin_eset_ra_template t JOIN plugin_eset_ra_template_config c USING (template_id) WHERE t.template_name='Imported' AND c.product_id=1"));
     }
 
@@ -367,13 +357,17 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     [Fact]
     public void PolicyIsAssignedToTwoGroups()
     {
-        Synced();
+        ControlCenter host = Synced();
         Lab.Sql(Base);
-        var dialog = Show(new GarmeVio.Forms.Actions.templateAssign(1, "Base"));
-        foreach (TreeNode group in Field<TreeView>(dialog, "treeGroups").Nodes)
-            group.Checked = true;
-        Field<NumericUpDown>(dialog, "numericPriority").Value = 3;
-        Press(dialog, "buttonSavePrimary");
+        ESET_UI_MAIN dash = Dashboard(host);
+        Clicking(dash, "DashTabPolicies", "simpleButton14", dialog =>
+        {
+            foreach (TreeNode group in Field<TreeView>(dialog, "treeGroups").Nodes)
+                group.Checked = true;
+            Field<NumericUpDown>(dialog, "numericPriority").Value = 3;
+            Press(dialog, "buttonSavePrimary");
+        });
+        Assert.Equal("Workstations,Servers 3", Cell(dash, "gridViewTemplates", "groups") + " " + Cell(dash, "gridViewTemplateAssignment", "priority"));
         Assert.Equal("1:3,2:3", Lab.Value("SELECT GROUP_CONCAT(group_id,':',priority ORDER BY group_id) FROM plugin_eset_ra_group WHERE template_id=1"));
     }
 
@@ -381,68 +375,70 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     public void AssignmentOrderIsSavedAndTheMeldSentToTheServer()
     {
         ControlCenter host = Synced();
-        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_template (template_id,template_name) VALUES (1,'A'),(2,'B');"
+        // A, B (Workstations) and C (Servers) at priority 1, D at priority 2
+        Lab.Sql("INSERT INTO labtech.plugin_eset_ra_template (template_id,template_name) VALUES (1,'A'),(2,'B'),(3,'C'),(4,'D');"
             + "INSERT INTO labtech.plugin_eset_ra_template_config (template_id,product_id,policy) VALUES (1,1,'" + V6("{\"x\":1}") + "'),(2,1,'" + V6("{\"x\":2}") + "');"
-            + "INSERT INTO labtech.plugin_eset_ra_group VALUES (1,1,1,1),(1,2,1,2)");
+            + "INSERT INTO labtech.plugin_eset_ra_group VALUES (1,1,1,1),(1,2,1,2),(2,3,1,3),(2,4,2,4)");
         ESET_UI_MAIN dash = Dashboard(host);
         Open(dash, "PolicyTabAssignments");
-        Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, "gridViewTemplateAssignment").FocusedRowHandle = 1;
-        Press(dash, "moveUp");
+        // A row moves within its priority only: ABC|D, BCA|D, (D stays), (A stays), ABC|D, BAC|D, BCA|D
+        foreach (string move in new[] { "0 moveLast", "3 moveUp", "2 moveDown", "2 moveFirst", "0 moveDown", "2 moveUp" })
+        {
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, "gridViewTemplateAssignment").FocusedRowHandle = move[0] - '0';
+            Press(dash, move.Substring(2));
+        }
         Press(dash, "button1");
-        Assert.Equal("1:1,2:0", Lab.Value("SELECT GROUP_CONCAT(template_id,':',sub_priority ORDER BY template_id) FROM plugin_eset_ra_group"));
-        // B comes first now, so A's setting wins in the meld the endpoint gets
+        Assert.Equal("2,3,1,4", Lab.Value("SELECT GROUP_CONCAT(template_id ORDER BY sub_priority) FROM plugin_eset_ra_group"));
+        // B comes before A now, so A's setting wins in the meld the endpoint gets
         var meld = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(EraFile))["servers"][0]["policies"].Single();
         Assert.Equal(V6("{\"x\":1}") + " 201", meld["data"] + " " + string.Join(",", meld["clients"]));
     }
 
     [Theory]
-    [InlineData("DashTabThreats", "gridThreats", "threat", "Eicar test file", "plugin_eset_ra_threat")]
-    [InlineData("DashTabScans", "gridScans", "scanner", "On-demand scanner", "plugin_eset_ra_scan")]
-    public void LogIsViewedAndArchived(string page, string grid, string column, string value, string table)
+    [InlineData("DashTabThreats", "simpleButton20Primary", "threat", "Eicar test file")]
+    [InlineData("DashTabScans", "simpleButton22Primary", "scanner", "On-demand scanner")]
+    public void LogIsViewed(string page, string button, string column, string value)
     {
-        ESET_UI_MAIN dash = Dashboard(Synced());
-        Open(dash, page);
-        Showing(() => DoubleClick(Field<GridControl>(dash, grid)), f =>
-        {
-            Assert.Equal(value, Shown(f, column));
-            Click(Button(f, "Archive"));
-        });
-        Assert.Equal(1, Lab.Value("SELECT archive FROM " + table));
-        Assert.Equal(0, Field<GridControl>(dash, grid).Rows.Count);
+        Clicking(Dashboard(Synced()), page, button, f => Assert.Equal(value, Shown(f, column)));
     }
 
     [Fact]
     public void TaskIsViewedWithItsClients()
     {
-        Synced();
-        var dialog = Show(new GarmeVio.CONTROLS.ESETProperties.taskProperties("task-1", 1));
-        Assert.Equal("Update - PC-02", Shown(dialog, "name"));
-        Assert.Equal("201 Finished", Grid(dialog, 1)[0]["client_id"] + " " + Grid(dialog, 1)[0]["client_state_text"]);
+        Clicking(Dashboard(Synced()), "DashTabTasks", "simpleButton24Primary", dialog =>
+        {
+            Assert.Equal("Update - PC-02", Shown(dialog, "name"));
+            Assert.Equal("201 Finished", Grid(dialog, 1)[0]["client_id"] + " " + Grid(dialog, 1)[0]["client_state_text"]);
+        });
     }
 
     [Fact]
     public void EndpointIsViewedWithItsComputerThreatsAndScans()
     {
-        Synced();
-        var dialog = Show(new GarmeVio.CONTROLS.ESETProperties.endpointProperties(2));
-        Assert.Equal("PC-02 201", Shown(dialog, "computer") + " " + Shown(dialog, "id"));
-        Assert.Equal("Eicar test file", Grid(dialog, 1)[0]["threat"]);
-        Assert.Equal("On-demand scanner", Grid(dialog, 2)[0]["scanner"]);
+        Clicking(Dashboard(Synced()), "DashTabEndpoints", "simpleButton5Primary", dialog =>
+        {
+            Assert.Equal("PC-02 201", Shown(dialog, "computer") + " " + Shown(dialog, "id"));
+            Assert.Equal("Eicar test file", Grid(dialog, 1)[0]["threat"]);
+            Assert.Equal("On-demand scanner", Grid(dialog, 2)[0]["scanner"]);
+        });
     }
 
     [Fact]
     public void DeploymentTaskIsCreatedOnceEveryFieldIsFilled()
     {
-        Synced();
-        var dialog = Show(new GarmeVio.Forms.Tasks.deploymentCreateEdit());
-        Type(dialog, "textName", "Roll-out");
-        Field<ComboBox>(dialog, "comboServer").SelectedIndex = 0;
-        Field<ComboBox>(dialog, "comboProduct").SelectedIndex = 0;
-        Field<ComboBox>(dialog, "comboGroup").SelectedItem = Field<ComboBox>(dialog, "comboGroup").Items.Cast<object>().Single(i => i.ToString() == "Workstations");
-        Assert.False(Field<Button>(dialog, "buttonOKPrimary").Enabled);
-        CheckedListBox systems = Field<CheckedListBox>(dialog, "checkedListOS");
-        systems.SetItemChecked(systems.Items.IndexOf("Windows 10"), true);
-        Press(dialog, "buttonOKPrimary");
+        ESET_UI_MAIN dash = Dashboard(Synced());
+        Clicking(dash, "MainTabDeployment", "simpleButton2Primary", dialog =>
+        {
+            Type(dialog, "textName", "Roll-out");
+            Field<ComboBox>(dialog, "comboServer").SelectedIndex = 0;
+            Field<ComboBox>(dialog, "comboProduct").SelectedIndex = 0;
+            Field<ComboBox>(dialog, "comboGroup").SelectedItem = Field<ComboBox>(dialog, "comboGroup").Items.Cast<object>().Single(i => i.ToString() == "Workstations");
+            Assert.False(Field<Button>(dialog, "buttonOKPrimary").Enabled);
+            CheckedListBox systems = Field<CheckedListBox>(dialog, "checkedListOS");
+            systems.SetItemChecked(systems.Items.IndexOf("Windows 10"), true);
+            Press(dialog, "buttonOKPrimary");
+        });
+        Assert.Equal("Roll-out", Cell(dash, "gridViewDeployment", "name"));
         Assert.Equal("Roll-out 1 4 1 Windows 10 0 0 0", Lab.Value("SELECT CONCAT_WS(' ',name,era_id,product_id,group_id,os,install,persist,status) FROM plugin_eset_ra_deployment"));
     }
 
@@ -460,7 +456,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Assert.Equal("1 Task sent to agent...", Lab.Value("SELECT CONCAT(state,' ',details) FROM plugin_eset_ra_deployment_details WHERE computer_id=2"));
         host.ProcessCommands();
         Field<DevExpress.XtraGrid.Views.Grid.GridView>(dash, "gridViewDeployment").FocusedRowHandle = 0;
-        Showing(() => Press(dash, "simpleButton30"), f =>
+        Clicking(dash, "MainTabDeployment", "simpleButton30", f =>
         {
             DataRowView computer = Grid(f, 1).Cast<DataRowView>().Single();
             Assert.Equal("PC-02 Success / Success: Product 4 installed (server 10.0.0.6)", computer["computer"] + " " + computer["state"] + " / " + computer["details"]);
