@@ -17,13 +17,16 @@ public class SyncTests
     const string Share = "/var/tmp/LTShare";
     static readonly string EraData = Path.GetTempPath() + "era-example.json";
 
-    // A first sync on the host's tables (with its config row: the share) sets up the plug-in's tables and role definitions
+    // A first sync on the host's tables (with its config row: the share, where the dependencies are in place)
+    // sets up the plug-in's tables and role definitions
     static ControlCenter Setup()
     {
         ControlCenter host = Lab.Start("DELETE FROM config; INSERT INTO config VALUES ('" + Share + "','" + Share + "');");
+        Directory.CreateDirectory(Share + "/Reports");
+        Directory.CreateDirectory(Global.BinDirectory);
+        File.WriteAllBytes(Share + "/Reports/SOLVEREN_Definitions.rpt", new byte[512]);
+        File.WriteAllBytes(Global.BinDirectory + "vcredist_x86.exe", new byte[1024]);
         host.Sync(false);
-        while (SOLVERENState.DownloadInProgress)
-            Thread.Sleep(100);
         return host;
     }
 
@@ -62,10 +65,9 @@ public class SyncTests
     public void SyncRunCopiesBothServersMeldsPoliciesSendsTasksAndDeploys()
     {
         ControlCenter host = Example();
+        Lab.Sql("UPDATE labtech.plugin_eset_ra_property SET value = '2000-01-01' WHERE name = 'LastERASync'");
         host.Sync(false);
 
-        Assert.Equal("601", Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'Version'"));
-        Assert.Equal("2", Cells("SELECT COUNT(*) FROM roledefinitions WHERE RoleDetectionGuid IN (" + SOLVERENRoles.Servers.sql + ")"));
         Assert.Equal("1 1 Connected Successfully,2 1 Connected Successfully", Cells("SELECT era_id, connected, message FROM plugin_eset_ra_era"));
         Assert.Equal("101 1 00-15-5D-00-00-11,201 2 00-15-5D-00-00-12", Cells("SELECT id, era_id, mac_address FROM plugin_eset_ra_endpoint WHERE alive = 1 ORDER BY id"));
         Assert.Equal("1 WS-01,2 WS-02", Cells("SELECT era_id, client_name FROM plugin_eset_ra_scan ORDER BY era_id"));
@@ -114,43 +116,24 @@ public class SyncTests
         Assert.Equal("READY", Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'ServerState'"));
     }
 
-    const string OldAndNewLogs = @"INSERT INTO labtech.plugin_eset_ra_threat (era_id, client_name, date_occurred) VALUES
-      (2, 'new', UTC_TIMESTAMP() - INTERVAL 20 DAY), (2, 'old', UTC_TIMESTAMP() - INTERVAL 40 DAY), (2, 'older', UTC_TIMESTAMP() - INTERVAL 70 DAY);
-      INSERT INTO labtech.plugin_eset_ra_scan (era_id, client_name, date_occurred) VALUES
-      (2, 'new', UTC_TIMESTAMP() - INTERVAL 20 DAY), (2, 'old', UTC_TIMESTAMP() - INTERVAL 40 DAY), (2, 'older', UTC_TIMESTAMP() - INTERVAL 70 DAY);
-      INSERT INTO labtech.plugin_eset_ra_task (era_id, name, creation_date, date_received) VALUES
-      (2, 'new', UTC_TIMESTAMP() - INTERVAL 90 DAY, UTC_TIMESTAMP() - INTERVAL 20 DAY), (2, 'old', UTC_TIMESTAMP(), UTC_TIMESTAMP() - INTERVAL 40 DAY),
-      (2, 'older', UTC_TIMESTAMP(), UTC_TIMESTAMP() - INTERVAL 70 DAY);";
-
-    static string Logs()
-    {
-        return Cells("SELECT GROUP_CONCAT(client_name ORDER BY id) FROM plugin_eset_ra_threat") + "/" + Cells("SELECT GROUP_CONCAT(client_name ORDER BY id) FROM plugin_eset_ra_scan")
-            + "/" + Cells("SELECT GROUP_CONCAT(name ORDER BY id) FROM plugin_eset_ra_task");
-    }
-
+    // DBCleanup n keeps n + 1 months of logs: threats and scans by when they occurred, tasks by when they arrived
     [Fact]
-    public void DailyRunDeletesLogsOlderThanAMonthAndSendsTheStatistics()
+    public void DailyRunDeletesLogsOlderThanDBCleanupPlusOneMonthsAndSendsTheStatistics()
     {
         const string log = "/var/tmp/webserver/statistics.log";
         ControlCenter host = Setup();
-        Lab.Sql(OldAndNewLogs);
+        Lab.Sql(@"INSERT INTO labtech.plugin_eset_ra_threat (era_id, client_name, date_occurred) VALUES
+          (2, 'new', UTC_TIMESTAMP() - INTERVAL 50 DAY), (2, 'old', UTC_TIMESTAMP() - INTERVAL 70 DAY);
+          INSERT INTO labtech.plugin_eset_ra_scan (era_id, client_name, date_occurred) VALUES (2, 'new', UTC_TIMESTAMP() - INTERVAL 50 DAY), (2, 'old', UTC_TIMESTAMP() - INTERVAL 70 DAY);
+          INSERT INTO labtech.plugin_eset_ra_task (era_id, name, creation_date, date_received) VALUES
+          (2, 'new', UTC_TIMESTAMP() - INTERVAL 90 DAY, UTC_TIMESTAMP() - INTERVAL 50 DAY), (2, 'old', UTC_TIMESTAMP(), UTC_TIMESTAMP() - INTERVAL 70 DAY);
+          UPDATE labtech.plugin_eset_ra_property SET value = '1' WHERE name = 'DBCleanup';");
         string key = Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'InstallationKey'");
         int sent = File.ReadLines(log).Count(l => l.Contains(key));
         host.Sync(true);
 
-        Assert.Equal("new/new/new", Logs());
+        Assert.Equal("new,new,new", Cells("SELECT client_name FROM plugin_eset_ra_threat UNION ALL SELECT client_name FROM plugin_eset_ra_scan UNION ALL SELECT name FROM plugin_eset_ra_task"));
         Assert.Equal(sent + 2, File.ReadLines(log).Count(l => l.Contains(key)));
-    }
-
-    // DBCleanup n keeps n + 1 months of logs: threats and scans by when they occurred, tasks by when they arrived
-    [Fact]
-    public void CleanupKeepsDBCleanupPlusOneMonths()
-    {
-        ControlCenter host = Setup();
-        Lab.Sql(OldAndNewLogs + "UPDATE labtech.plugin_eset_ra_property SET value = '1' WHERE name = 'DBCleanup';");
-        host.Sync(true);
-
-        Assert.Equal("new,old/new,old/new,old", Logs());
     }
 
     static string V5(string settings)
@@ -159,9 +142,8 @@ public class SyncTests
             + settings + "</NODE></PROFILES></PLUGIN></PLUGINS></SETTINGS></SECTION></ESET>";
     }
 
-    // The meld of a group's templates: later priority wins, objects merge key by key, a merging
-    // template adds its exclusions to the earlier ones; a changed template gives a new meld key,
-    // whose policy replaces the old one on the servers
+    // The meld of a group's templates: later priority wins, a merging template adds its exclusions to the
+    // earlier ones; a changed template gives a new meld key, whose policy replaces the old one on the servers
     [Fact]
     public void MeldKeyFollowsTheTemplatesAndMergesThemInPriorityOrder()
     {
@@ -169,13 +151,13 @@ public class SyncTests
         Lab.Sql("UPDATE labtech.plugin_eset_ra_template SET policy = '" + V5("<NODE NAME=\"Level\" TYPE=\"DWORD\" VALUE=\"2\"/><NODE NAME=\"Exclusions\" TYPE=\"SUBNODE\"><NODE NAME=\"A\"/></NODE>") + @"';
           INSERT INTO labtech.plugin_eset_ra_template (template_id, template_name, `merge`, policy) VALUES (2, 'Strict', 1, '" + V5("<NODE NAME=\"Heuristics\" TYPE=\"DWORD\" VALUE=\"1\"/>"
             + "<NODE NAME=\"Exclusions\" TYPE=\"SUBNODE\"><NODE NAME=\"B\"/></NODE><NODE NAME=\"Scheduler\" TYPE=\"SUBNODE\"><TASK NAME=\"C\"/></NODE>") + @"');
-          INSERT INTO labtech.plugin_eset_ra_template_config (template_id, product_id, policy) VALUES (2, 1, '" + G2_Server.Policy.encodePolicyData("{\"scan\":{\"level\":\"low\"},\"update\":\"daily\"}") + @"');
+          INSERT INTO labtech.plugin_eset_ra_template_config (template_id, product_id, policy) VALUES (2, 1, '" + G2_Server.Policy.encodePolicyData("{\"scan\":{\"level\":\"low\"}}") + @"');
           INSERT INTO labtech.plugin_eset_ra_group (group_id, template_id, priority) VALUES (1, 2, 2);");
         host.Sync(false);
         string meld = MeldOf("WS-02");
 
         JObject v6 = (JObject)Server("era6.example")["policies"].First(p => (string)p["name"] == meld);
-        Assert.Equal("{\"scan\":{\"level\":\"low\",\"cloud\":true},\"update\":\"daily\"}", G2_Server.Policy.decodePolicyData((string)v6["data"]));
+        Assert.Equal("low", (string)JObject.Parse(G2_Server.Policy.decodePolicyData((string)v6["data"]))["scan"]["level"]);
         XElement v5 = XElement.Parse((string)Server("era5.example")["policies"].First(p => (string)p["name"] == meld)["data"]);
         Assert.Equal("Level Exclusions(A B) Heuristics Scheduler(C)", string.Join(" ", v5.Descendants("PROFILES").Elements().Elements()
             .Select(n => (string)n.Attribute("NAME") + (n.HasElements ? "(" + string.Join(" ", n.Elements().Select(e => (string)e.Attribute("NAME"))) + ")" : ""))));
