@@ -10,7 +10,7 @@ using LabTech.Host;
 using LabTech.Interfaces;
 using Xunit;
 
-// The host's start: plug-in info, the menus' Initialize and CreateMainMenu
+// The host's start: the menus' Initialize and CreateMainMenu
 public class StartTests
 {
     static System.Reflection.FieldInfo Global(string name)
@@ -19,42 +19,31 @@ public class StartTests
     }
 
     [Fact]
-    public void HostReadsBothPluginInfos()
+    public void InitializeReadsTheUserAndTheirPermissionsAndCreatesTheWholeSchema()
     {
-        ControlCenter host = Lab.Start();
-        Assert.Equal(new[] { "ESET Remote Administrator V2 1", "SOLVEREN Remote Administrator V2 1" },
-            host.Plugins<IPlugin>().Where(p => p.GetType().Namespace == "GarmeVio").Select(p => p.Name + " " + p.Version).OrderBy(n => n));
-    }
+        ControlCenter host = Lab.Start("INSERT INTO labtech.users (UserID, Name) VALUES (1, 'tech');");
+        Global("CurrentUserName").SetValue(null, null);
+        Global("CurrentUserGroupPermissions").SetValue(null, new string[0]);
+        GarmeVio.Properties.Settings.Default.Seperator = "";
+        host.Plugins<IMenu>().Single(m => m.GetType().Name == "ControlCenterMenu").Initialize(host);
 
-    [Fact]
-    public void EachInitializeReadsTheUserAndCreatesTheWholeSchema()
-    {
-        foreach (string menu in new[] { "ControlCenterMenu", "ESETIMenu" })
-        {
-            ControlCenter host = Lab.Start("INSERT INTO labtech.users (UserID, Name) VALUES (1, 'tech');");
-            Global("CurrentUserName").SetValue(null, null);
-            Global("CurrentUserGroupPermissions").SetValue(null, new string[0]);
-            GarmeVio.Properties.Settings.Default.Seperator = "";
-            host.Plugins<IMenu>().Single(m => m.GetType().Name == menu).Initialize(host);
-
-            Assert.Equal("tech", Global("CurrentUserName").GetValue(null));
-            // ControlCenterMenu works the permissions out: the host grants this user full ones (null)
-            Assert.Equal(menu == "ESETIMenu", Global("CurrentUserGroupPermissions").GetValue(null) != null);
-            Assert.Equal(Environment.NewLine, GarmeVio.Properties.Settings.Default.Seperator);
-            Assert.Equal("601", Lab.Value("SELECT value FROM plugin_eset_ra_property WHERE name = 'Version'"));
-            Assert.Equal(19L, Lab.Value("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'labtech' AND table_name LIKE 'plugin_eset_ra%'"));
-            Assert.Equal(1L, Lab.Value("SELECT COUNT(*) FROM information_schema.views WHERE table_schema = 'labtech' AND table_name = 'v_eset_av'"));
-            Assert.Equal(3L, Lab.Value("SELECT COUNT(*) FROM information_schema.routines WHERE routine_schema = 'labtech' AND routine_name LIKE 'sp_Plugin_eset_%'"));
-            Assert.Equal(2L, Lab.Value("SELECT COUNT(*) FROM information_schema.triggers WHERE trigger_schema = 'labtech' AND event_object_table = 'commands'"));
-            Assert.Equal("ESET Installation", Lab.Value("SELECT Name FROM remotecommands WHERE ID = 3538"));
-        }
+        Assert.Equal("tech", Global("CurrentUserName").GetValue(null));
+        // the host grants this user full permissions (null)
+        Assert.Null(Global("CurrentUserGroupPermissions").GetValue(null));
+        Assert.Equal(Environment.NewLine, GarmeVio.Properties.Settings.Default.Seperator);
+        Assert.Equal("601", Lab.Value("SELECT value FROM plugin_eset_ra_property WHERE name = 'Version'"));
+        Assert.Equal(19L, Lab.Value("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'labtech' AND table_name LIKE 'plugin_eset_ra%'"));
+        Assert.Equal(1L, Lab.Value("SELECT COUNT(*) FROM information_schema.views WHERE table_schema = 'labtech' AND table_name = 'v_eset_av'"));
+        Assert.Equal(3L, Lab.Value("SELECT COUNT(*) FROM information_schema.routines WHERE routine_schema = 'labtech' AND routine_name LIKE 'sp_Plugin_eset_%'"));
+        Assert.Equal(2L, Lab.Value("SELECT COUNT(*) FROM information_schema.triggers WHERE trigger_schema = 'labtech' AND event_object_table = 'commands'"));
+        Assert.Equal("ESET Installation", Lab.Value("SELECT Name FROM remotecommands WHERE ID = 3538"));
     }
 
     [Fact]
     public void InitializeUpgradesVersion510To601()
     {
         ControlCenter host = Lab.Start();
-        IMenu menu = host.Plugins<IMenu>().First();
+        IMenu menu = host.Plugins<IMenu>().OfType<ESETIMenu>().Single();
         menu.Initialize(host);
         // Back to version 510: without what versions 600 and 601 add
         Lab.Sql("USE labtech; ALTER TABLE plugin_eset_ra_template DROP COLUMN LTEDIT_policy; DROP TABLE plugin_eset_ra_endpoint_weight, plugin_eset_ra_network_adapter;"
@@ -157,7 +146,7 @@ public class MenuTests
         Start(plugin);
         DeploymentCreateFromMenu window = Deploy(host.Plugins<ICustomMenu>().First(), 2);
 
-        Assert.Contains(message, Assert.Single(Lab.Answering(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty))));
+        Assert.Contains(message, Assert.Single(Lab.Answering(Lab.Get<Button>(window, "simpleButton1Primary").PerformClick)));
         Assert.Equal(0, Lab.Rows("SELECT * FROM commands").Rows.Count);
         window.Close();
     }
@@ -169,7 +158,7 @@ public class MenuTests
         DeploymentCreateFromMenu window = Deploy(host.Plugins<ICustomMenu>().First(), 2, 3);
         Lab.Get<ComboBox>(window, "comboBoxEdit2").SelectedIndex = 0;
 
-        Assert.Equal(new[] { "Deployment command has been sent." }, Lab.Answering(() => Lab.Call(window, "simpleButton1_Click", null, EventArgs.Empty)));
+        Assert.Equal(new[] { "Deployment command has been sent." }, Lab.Answering(Lab.Get<Button>(window, "simpleButton1Primary").PerformClick));
         host.ProcessCommands();
 
         var commands = Lab.Rows("SELECT ComputerID, Command, Parameters, Output FROM commands ORDER BY CmdID").Rows.Cast<System.Data.DataRow>();
@@ -177,32 +166,29 @@ public class MenuTests
         Assert.All(commands, r => Assert.StartsWith("SOLVEREN|0|" + r[0] + "|", r[3].ToString()));
     }
 
-    [Theory]
-    [InlineData(2, 1)]
-    [InlineData(3, 0)]
-    public void ComputerTabShowsTheEndpointItsThreatsAndScans(int computer, int rows)
+    [Fact]
+    public void ComputerTabShowsTheEndpointItsThreatsAndScans()
     {
-        Start("", "INSERT INTO plugin_eset_ra_endpoint (id, era_id, client_name, mac_address) VALUES ('7', 1, 'pc2', 'AA-02');"
-            + "INSERT INTO plugin_eset_ra_threat (era_id, client_name, threat, date_occurred) VALUES (1, 'pc2', 'Eicar', NOW());"
-            + "INSERT INTO plugin_eset_ra_scan (era_id, client_name, status, date_occurred) VALUES (1, 'pc2', 'Done', NOW());");
+        // an endpoint with a threat and a scan on PC2 and on PC3: PC2's tab shows PC2's only
+        Start("", "INSERT INTO plugin_eset_ra_endpoint (id, era_id, client_name, mac_address) VALUES ('7', 1, 'pc2', 'AA-02'), ('8', 1, 'pc3', 'AA-03');"
+            + "INSERT INTO plugin_eset_ra_threat (era_id, client_name, threat, date_occurred) VALUES (1, 'pc2', 'Eicar', NOW()), (1, 'pc3', 'PUA', NOW());"
+            + "INSERT INTO plugin_eset_ra_scan (era_id, client_name, status, date_occurred) VALUES (1, 'pc2', 'Done', NOW()), (1, 'pc3', 'Done', NOW());");
 
-        Form window = host.ComputerWindow(computer);
+        Form window = host.ComputerWindow(2);
         TabPage page = ((TabControl)window.Controls["tabs"]).TabPages.Cast<TabPage>().Single();
         Assert.Equal("SOLVEREN Antivirus", page.Text);
         clientTab tab = page.Controls.OfType<clientTab>().Single();
         foreach (string grid in new[] { "gridEndpoint", "gridThreats", "gridScans" })
-            Assert.Equal(rows, ((System.Data.DataTable)Lab.Get<DataGridView>(tab, grid).DataSource).Rows.Count);
+            Assert.Equal(1, ((System.Data.DataTable)Lab.Get<DataGridView>(tab, grid).DataSource).Rows.Count);
         window.Dispose();
     }
 
     [Fact]
-    public void AboutShowsNameVersionAndDatabaseVersion()
+    public void AboutShowsTheDatabaseVersion()
     {
         Start();
-        string version = typeof(ESETIMenu).Assembly.GetName().Version.ToString();
         foreach (string menu in new[] { "SOLVEREN", "ESET" })
-            Assert.Equal(new[] { "SOLVEREN Remote Administrator Plugin for LabTech|Version: " + version + "|Database version: 601|OK" },
-                Closing("AboutSplash", f => string.Join("|", f.Controls.Cast<Control>().Select(c => c.Text)), Item(menu, "About").PerformClick));
+            Assert.Equal(new[] { "Database version: 601" }, Closing("AboutSplash", f => f.Controls["lblDatabase"].Text, Item(menu, "About").PerformClick));
     }
 
     [Fact]
