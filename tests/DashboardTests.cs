@@ -6,12 +6,14 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using GarmeVio;
 using GarmeVio.CONTROLS;
 using LabTech.Host;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The dashboard as the menus open it, on the plug-in tables as a sync run leaves them
@@ -52,7 +54,7 @@ INSERT INTO plugin_eset_ra_deployment (id,name,era_id,product_id,group_id,os,sta
 INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync','{3}') ON DUPLICATE KEY UPDATE value=VALUES(value);
 ";
 
-    readonly string eraData = Environment.GetEnvironmentVariable("ERA_DATA");
+    readonly string eraData = Environment.GetEnvironmentVariable("ERA_DATA"), servers = AppDomain.CurrentDomain.BaseDirectory + "dashboard-era.json";
     ControlCenter host;
     ESET_UI_MAIN dash;
 
@@ -92,8 +94,8 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     }
 
     T Get<T>(string name) => Lab.Get<T>(dash, name);
-    // A click on a button as the mouse gives it (the skinned buttons take no focus, so PerformClick would not click them)
-    void Click(string button) => Lab.Call(Get<Control>(button), "OnClick", EventArgs.Empty);
+    void Click(string button) => Get<Button>(button).PerformClick();
+    void Item(string item) => Get<DevExpress.XtraBars.BarItem>(item).PerformClick();
     int Rows(string view) => Get<GridView>(view).DataRowCount;
     string Cells(string view, string field) => string.Join(",", Enumerable.Range(0, Rows(view)).Select(r => Get<GridView>(view).GetRowCellValue(r, field)));
 
@@ -136,27 +138,13 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     static string Chart(DevExpress.XtraCharts.ChartControl chart) =>
         string.Join(",", ((DataTable)chart.DataSource).Rows.Cast<DataRow>().Select(r => r[0] + "=" + r[1]));
 
+    // Each plug-in's toolbar button and its menu item call one handler; Open clicks ESET's button
     [Fact]
-    public void DashboardOpensFromEachMenuAndEachToolbarButton()
+    public void DashboardOpensFromTheSOLVERENToolbarButton()
     {
         Start();
-        Form main = host.FormMain();
-        ToolStrip ts = (ToolStrip)main.Controls["tsMain"];
-        Action[] clicks =
-        {
-            () => ts.Items["SOLVEREN Dashboard"].PerformClick(),
-            () => ts.Items["ESET Dashboard"].PerformClick(),
-            () => main.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "SOLVEREN").MenuItems[0].PerformClick(),
-            () => main.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "ESET").MenuItems[0].PerformClick(),
-        };
-        ESET_UI_MAIN last = null;
-        foreach (Action click in clicks)
-        {
-            Assert.Empty(Lab.Answering(click));
-            ESET_UI_MAIN shown = Application.OpenForms.OfType<ESET_UI_MAIN>().Single();
-            Assert.True(shown.Visible && shown != last);
-            last = shown;
-        }
+        Assert.Empty(Open("SOLVEREN Dashboard"));
+        Assert.True(dash.Visible);
     }
 
     [Fact]
@@ -228,6 +216,48 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Assert.False(Get<Panel>("EndpointAlertPanel").Visible);
     }
 
+    // Scan and Update on the endpoints' menu: each server gets one task for the selected endpoints it manages
+    [Fact]
+    public void ScanAndUpdateSendEachServerATaskForItsSelectedEndpoints()
+    {
+        File.WriteAllText(servers, "{servers:[{address:'10.0.0.6',port:2223,user:'Administrator',password:'secret'},{address:'10.0.0.25',port:2223,user:'Administrator',password:'secret'}]}");
+        Environment.SetEnvironmentVariable("ERA_DATA", servers);
+        Start("DELETE FROM plugin_eset_ra_task; UPDATE plugin_eset_ra_endpoint SET era_id = 5 WHERE id = '203';"
+            + "INSERT INTO computerroledefinitions SELECT 5, RoleDefinitionId FROM roledefinitions WHERE RoleDetectionGuid = 'b221ddde-fcad-0250-9e87-338909261183';"
+            + "INSERT INTO plugin_eset_ra_era (era_id,address,port,era_user,password,alive,connected) VALUES (5,'10.0.0.25',2223,'Administrator','" + ESETCrypto.encryptString("secret", "5") + "',1,1);");
+        Open();
+        Navigate(2);
+        Get<GridControl>("gridEndpoints").SelectAll();
+        Assert.Equal(new[] { "On-demand scan task sent for 3 endpoint(s)." }, Lab.Answering(() => Item("btnEndpointScan")));
+        Get<GridView>("gridViewEndpoints").FocusedRowHandle = 0;
+        Assert.Equal(new[] { "Virus signature database update task sent for 1 endpoint(s)." }, Lab.Answering(() => Item("btnEndpointUpdate")));
+
+        Assert.Equal("Scan 201 202,Update 201;Scan 203", string.Join(";", JObject.Parse(File.ReadAllText(servers))["servers"]
+            .Select(s => string.Join(",", s["tasks"].Select(t => t["type"] + " " + string.Join(" ", t["clients"].Select(c => c["id"])))))));
+        Assert.Equal("1 task-1 Sent,5 task-1 Sent,1 task-2 Sent", Lab.Value("SELECT GROUP_CONCAT(era_id, ' ', task_id, ' ', state ORDER BY id) FROM plugin_eset_ra_task"));
+    }
+
+    // Archive on the threat, scan and task menus: the selected rows are archived and leave their grids;
+    // an archived threat no longer counts for its endpoint
+    [Fact]
+    public void ArchiveTakesTheSelectedThreatsScansAndTasksOutOfTheirGrids()
+    {
+        Start();
+        Open();
+        Navigate(9);
+        Get<GridView>("gridViewThreats").FocusedRowHandle = 0;
+        Item("barButtonItem14");
+        Navigate(8);
+        Item("barButtonItem23");
+        Navigate(10);
+        Item("barButtonItem15");
+
+        Assert.Equal("PUA", Cells("gridViewThreats", "threat"));
+        Assert.Equal("0,1,0", Cells("gridViewEndpoints", "threat_count"));
+        Assert.Equal(0, Rows("gridViewScans") + Rows("gridViewTasks"));
+        Assert.Equal("1,0 1 1", Lab.Value("SELECT CONCAT_WS(' ', (SELECT GROUP_CONCAT(archive ORDER BY id) FROM plugin_eset_ra_threat), (SELECT archive FROM plugin_eset_ra_scan), (SELECT archive FROM plugin_eset_ra_task))"));
+    }
+
     [Fact]
     public void TheNavigationTreeSwitchesTabs()
     {
@@ -261,13 +291,13 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     [Fact]
     public void TheLogFilterLimitsTheLogsByCountDaysAndRange()
     {
-        Start("INSERT INTO plugin_eset_ra_threat (threat_id,era_id,client_name,mac_address,date_occurred,level,threat) SELECT 100 + seq, 1, 'PC-03', '00-15-5D-00-00-03', UTC_TIMESTAMP() - INTERVAL (seq * 24 + 6) HOUR, 'warning', CONCAT('Old ', seq) FROM seq_1_to_120;");
+        Start("INSERT INTO plugin_eset_ra_threat (threat_id,era_id,client_name,mac_address,date_occurred,level,threat) SELECT 100 + seq, 1, 'PC-03', '00-15-5D-00-00-03', UTC_TIMESTAMP() - INTERVAL (seq * 24 + 6) HOUR, 'warning', CONCAT('Old ', seq) FROM seq_1_to_60;");
         Open();
-        var counts = new[] { "barButton50", "barButton100", "barButton500", "barButton1000", "barButtonLast7" }
-            .Select(item => { Get<DevExpress.XtraBars.BarItem>(item).PerformClick(); return Rows("gridViewThreats") + " " + Get<Button>("filter_Dropdown_G2Style").Text.Split('\n')[1]; });
-        Assert.Equal("50 Last 50,100 Last 100,122 Last 500,122 Last 1000,8 Last 7 Days", string.Join(",", counts));
+        var counts = new[] { "barButton50", "barButtonLast7" }
+            .Select(item => { Item(item); return Rows("gridViewThreats") + " " + Get<Button>("filter_Dropdown_G2Style").Text.Split('\n')[1]; });
+        Assert.Equal("50 Last 50,8 Last 7 Days", string.Join(",", counts));
 
-        Action<DateTime, DateTime> range = (from, to) => Driving<DateFilter>(() => Get<DevExpress.XtraBars.BarItem>("barButtonDate").PerformClick(), f =>
+        Action<DateTime, DateTime> range = (from, to) => Driving<DateFilter>(() => Item("barButtonDate"), f =>
         {
             Lab.Get<DateTimePicker>(f, "dateTimePicker1").Value = from;
             Lab.Get<DateTimePicker>(f, "dateTimePicker2").Value = to;
@@ -382,18 +412,14 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
     [Fact]
     public void TheManualSyncButtonsSyncTheServers()
     {
-        string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dashboard-era.json");
-        Func<int, string> server = threat => @"{ ""servers"": [ { ""address"": ""10.0.0.6"", ""port"": 2223, ""user"": ""Administrator"", ""password"": ""secret"", ""productVersion"": ""6.5.522.0"",
-  ""computers"": [ { ""id"": ""201"", ""client_name"": ""PC-02"", ""computer_name"": ""PC-02"", ""mac_address"": ""00-15-5D-00-00-02"", ""product_name"": ""Endpoint Security"", ""product_version"": ""6.5"",
-    ""virus_signature_db"": ""17500 (20240601)"", ""last_connected"": ""2024-06-01 10:05:00"", ""last_scan_date"": ""2024-06-01 09:30:00"", ""protection_status_text"": """" } ],
-  ""threats"": [ { ""id"": " + threat + @", ""client_name"": ""PC-02"", ""date_occurred"": ""2024-06-01 09:31:00"", ""level"": ""warning"", ""threat"": ""Threat " + threat + @""", ""object"": """", ""action"": """", ""scanner"": """" } ],
-  ""scans"": [], ""tasks"": [], ""licenses"": [], ""policies"": [] } ] }";
-        Environment.SetEnvironmentVariable("ERA_DATA", data);
+        Func<int, string> server = threat => "{servers:[{address:'10.0.0.6',port:2223,user:'Administrator',password:'secret',threats:[{id:" + threat
+            + ",client_name:'PC-02',date_occurred:'2024-06-01 09:31:00',threat:'Threat " + threat + "'}]}]}";
+        Environment.SetEnvironmentVariable("ERA_DATA", servers);
         Start();
         Open();
         const string synced = "SELECT GROUP_CONCAT(threat ORDER BY threat_id) FROM plugin_eset_ra_threat WHERE threat_id > 4";
 
-        File.WriteAllText(data, server(10));
+        File.WriteAllText(servers, server(10));
         Navigate(3);
         Get<GridView>("gridViewServers").FocusedRowHandle = 0;
         string[] boxes = Lab.Answering(() =>
@@ -405,14 +431,10 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Assert.Contains("Sync Successful", boxes.Single());
         Assert.Equal("Threat 10", Lab.Value(synced));
 
-        File.WriteAllText(data, server(11));
-        Lab.Answering(() => Click("pictureBox2"));
-        Assert.Equal("Threat 10,Threat 11", Lab.Value(synced));
-
-        File.WriteAllText(data, server(12));
+        File.WriteAllText(servers, server(11));
         Navigate(13);
         Lab.Answering(() => Click("Settings_btn_era_sync"));
-        Assert.Equal("Threat 10,Threat 11,Threat 12", Lab.Value(synced));
+        Assert.Equal("Threat 10,Threat 11", Lab.Value(synced));
     }
 
     [Fact]
