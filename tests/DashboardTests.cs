@@ -234,7 +234,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
 
         Assert.Equal("Scan 201 202,Update 201;Scan 203", string.Join(";", JObject.Parse(File.ReadAllText(servers))["servers"]
             .Select(s => string.Join(",", s["tasks"].Select(t => t["type"] + " " + string.Join(" ", t["clients"].Select(c => c["id"])))))));
-        Assert.Equal("1 task-1 Sent,5 task-1 Sent,1 task-2 Sent", Lab.Value("SELECT GROUP_CONCAT(era_id, ' ', task_id, ' ', state ORDER BY id) FROM plugin_eset_ra_task"));
+        Assert.Equal("1 task-1 Sent,5 task-2 Sent,1 task-3 Sent", Lab.Value("SELECT GROUP_CONCAT(era_id, ' ', task_id, ' ', state ORDER BY id) FROM plugin_eset_ra_task"));
     }
 
     // Archive on the threat, scan and task menus: the selected rows are archived and leave their grids;

@@ -107,9 +107,11 @@ public class SyncTests
         ControlCenter host = Setup();
         Directory.Delete(Share + "/Reports", true);
         SOLVERENState.DLLsFound = false;
+        // The download's events run in order on this thread, as in the Control Center's window
+        SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
         host.Sync(false);
         while (SOLVERENState.DownloadInProgress)
-            Thread.Sleep(100);
+            System.Windows.Forms.Application.DoEvents();
 
         Assert.Equal(512, new FileInfo(Share + "/Reports/SOLVEREN_Definitions.rpt").Length);
         Assert.True(SOLVERENState.DLLsFound);
