@@ -3,7 +3,7 @@
 # already answers there, and maps the *.example host names to this machine in /etc/hosts where missing.
 set -e
 cd "$(dirname "$0")/../.."
-for name in updates.example statistics.example updater.example; do
+for name in updates.example statistics.example; do
   grep -qw "$name" /etc/hosts || echo "127.0.0.1 $name" >> /etc/hosts
 done
 up() { curl -sf -m 2 -o /dev/null http://updates.example/RMM/Resources/LT_DEPENDENCY/601/SOLVEREN_Definitions.rpt; }
