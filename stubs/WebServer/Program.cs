@@ -31,14 +31,16 @@ namespace WebServer
             statistics = Path.Combine(data, "statistics.log");
             releases = Path.Combine(data, "releases.json");
 
-            //Every listed dependency is served under its download_v folder with its listed byte size
+            //Every listed dependency is served under its download_v folder with its listed byte size: a stand-in's
+            //build beside this program (stubs/CfgEdit for CfgEdit.exe) padded with zeros, else zeros alone
             foreach (XElement dependency in XDocument.Load(dependencies).Descendants("DEPENDENCY"))
             {
                 string file = Path.Combine(files, (string)dependency.Element("download_v"), (string)dependency.Element("filename"));
-                long size = long.Parse((string)dependency.Element("update_size"));
+                string build = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, (string)dependency.Element("filename"));
+                byte[] content = File.Exists(build) ? File.ReadAllBytes(build) : new byte[0];
+                Array.Resize(ref content, Math.Max(int.Parse((string)dependency.Element("update_size")), content.Length));
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
-                if (!File.Exists(file) || new FileInfo(file).Length != size)
-                    File.WriteAllBytes(file, new byte[size]);
+                File.WriteAllBytes(file, content);
             }
 
             HttpListener listener = new HttpListener();
