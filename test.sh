@@ -1,10 +1,10 @@
 #!/usr/bin/env bash
-# Installs what is missing (Mono, Xvfb, MariaDB, curl), starts the database and the web server stand-in,
+# Installs what is missing (Mono, Xvfb, MariaDB, curl, xdotool), starts the database and the web server stand-in,
 # builds and runs the tests.
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-complete libgdiplus xvfb xauth mariadb-server curl; do
+for p in mono-complete libgdiplus xvfb xauth mariadb-server curl xdotool; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

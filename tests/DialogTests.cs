@@ -477,4 +477,18 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Assert.Single(Lab.Answering(() => Press(dash, "simpleButton29"), "Yes"));
         Assert.Equal(0L, Lab.Value("SELECT (SELECT COUNT(*) FROM plugin_eset_ra_deployment) + (SELECT COUNT(*) FROM plugin_eset_ra_deployment_details)"));
     }
+
+    [Fact]
+    public void V5PolicyChangedInTheConfigurationEditorIsStored()
+    {
+        Synced();
+        Lab.Sql(Base.Replace("<ESET/>", V5Policy));
+        Global.CfgEditor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CfgEdit.exe");
+        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
+        // the user turns the shown ID="1" into ID="2" in the editor's window and saves (Alt+S)
+        System.Diagnostics.Process.Start("xdotool", "search --sync --onlyvisible --name \"^CfgEdit - \" sleep 1 windowfocus --sync key ctrl+End key --repeat 11 Left key BackSpace 2 alt+s");
+        Press(dialog, "buttonV5");
+        Press(dialog, "buttonSavePrimary");
+        Assert.Equal(V5Policy.Replace("ID=\"1\"", "ID=\"2\""), Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
+    }
 }
