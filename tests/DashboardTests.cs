@@ -118,23 +118,6 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         return Lab.Answering(() => tree.SetFocusedNode(Node(tree.Nodes, id)));
     }
 
-    // Runs the action while the first modal form of type T that it opens is handed to drive, which closes it
-    static void Driving<T>(Action action, Action<T> drive) where T : Form
-    {
-        var timer = new System.Windows.Forms.Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-            if (form == null)
-                return;
-            timer.Stop();
-            drive(form);
-        };
-        timer.Start();
-        try { action(); }
-        finally { timer.Stop(); }
-    }
-
     static string Chart(DevExpress.XtraCharts.ChartControl chart) =>
         string.Join(",", ((DataTable)chart.DataSource).Rows.Cast<DataRow>().Select(r => r[0] + "=" + r[1]));
 
@@ -297,7 +280,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
             .Select(item => { Item(item); return Rows("gridViewThreats") + " " + Get<Button>("filter_Dropdown_G2Style").Text.Split('\n')[1]; });
         Assert.Equal("50 Last 50,8 Last 7 Days", string.Join(",", counts));
 
-        Action<DateTime, DateTime> range = (from, to) => Driving<DateFilter>(() => Item("barButtonDate"), f =>
+        Action<DateTime, DateTime> range = (from, to) => Lab.Showing(() => Item("barButtonDate"), f =>
         {
             Lab.Get<DateTimePicker>(f, "dateTimePicker1").Value = from;
             Lab.Get<DateTimePicker>(f, "dateTimePicker2").Value = to;
@@ -385,11 +368,10 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Open();
         Navigate(12);
         string licences = null, perClient = null;
-        Driving<LicenseReport>(() => Click("btnLicenseReportPrimary"), f =>
+        Lab.Showing(() => Click("btnLicenseReportPrimary"), f =>
         {
             licences = string.Join(" ", ((DataTable)Lab.Get<DataGridView>(f, "dataGridView1").DataSource).Rows[0].ItemArray);
             perClient = string.Join(";", ((DataTable)Lab.Get<DataGridView>(f, "dataGridView2").DataSource).Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)));
-            f.Close();
         });
         Assert.Equal("ERA-SRV Example Ltd Endpoint Security 2030-12-31 50 3", licences);
         Assert.Equal("Acme Endpoint Security 2;Other Endpoint Antivirus 1", perClient);

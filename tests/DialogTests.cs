@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -69,29 +68,6 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         return dash;
     }
 
-    // Runs the action while the first new window it shows is handed to drive and then closed; returns that window
-    static Form Showing(Action action, Action<Form> drive = null)
-    {
-        var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-        Form shown = null;
-        Exception failure = null;
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !x.GetType().Name.Contains("MessageBox"));
-            if (f == null || shown != null) return;
-            shown = f;
-            try { drive?.Invoke(f); }
-            catch (Exception ex) { failure = ex; }
-            if (!f.IsDisposed && f.Visible) f.Close();
-        };
-        timer.Start();
-        try { action(); }
-        finally { timer.Stop(); }
-        if (failure != null) throw failure;
-        return shown;
-    }
-
     static T Field<T>(object o, string name) { return Lab.Get<T>(o, name); }
 
     static void Type(Form f, string box, string text) { Field<TextBox>(f, box).Text = text; }
@@ -111,7 +87,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     static void Clicking(ESET_UI_MAIN dash, string page, string button, Action<Form> drive)
     {
         Open(dash, page);
-        Assert.NotNull(Showing(() => Press(dash, button), drive));
+        Assert.NotNull(Lab.Showing(() => Press(dash, button), drive));
     }
 
     // The first row's value in a grid of the dashboard
@@ -146,7 +122,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
             string[] c = line.Split(' ');
             Open(dash, c[0]);
             object control = Field<object>(dash, c[1]);
-            return c[0] + " " + c[1] + " " + Showing(() =>
+            return c[0] + " " + c[1] + " " + Lab.Showing(() =>
             {
                 (control as Button)?.PerformClick();
                 (control as BarItem)?.PerformClick();
@@ -226,20 +202,22 @@ INSERT INTO computerroledefinitions VALUES (1,50);
     public void PolicyIsEditedInTheV5AndV6Editors()
     {
         ControlCenter host = Synced();
-        Lab.Sql(Base);
-        Editor("printf '%s' '" + V5Policy + "' > \"$1\"");
+        Lab.Sql(Base.Replace("<ESET/>", V5Policy));
+        Global.CfgEditor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CfgEdit.exe");
         ESET_UI_MAIN dash = Dashboard(host);
         Clicking(dash, "DashTabPolicies", "simpleButton17", dialog =>
         {
+            // the user turns the shown ID="1" into ID="2" in the editor's window and saves (Alt+S)
+            System.Diagnostics.Process.Start("xdotool", "search --sync --onlyvisible --name \"^CfgEdit - \" sleep 1 windowfocus --sync key ctrl+End key --repeat 11 Left key BackSpace 2 alt+s");
             Press(dialog, "buttonV5");
             Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
-            Form editor = Showing(() => Press(dialog, "buttonV6"), f => ((PolicyEditor)f).UpdatePolicy(V6("{\"x\":1}")));
+            Form editor = Lab.Showing(() => Press(dialog, "buttonV6"), f => ((PolicyEditor)f).UpdatePolicy(V6("{\"x\":1}")));
             Assert.IsType<PolicyEditor>(editor);
             Type(dialog, "textName", "Edited");
             Press(dialog, "buttonSavePrimary");
         });
         Assert.Equal("Edited", Cell(dash, "gridViewTemplates", "template_name"));
-        Assert.Equal(V5Policy, Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
+        Assert.Equal(V5Policy.Replace("ID=\"1\"", "ID=\"2\""), Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
         Assert.Equal(V6("{\"x\":1}"), Blob("SELECT policy FROM plugin_eset_ra_template_config WHERE template_id=1 AND product_id=1"));
     }
 
@@ -251,7 +229,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         var dialog = Show(new GarmeVio.Forms.templateCreateEdit(-1, ""));
         Field<ListView>(dialog, "listProducts").Items[0].Selected = true;
         Form editor = null;
-        Assert.Contains("No V6 ERA servers are currently connected.", Lab.Answering(() => editor = Showing(() => Press(dialog, "buttonV6"))).Single());
+        Assert.Contains("No V6 ERA servers are currently connected.", Lab.Answering(() => editor = Lab.Showing(() => Press(dialog, "buttonV6"))).Single());
         Assert.Null(editor);
     }
 
@@ -325,7 +303,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Lab.Sql(Base + "INSERT INTO labtech.plugin_eset_ra_template_config (template_id,product_id,policy) VALUES (1,1,'" + V6("{\"x\":1}") + "')");
         ESET_UI_MAIN dash = Dashboard(host);
         Open(dash, "DashTabPolicies");
-        Form edit = Showing(() => Press(dash, "simpleButton27"), f => Press(f, "buttonSavePrimary"));
+        Form edit = Lab.Showing(() => Press(dash, "simpleButton27"), f => Press(f, "buttonSavePrimary"));
         Assert.Equal("Edit Policy - Base", edit.Text);
         Assert.Equal("Base <ESET/> " + V6("{\"x\":1}"), Blob("SELECT CONCAT(t.template_name,' ',t.policy,' ',c.policy) FROM plugin_eset_ra_template t JOIN plugin_eset_ra_template_config c USING (template_id) WHERE template_id=2"));
     }
@@ -383,9 +361,7 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         try
         {
             host.MainWindow();
-            ESET_UI_MAIN dash = Dashboard(host);
-            Open(dash, "DashTabPolicies");
-            Showing(() => Press(dash, "simpleButton14"), f =>
+            Clicking(Dashboard(host), "DashTabPolicies", "simpleButton14", f =>
             {
                 boxes = Lab.Answering(() => { foreach (TreeNode group in Field<TreeView>(f, "treeGroups").Nodes) group.Checked = true; });
                 Press(f, "buttonSavePrimary");
@@ -497,19 +473,5 @@ INSERT INTO computerroledefinitions VALUES (1,50);
         Open(dash, "MainTabDeployment");
         Assert.Single(Lab.Answering(() => Press(dash, "simpleButton29"), "Yes"));
         Assert.Equal(0L, Lab.Value("SELECT (SELECT COUNT(*) FROM plugin_eset_ra_deployment) + (SELECT COUNT(*) FROM plugin_eset_ra_deployment_details)"));
-    }
-
-    [Fact]
-    public void V5PolicyChangedInTheConfigurationEditorIsStored()
-    {
-        Synced();
-        Lab.Sql(Base.Replace("<ESET/>", V5Policy));
-        Global.CfgEditor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CfgEdit.exe");
-        var dialog = Show(new GarmeVio.Forms.templateCreateEdit(1, ""));
-        // the user turns the shown ID="1" into ID="2" in the editor's window and saves (Alt+S)
-        System.Diagnostics.Process.Start("xdotool", "search --sync --onlyvisible --name \"^CfgEdit - \" sleep 1 windowfocus --sync key ctrl+End key --repeat 11 Left key BackSpace 2 alt+s");
-        Press(dialog, "buttonV5");
-        Press(dialog, "buttonSavePrimary");
-        Assert.Equal(V5Policy.Replace("ID=\"1\"", "ID=\"2\""), Blob("SELECT policy FROM plugin_eset_ra_template WHERE template_id=1"));
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -76,7 +77,7 @@ static class Lab
     // returns their messages (Mono's box keeps it in msgbox_text)
     public static string[] Answering(Action action, string button = null)
     {
-        var texts = new System.Collections.Generic.List<string>();
+        var texts = new List<string>();
         Timer timer = new Timer { Interval = 100 };
         timer.Tick += (s, e) =>
         {
@@ -93,5 +94,28 @@ static class Lab
         try { action(); }
         finally { timer.Stop(); }
         return texts.ToArray();
+    }
+
+    // Runs the action while the first new window it shows is handed to drive and then closed; returns that window
+    public static Form Showing(Action action, Action<Form> drive = null)
+    {
+        var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+        Form shown = null;
+        Exception failure = null;
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !x.GetType().Name.Contains("MessageBox"));
+            if (f == null || shown != null) return;
+            shown = f;
+            try { drive?.Invoke(f); }
+            catch (Exception ex) { failure = ex; }
+            if (!f.IsDisposed && f.Visible) f.Close();
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Stop(); }
+        if (failure != null) throw failure;
+        return shown;
     }
 }

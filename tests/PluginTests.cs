@@ -105,25 +105,6 @@ public class MenuTests
         return main.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == menu).MenuItems.Cast<MenuItem>().Single(m => m.Text == item);
     }
 
-    // Runs the action while the forms of the named class it opens (modally) are read and closed; returns what was read
-    static string[] Closing(string form, Func<Form, string> read, Action action)
-    {
-        var texts = new System.Collections.Generic.List<string>();
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == form).ToList())
-            {
-                texts.Add(read(f));
-                f.Close();
-            }
-        };
-        timer.Start();
-        try { action(); }
-        finally { timer.Stop(); }
-        return texts.ToArray();
-    }
-
     [Fact]
     public void DeploymentMenuOnTwoComputersOpensOneWindow()
     {
@@ -188,7 +169,7 @@ public class MenuTests
     {
         Start();
         foreach (string menu in new[] { "SOLVEREN", "ESET" })
-            Assert.Equal(new[] { "Database version: 601" }, Closing("AboutSplash", f => f.Controls["lblDatabase"].Text, Item(menu, "About").PerformClick));
+            Assert.Equal("Database version: 601", Lab.Showing(Item(menu, "About").PerformClick).Controls["lblDatabase"].Text);
     }
 
     [Fact]

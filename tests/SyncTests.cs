@@ -194,7 +194,7 @@ public class SyncTests
         ControlCenter host = Example();
         Lab.Sql("UPDATE labtech.plugin_eset_ra_deployment SET install = 1");
         host.Sync(false);
-        Assert.Equal("3 3 Success: Product 4 removed (server era6.example),4 3 Success: Product 4 removed (server era6.example),5 3 Success: Product 4 removed (server era6.example)",
-            Cells("SELECT computer_id, state, details FROM plugin_eset_ra_deployment_details ORDER BY computer_id"));
+        Assert.Equal("3 3,4 3,5 3", Cells("SELECT computer_id, state FROM plugin_eset_ra_deployment_details ORDER BY computer_id"));
+        Assert.Equal("Success: Product 4 removed (server era6.example)", Cells("SELECT DISTINCT details FROM plugin_eset_ra_deployment_details"));
     }
 }
