@@ -101,21 +101,41 @@ public class SyncTests
         Assert.Equal("2", Cells("SELECT era_id FROM plugin_eset_ra_endpoint"));
     }
 
+    // A missing dependency is copied in place, an out-of-date one replaced
     [Fact]
     public void SyncRunDownloadsAMissingDependency()
     {
         ControlCenter host = Setup();
         Directory.Delete(Share + "/Reports", true);
+        File.WriteAllBytes(Global.BinDirectory + "vcredist_x86.exe", new byte[10]);
+        SyncDependencies(host);
+
+        Assert.Equal(512, new FileInfo(Share + "/Reports/SOLVEREN_Definitions.rpt").Length);
+        Assert.Equal(1024, new FileInfo(Global.BinDirectory + "vcredist_x86.exe").Length);
+        Assert.True(SOLVERENState.DLLsFound);
+        Assert.Equal("READY", Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'ServerState'"));
+    }
+
+    // A copy that fails (here a file stands where the report folder goes) is reported as the server's state
+    [Fact]
+    public void SyncRunReportsADependencyThatCannotBeCopied()
+    {
+        ControlCenter host = Setup();
+        Directory.Delete(Share + "/Reports", true);
+        File.WriteAllText(Share + "/Reports", "");
+        try { SyncDependencies(host); }
+        finally { File.Delete(Share + "/Reports"); }
+        Assert.StartsWith("An error occurred setting up dependencies.", Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'ServerState'"));
+    }
+
+    static void SyncDependencies(ControlCenter host)
+    {
         SOLVERENState.DLLsFound = false;
         // The download's events run in order on this thread, as in the Control Center's window
         SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
         host.Sync(false);
         while (SOLVERENState.DownloadInProgress)
             System.Windows.Forms.Application.DoEvents();
-
-        Assert.Equal(512, new FileInfo(Share + "/Reports/SOLVEREN_Definitions.rpt").Length);
-        Assert.True(SOLVERENState.DLLsFound);
-        Assert.Equal("READY", Cells("SELECT value FROM plugin_eset_ra_property WHERE name = 'ServerState'"));
     }
 
     // DBCleanup n keeps n + 1 months of logs: threats and scans by when they occurred, tasks by when they arrived

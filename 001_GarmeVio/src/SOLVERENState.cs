@@ -148,6 +148,10 @@ namespace GarmeVio
             }
             catch (Exception ex)
             {
+                //a download that never started will not complete: drop it, and stay in progress only while others run
+                foreach (WebClient idle in Downloads.Keys.Where(c => !c.IsBusy).ToList())
+                    Downloads.Remove(idle);
+                DownloadInProgress = Downloads.Count > 0;
                 Errors.Add(String.Format("Error setting up dependencies: {0}", ex.Message));
                 if (!Global.LTClient)
                 {
@@ -269,7 +273,7 @@ namespace GarmeVio
                 //handle cases where the file is hung up and is elevated.
                 if (Dependencies.Select("state = " + (int)Status.Permissions).Any())
                 {
-                    Process proc = new Process();
+                    using Process proc = new Process();
                     ProcessStartInfo procinfo = new ProcessStartInfo();
                     //elevate the permissions.
                     procinfo.UseShellExecute = true;
@@ -339,6 +343,16 @@ namespace GarmeVio
                         ESETLTDB.SetProperty("ServerState", "An error occurred setting up dependencies.\\nCheck SOLVEREN log.");
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                //a copy that failed otherwise than on permissions (a locked file, a declined elevation)
+                Errors.Add(String.Format("Error setting up dependencies: {0}", ex.Message));
+                if (!Global.LTClient)
+                {
+                    ESETLTDB.SetProperty("ServerState", "An error occurred setting up dependencies.\\nCheck SOLVEREN log.");
+                }
+                ELog.Send("Error setting up dependencies: {0}", ex);
             }
             finally
             {
