@@ -267,6 +267,7 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Assert.Equal("Other", Get<Button>("clients_Dropdown_G2Style").Text);
         Assert.Equal("PC-04", Cells("gridViewEndpoints", "computer_name"));
         Assert.Equal(0, Rows("gridViewThreats"));
+        Assert.Equal("ESET=0,Other=1,None=0", Chart(Get<DevExpress.XtraCharts.ChartControl>("chartScanners")));
         Get<TextBox>("textClientFilter").Text = "acm";
         Assert.Equal(",Acme", string.Join(",", clients.Items.Cast<DataRowView>().Select(r => r["Name"])));
     }
@@ -313,6 +314,14 @@ INSERT INTO plugin_eset_ra_property VALUES ('ServerState','READY'),('LastERASync
         Pump(() => Rows("gridViewThreats") == 4);
         Assert.Equal(4, Rows("gridViewThreats"));
         Assert.Equal("0 min ago", Get<ToolStripStatusLabel>("lblLastRefresh").Text);
+
+        // a query that fails leaves the tables as they were and the button ready again
+        Lab.Sql("RENAME TABLE labtech.plugin_eset_ra_scan TO labtech.scan_away;");
+        refresh.PerformClick();
+        Pump(() => refresh.Text == "Refresh");
+        Lab.Sql("RENAME TABLE labtech.scan_away TO labtech.plugin_eset_ra_scan;");
+        Assert.Equal("Refresh", refresh.Text);
+        Assert.Equal(4, Rows("gridViewThreats"));
     }
 
     [Fact]

@@ -64,7 +64,7 @@ namespace GarmeVio.CONTROLS
 
                 DataTable result = Threats.AsEnumerable()
                                         .GroupBy(r => r.Field<DateTime>("date_occurred").Date)
-                                        .Select(g => g.First()).OrderBy(r => r.Field<DateTime>("date_occurred")).Take(7).CopyToDataTable();
+                                        .Select(g => g.First()).OrderByDescending(r => r.Field<DateTime>("date_occurred")).Take(7).OrderBy(r => r.Field<DateTime>("date_occurred")).CopyToDataTable();
                 int totalCount2 = 0;
                 foreach (DataRow row in result.Rows)
                 {

@@ -45,7 +45,8 @@ namespace GarmeVio.CONTROLS
         {
             try
             {
-                Font = new Font(Font.Name, 792 / CreateGraphics().DpiX, Font.Style, Font.Unit, Font.GdiCharSet, Font.GdiVerticalFont);
+                using (Graphics graphics = CreateGraphics())
+                    Font = new Font(Font.Name, 792 / graphics.DpiX, Font.Style, Font.Unit, Font.GdiCharSet, Font.GdiVerticalFont);
                 DevExpress.Skins.SkinManager.Default.RegisterAssembly(
                                            typeof(DevExpress.UserSkins.G2).Assembly);
                 InitializeComponent();
@@ -608,6 +609,12 @@ namespace GarmeVio.CONTROLS
 
         private void asyncRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                ELog.Send("Error refreshing ESET Dashboard: {0}", e.Error.Message);
+                btnRefresh.Text = "Refresh";
+                return;
+            }
             DataTable[] dataTables = (DataTable[])e.Result;
             Endpoints = dataTables[0];
             allServers = dataTables[1];
