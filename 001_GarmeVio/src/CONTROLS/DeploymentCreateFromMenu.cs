@@ -309,6 +309,7 @@ namespace GarmeVio.CONTROLS
             this.comboBoxEdit2.StyleController = this.layoutControl1;
             this.comboBoxEdit2.TabIndex = 18;
             this.comboBoxEdit2.SelectedIndexChanged += new EventHandler(this.comboBoxEdit2_SelectedIndexChanged);
+            this.comboBoxEdit2.KeyPress += new KeyPressEventHandler(this.comboBox2_KeyPress);
 
             this.comboBoxEdit1.Enabled = false;
             this.comboBoxEdit1.Location = new Point(131, 93);
@@ -318,6 +319,7 @@ namespace GarmeVio.CONTROLS
             this.comboBoxEdit1.StyleController = this.layoutControl1;
             this.comboBoxEdit1.TabIndex = 17;
             this.comboBoxEdit1.SelectedIndexChanged += new EventHandler(this.comboBoxEdit1_SelectedIndexChanged);
+            this.comboBoxEdit1.KeyPress += new KeyPressEventHandler(this.comboBox2_KeyPress);
 
             this.simpleButton2.DialogResult = DialogResult.Cancel;
             this.simpleButton2.Location = new Point(204, 117);
