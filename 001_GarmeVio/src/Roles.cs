@@ -66,19 +66,18 @@ namespace GarmeVio
                             // Computers linked to the old definition are repointed to the current
                             // one before the old row is deleted, so their role links are kept.
                             DB.Query("UPDATE computerroledefinitions SET RoleDefinitionId = {0} WHERE RoleDefinitionId = {1}", otherRow["RoleDefinitionId"].ToString(), row["RoleDefinitionId"].ToString());
+                            // Without a current definition the old one stays until a later run finds
+                            // the one created below the loop.
+                            DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}",row["RoleDefinitionId"].ToString());
                             }
-                        // The old definition is deleted even when no current definition was found,
-                        // and in that case computers linked to it are left pointing at the deleted
-                        // id.
-                        DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}",row["RoleDefinitionId"].ToString());
                         break;
                     case "8463c425-d3a8-5f3b-f81a-98524db0e2f6":
                         otherRow = roles.AsEnumerable().SingleOrDefault(r => r.Field<String>("RoleDetectionGuid") == "8e30e993-3f60-269b-a2a9-874766bc5e6d");
                         if (otherRow != null)
                             {
                             DB.Query("UPDATE computerroledefinitions SET RoleDefinitionId = {0} WHERE RoleDefinitionId = {1}", otherRow["RoleDefinitionId"].ToString(), row["RoleDefinitionId"].ToString());
+                            DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                             }
-                        DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                         break;
                     case "20c3439e-7d73-9d13-4e02-9b7695b99807":
                         otherRow = roles.AsEnumerable().SingleOrDefault(r => r.Field<String>("RoleDetectionGuid") == "2e80ce22-3e95-fba1-8ae1-1f5b16691525");
@@ -88,16 +87,16 @@ namespace GarmeVio
                             // The surviving V5 server definition also gets its detection string
                             // rewritten to the registry path used by this case.
                             DB.Query("UPDATE roledefinitions SET DetectionString = '{0}' WHERE RoleDefinitionId = {1}", "{%-HKLM\\SOFTWARE\\Wow6432Node\\SOLVEREN\\SOLVEREN Remote Administrator\\Server\\CurrentVersion\\Info:ProductVersion-%}", otherRow["RoleDefinitionId"].ToString());
+                            DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                             }
-                        DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                         break;
                     case "ac7a25b0-7664-5a80-f6b9-fdb2df116e71":
                         otherRow = roles.AsEnumerable().SingleOrDefault(r => r.Field<String>("RoleDetectionGuid") == "b221ddde-fcad-0250-9e87-338909261183");
                         if (otherRow != null)
                             {
                             DB.Query("UPDATE computerroledefinitions SET RoleDefinitionId = {0} WHERE RoleDefinitionId = {1}", otherRow["RoleDefinitionId"].ToString(), row["RoleDefinitionId"].ToString());
+                            DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                             }
-                        DB.Query("DELETE FROM roledefinitions WHERE RoleDefinitionId = {0}", row["RoleDefinitionId"].ToString());
                         break; 
                     }
                 }

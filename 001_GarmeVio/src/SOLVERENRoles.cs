@@ -195,11 +195,11 @@ namespace GarmeVio
                             , @"{%-HKLM\SOFTWARE\Wow6432Node\SOLVEREN\SOLVEREN Remote Administrator\Server\CurrentVersion\Info:ProductVersion-%}"
                             , new_computer_role["RoleDefinitionId"].ToString()
                             );
+                            ESETLTDB.LtQuery(@"DELETE FROM roledefinitions " +
+                                "WHERE RoleDefinitionId = {0}"
+                                , row["RoleDefinitionId"].ToString()
+                                );
                         }
-                        ESETLTDB.LtQuery(@"DELETE FROM roledefinitions " +
-                            "WHERE RoleDefinitionId = {0}"
-                            , row["RoleDefinitionId"].ToString()
-                            );
                         continue;
                     case "ac7a25b0-7664-5a80-f6b9-fdb2df116e71":
                         new_computer_role = rdm_dt.AsEnumerable()
@@ -217,12 +217,13 @@ namespace GarmeVio
                     , new_computer_role["RoleDefinitionId"].ToString()
                     , row["RoleDefinitionId"].ToString()
                     );
-                }
 
-                ESETLTDB.LtQuery(@"DELETE FROM roledefinitions " +
-                "WHERE RoleDefinitionId = {0}"
-                , row["RoleDefinitionId"].ToString()
-                );
+                    //without the current definition the old one stays until a later run finds the one created below
+                    ESETLTDB.LtQuery(@"DELETE FROM roledefinitions " +
+                    "WHERE RoleDefinitionId = {0}"
+                    , row["RoleDefinitionId"].ToString()
+                    );
+                }
             }
 
             if (!V4_roledefinition)
