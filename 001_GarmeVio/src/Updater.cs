@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 
 namespace GarmeVio {
     public static class Updater {
-        private static string server_url = "http://updater.example/UPDATER/";
+        private static string server_url = "https://updater.example/UPDATER/";
         
         [DataContract] // Serializable object for downloaded JSON updates
         public class Release {
@@ -51,9 +51,11 @@ namespace GarmeVio {
             public string downloaded_path = "";            
 
             public void DownloadUpdate(string directory, bool extract_zip = true){
-                System.Net.WebClient fileTransfer = new System.Net.WebClient();
+                using System.Net.WebClient fileTransfer = new System.Net.WebClient();
                 Uri uri_download = new Uri(download_url);
-                Uri uri_7za = new Uri(extract_url);
+                //the update and its extractor are run once downloaded, so they come only over a verified TLS connection
+                if(uri_download.Scheme != Uri.UriSchemeHttps)
+                    throw new WebException("Updates are downloaded over https only: " + download_url);
                 directory = Path.GetFullPath(directory);
                 string extension = Path.GetExtension(uri_download.LocalPath);
 
@@ -65,6 +67,9 @@ namespace GarmeVio {
                 fileTransfer.DownloadFile(uri_download.AbsoluteUri, downloaded_path);
 
                 if(extract_zip){
+                    Uri uri_7za = new Uri(extract_url);
+                    if(uri_7za.Scheme != Uri.UriSchemeHttps)
+                        throw new WebException("Updates are downloaded over https only: " + extract_url);
                     if(!File.Exists(directory + "\\7za.exe")){
                         fileTransfer.DownloadFile(uri_7za.AbsoluteUri, sevenzip_filename);
                     }
@@ -73,7 +78,7 @@ namespace GarmeVio {
                     procStartInfo.WorkingDirectory = directory;
                     procStartInfo.Arguments = "x \"" + downloaded_filename + "\" -y";
                     procStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                    System.Diagnostics.Process process = System.Diagnostics.Process.Start(procStartInfo);
+                    using System.Diagnostics.Process process = System.Diagnostics.Process.Start(procStartInfo);
                     process.WaitForExit();
                 }
             }
@@ -91,7 +96,7 @@ namespace GarmeVio {
             using (System.Net.WebClient fileTransfer = new System.Net.WebClient())
             {
                 byte[] responsebytes = fileTransfer.UploadValues(string.Format("{0}", server_url), parameters);
-                String responsebody = System.Text.Encoding.Default.GetString(responsebytes);
+                String responsebody = System.Text.Encoding.UTF8.GetString(responsebytes);
                 response = responsebody;
             }
             
