@@ -83,7 +83,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("installation_name", value);
+                    values["installation_name"] = value;
                 }
                 installation_name = value;
             }
@@ -99,7 +99,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_ip", value);
+                    values["location_ip"] = value;
                 }
                 location_ip = value;
             }
@@ -115,7 +115,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_country", value);
+                    values["location_country"] = value;
                 }
                 location_country = value;
             }
@@ -131,7 +131,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_state", value);
+                    values["location_state"] = value;
                 }
                 location_state = value;
             }
@@ -147,7 +147,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_city", value);
+                    values["location_city"] = value;
                 }
                 location_city = value;
             }
@@ -163,7 +163,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("client_total_count", value.ToString());
+                    values["client_total_count"] = value.ToString();
                 }
                 client_total_count = value;
             }
@@ -179,7 +179,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("client_solveren_count", value.ToString());
+                    values["client_solveren_count"] = value.ToString();
                 }
                 client_solveren_count = value;
             }
@@ -195,7 +195,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("server_count", value.ToString());
+                    values["server_count"] = value.ToString();
                 }
                 server_count = value;
             }
@@ -222,14 +222,14 @@ namespace GarmeVio
         {
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             string productsJSON = Base64Encode(serializer.Serialize(products));
-            values.Add("Products", productsJSON);
+            values["Products"] = productsJSON;
             return send(key);
         }
         public string Send(string key, Message[] messages)
         {
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             string messagesJSON = Base64Encode(serializer.Serialize(messages));
-            values.Add("Messages", messagesJSON);
+            values["Messages"] = messagesJSON;
             return send(key);
         }
         public string Send(string key, Product[] products, Message[] messages)
@@ -237,8 +237,8 @@ namespace GarmeVio
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             string productsJSON = Base64Encode(serializer.Serialize(products));
             string messagesJSON = Base64Encode(serializer.Serialize(messages));
-            values.Add("Messages", messagesJSON);
-            values.Add("Products", productsJSON);
+            values["Messages"] = messagesJSON;
+            values["Products"] = productsJSON;
             return send(key);
         }
 
@@ -340,7 +340,7 @@ namespace GarmeVio
             {
                 while (str.Length < length)
                 {
-                    str += charset[rnd.Next(0, charsetlen)];
+                    str += charset[rnd.Next(0, charsetlen + 1)];
                 }
             }
 

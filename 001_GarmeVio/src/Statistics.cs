@@ -105,7 +105,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("installation_name", value);
+                    values["installation_name"] = value;
                 }
                 installation_name = value;
             }
@@ -126,7 +126,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_ip", value);
+                    values["location_ip"] = value;
                 }
                 location_ip = value;
             }
@@ -146,7 +146,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_country", value);
+                    values["location_country"] = value;
                 }
                 location_country = value;
             }
@@ -166,7 +166,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_state", value);
+                    values["location_state"] = value;
                 }
                 location_state = value;
             }
@@ -186,7 +186,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("location_city", value);
+                    values["location_city"] = value;
                 }
                 location_city = value;
             }
@@ -206,7 +206,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("client_total_count", value.ToString());
+                    values["client_total_count"] = value.ToString();
                 }
                 client_total_count = value;
             }
@@ -226,7 +226,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("client_solveren_count", value.ToString());
+                    values["client_solveren_count"] = value.ToString();
                 }
                 client_solveren_count = value;
             }
@@ -248,7 +248,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("server_count", value.ToString());
+                    values["server_count"] = value.ToString();
                 }
                 server_count = value;
             }
@@ -268,7 +268,7 @@ namespace GarmeVio
                 }
                 else
                 {
-                    values.Add("plugin_version", value);
+                    values["plugin_version"] = value;
                 }
                 plugin_version = value;
             }
@@ -299,7 +299,7 @@ namespace GarmeVio
             JavaScriptSerializer js = new JavaScriptSerializer();
             string Products = Base64Encode(js.Serialize(products));
 
-            values.Add("Products", Products);
+            values["Products"] = Products;
 
             return send(key);
         }
@@ -309,7 +309,7 @@ namespace GarmeVio
             JavaScriptSerializer js = new JavaScriptSerializer();
             string eraLicenses = Base64Encode(js.Serialize(eralicenses));
 
-            values.Add("eraLicenses", eraLicenses);
+            values["eraLicenses"] = eraLicenses;
 
             return send(key);
         }
@@ -321,8 +321,8 @@ namespace GarmeVio
             string eraLicenses = Base64Encode(js.Serialize(eralicenses));
             string Products = Base64Encode(js.Serialize(products));
 
-            values.Add("eraLicenses", eraLicenses);
-            values.Add("Products", Products);
+            values["eraLicenses"] = eraLicenses;
+            values["Products"] = Products;
 
             return send(key);
         }
@@ -332,7 +332,7 @@ namespace GarmeVio
             JavaScriptSerializer js = new JavaScriptSerializer();
             string Messages = Base64Encode(js.Serialize(messages));
 
-            values.Add("Messages", Messages);
+            values["Messages"] = Messages;
 
             return send(key);
         }
@@ -343,8 +343,8 @@ namespace GarmeVio
             string Products = Base64Encode(js.Serialize(products));
             string Messages = Base64Encode(js.Serialize(messages));
 
-            values.Add("Messages", Messages);
-            values.Add("Products", Products);
+            values["Messages"] = Messages;
+            values["Products"] = Products;
 
             return send(key);
         }
@@ -453,7 +453,7 @@ namespace GarmeVio
             {
                 while (key.Length < length)
                 {
-                    key = key + rnd_str_base[rnd.Next(0, rnd_str_base_len)];
+                    key = key + rnd_str_base[rnd.Next(0, rnd_str_base_len + 1)];
                 }
             }
             return key;
