@@ -361,10 +361,9 @@ namespace GarmeVio
 
             public static bool VerifyValidPolicy(string xml)
             {
-                XDocument doc = XDocument.Load(XmlReader.Create(new StringReader(xml), SafeXmlSettings()));
-
                 try
                 {
+                    XDocument doc = XDocument.Load(XmlReader.Create(new StringReader(xml), SafeXmlSettings()));
                     return (doc.Element("ESET") != null ? 1 : 0) != 0;
                 }
                 catch (Exception)

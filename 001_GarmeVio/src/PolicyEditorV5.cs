@@ -75,7 +75,7 @@ namespace GarmeVio
 
         public void StartReadOnly()
         {
-            Start(string.Format("{1} {0} -readonly -console -disablefilechange", level, tmpFile));
+            Start(string.Format("{0}  \"{1}\" -readonly -console -disablefilechange", level, tmpFile));
         }
 
         public void ShowResult()
@@ -100,6 +100,7 @@ namespace GarmeVio
         public void Dispose()
         {
             p.Dispose();
+            File.Delete(tmpFile);
         }
     }
 }

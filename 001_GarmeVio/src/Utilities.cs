@@ -38,7 +38,7 @@ namespace GarmeVio
 
     public class NameValueString
     {
-        public int Value { get; set; }
+        public string Value { get; set; }
         public string Name { get; set; }
     }
 }

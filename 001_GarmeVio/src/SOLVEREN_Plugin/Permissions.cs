@@ -93,9 +93,9 @@ namespace GarmeVio.SOLVEREN_Plugin
                 string childGroups = DB.QueryValue(dbChildrenString);
                 string allGroups = topGroups + "," + childGroups;
 
-                //Join top and child groups into one list without empty entries
+                //Join top and child groups into one list without empty or repeated entries
                 string[] dedupGroups = allGroups.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                string ret = string.Join(",", dedupGroups);
+                string ret = string.Join(",", dedupGroups.Distinct());
                 return ret;
                 }
             }
