@@ -30,6 +30,13 @@ public class AgentTests
         Assert.Contains("4 era.example", File.ReadAllLines(Global.BinDirectory + "installed.txt"));
     }
 
+    // The installer's language is looked up by the name, short code or number of the computer's language
+    [Fact]
+    public void JapaneseIsFoundByNameShortCodeAndNumber()
+    {
+        Assert.All(new[] { "Japanese", "JPN", "1041" }, name => Assert.Same(Languages.Japanese, Languages.GetFromString(name)));
+    }
+
     [Fact]
     public void MalformedCommandAnswersFailedInTheFormatTheTriggerReads()
     {

@@ -59,8 +59,8 @@ namespace QuasaRa
 
 		public void Initialize(IServiceHost2 host)
 		{
-			if (!(host is IServiceHost3))
-			{ throw new ArgumentException("This plugin requires IServiceHost3 host.", "host"); }
+			if (!(host is IServiceHost4))
+			{ throw new ArgumentException("This plugin requires IServiceHost4 host.", "host"); }
 			this.serviceHost = (IServiceHost4)host;
 		}
 
