@@ -30,7 +30,7 @@ static class Lab
         Environment.SetEnvironmentVariable("LT_DB", Server + ";Database=labtech");
         GarmeVio.Properties.Settings.Default.DbConnection = Server + ";Database=labtech";
         ControlCenter host = new ControlCenter();
-        host.Load(Root + "001_GarmeVio/bin/Debug/net48:" + Root + "002_QuasaRa/bin/Debug/net48");
+        host.Load(Root + "GarmeVio/bin/Debug/net48:" + Root + "QuasaRa/bin/Debug/net48");
         return host;
     }
 

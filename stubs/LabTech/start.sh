@@ -6,10 +6,10 @@ root=$(cd "$(dirname "$0")/../.." && pwd)
 bash "$root/stubs/LabTech/db.sh" 3306
 bash "$root/stubs/WebServer/start.sh"
 dotnet build "$root/stubs/LabTech/Host/Host.csproj" -v q -nologo >/dev/null
-dotnet build "$root/002_QuasaRa/QuasaRa.csproj" -v q -nologo >/dev/null
-export LT_PLUGINS="$root/002_QuasaRa/bin/Debug/net48"
-if [ -f "$root/001_GarmeVio/GarmeVio.csproj" ] && dotnet build "$root/001_GarmeVio/GarmeVio.csproj" -v q -nologo >/dev/null; then
-  LT_PLUGINS="$root/001_GarmeVio/bin/Debug/net48:$LT_PLUGINS"
+dotnet build "$root/QuasaRa/QuasaRa.csproj" -v q -nologo >/dev/null
+export LT_PLUGINS="$root/QuasaRa/bin/Debug/net48"
+if [ -f "$root/GarmeVio/GarmeVio.csproj" ] && dotnet build "$root/GarmeVio/GarmeVio.csproj" -v q -nologo >/dev/null; then
+  LT_PLUGINS="$root/GarmeVio/bin/Debug/net48:$LT_PLUGINS"
 fi
 export MONO_IOMAP=all
 host="$root/stubs/LabTech/Host/bin/Debug/net48/LabTechHost.exe"

@@ -1,4 +1,4 @@
-// Stand-in for the plug-in's outside web servers (the *.example hosts in 001_GarmeVio/src): the
+// Stand-in for the plug-in's outside web servers (the *.example hosts in GarmeVio/src): the
 // dependency download server and the statistics server, on one HTTP listener of this machine.
 // README.md says how the host names reach it.
 using System;
@@ -24,7 +24,7 @@ namespace WebServer
         static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 80;
-            string dependencies = args.Length > 1 ? args[1] : Path.Combine("001_GarmeVio", "src", "Properties", "Resources", "dependencies.xml");
+            string dependencies = args.Length > 1 ? args[1] : Path.Combine("GarmeVio", "src", "Properties", "Resources", "dependencies.xml");
             string data = args.Length > 2 ? args[2] : Path.Combine(Path.GetTempPath(), "webserver");
             files = Path.GetFullPath(Path.Combine(data, "files"));
             statistics = Path.Combine(data, "statistics.log");

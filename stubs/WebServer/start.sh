@@ -9,7 +9,7 @@ done
 up() { curl -sf -m 2 -o /dev/null http://updates.example/RMM/Resources/LT_DEPENDENCY/601/SOLVEREN_Definitions.rpt; }
 up && exit 0
 dotnet build stubs/WebServer/WebServer.csproj -v q -nologo >/dev/null
-(setsid mono stubs/WebServer/bin/Debug/net48/WebServer.exe 80 001_GarmeVio/src/Properties/Resources/dependencies.xml \
+(setsid mono stubs/WebServer/bin/Debug/net48/WebServer.exe 80 GarmeVio/src/Properties/Resources/dependencies.xml \
   /var/tmp/webserver >/var/tmp/webserver.log 2>&1 &)
 for i in $(seq 30); do up && exit 0; sleep 1; done
 echo "The web server stand-in did not start (/var/tmp/webserver.log)" >&2
