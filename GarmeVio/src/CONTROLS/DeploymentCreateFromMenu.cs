@@ -63,12 +63,12 @@ namespace GarmeVio.CONTROLS
         public DeploymentCreateFromMenu(Form sender = null)
         {
             this.InitializeComponent();
-            Global.SetSkins((Form)this);
+            Global.SetSkins(this);
             this.sender = sender;
             System.Data.DataTable servers = ESETLTDB.GetServers(SOLVERENRoles.Servers.V5.sql);
             foreach (System.Data.DataRow row in servers.Rows)
             {
-                this.comboBoxEdit2.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item(row["server_name"].ToString(), (int)row["era_id"], (int)row["g"]));
+                this.comboBoxEdit2.Properties.Items.Add(new DeploymentCreateFromMenu.Item(row["server_name"].ToString(), (int)row["era_id"], (int)row["g"]));
                 // Dictionary.Add throws on a repeated era_id, so the query must return each server
                 // once. The casts need integer era_id and g columns.
                 this.ServerAddress.Add((int)row["era_id"], row["address"].ToString());
@@ -84,7 +84,7 @@ namespace GarmeVio.CONTROLS
             // The server handler reads comboBoxEdit2.SelectedItem directly, so this rebuild of the
             // product list relies on a server already being chosen.
             if (this.comboBoxEdit1.Properties.Enabled)
-                this.comboBoxEdit2_SelectedIndexChanged((object)null, (EventArgs)null);
+                this.comboBoxEdit2_SelectedIndexChanged(null, null);
         }
 
         /// <summary>
@@ -100,17 +100,17 @@ namespace GarmeVio.CONTROLS
             System.Data.DataTable table = ESETLTDB.LtQuery("SELECT Enable,RemoteAgent FROM plugins WHERE Name='SOLVEREN Remote Administrator V2 - Deployment'").Tables[0];
             if (table.Rows.Count < 1)
             {
-                int num1 = (int)MessageBox.Show("To enable deployment,\nplease add the 'SOLVEREN Remote Administrator V2 - Deployment' plugin to LabTech");
+                MessageBox.Show("To enable deployment,\nplease add the 'SOLVEREN Remote Administrator V2 - Deployment' plugin to LabTech");
                 return;
             }
             else if (table.Rows[0][0].ToString() != "1")
             {
-                int num2 = (int)MessageBox.Show("To enable deployment,\nplease enable the 'SOLVEREN Remote Administrator V2 - Deployment' plugin from the LabTech Plugin Manager");
+                MessageBox.Show("To enable deployment,\nplease enable the 'SOLVEREN Remote Administrator V2 - Deployment' plugin from the LabTech Plugin Manager");
                 return;
             }
             else if (table.Rows[0][1].ToString() != "1")
             {
-                int num3 = (int)MessageBox.Show("It looks like the SOLVEREN Deployment plugin is installed and enabled\nbut it was not installed with the \"Remote Agent\" option selected.\nPlease enable the plugin for Remote Agents and try again");
+                MessageBox.Show("It looks like the SOLVEREN Deployment plugin is installed and enabled\nbut it was not installed with the \"Remote Agent\" option selected.\nPlease enable the plugin for Remote Agents and try again");
                 return;
             }
             else if (this.product == 0 || this.era_id == 0 || this.radioGroup1.EditValue == null)
@@ -119,7 +119,7 @@ namespace GarmeVio.CONTROLS
             {
                 // Example: install 0, product 4 and computer 17 give the fixed prefix followed by
                 // 0, 0, 4, 17 and the server's address, separated by pipes.
-                string data = string.Format("SOLVEREN|{0}|{1}|{2}|{3}|{4}", (object)0, (object)this.install, (object)this.product, (object)computer, (object)this.ServerAddress[this.era_id]);
+                string data = string.Format("SOLVEREN|{0}|{1}|{2}|{3}|{4}", 0, this.install, this.product, computer, this.ServerAddress[this.era_id]);
                 try
                 {
                     Global.ControlCenterHost.SendCommand(computer, LTPluginInfo.CustomCommandNumber, data);
@@ -128,10 +128,10 @@ namespace GarmeVio.CONTROLS
                 {
                     // A failure for one agent only shows its id. The loop continues, and the
                     // success message below still appears afterwards.
-                    int num = (int)MessageBox.Show("Could not send command to agent. (" + computer.ToString() + ")");
+                    MessageBox.Show("Could not send command to agent. (" + computer.ToString() + ")");
                 }
             }
-            int num4 = (int)MessageBox.Show("Deployment command has been sent.");
+            MessageBox.Show("Deployment command has been sent.");
             this.Close();
         }
 
@@ -146,7 +146,7 @@ namespace GarmeVio.CONTROLS
         public void Update()
         {
             // Puts the agent count in the title; three ids give "... - (3) agents".
-            this.Text = "SOLVEREN Deployment - (" + (object)this.computers.Count + ") agents";
+            this.Text = "SOLVEREN Deployment - (" + this.computers.Count + ") agents";
         }
 
         private void comboBoxEdit2_SelectedIndexChanged(object sender, EventArgs e)
@@ -161,20 +161,20 @@ namespace GarmeVio.CONTROLS
             this.comboBoxEdit1.Properties.Items.Clear();
             // When install is 1, a removal entry with value 0 is listed first.
             if (this.install == 1)
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("Remove any SOLVEREN AV Software", 0, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("Remove any SOLVEREN AV Software", 0, 0));
             // The selected item's G picks the product set: 1 gives values 1 to 3, and anything
             // else gives 4 to 6.
             if (selectedItem.G == 1)
             {
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Security V5", 1, 0));
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Antivirus V5", 2, 0));
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN File Security V4.5", 3, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Security V5", 1, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Antivirus V5", 2, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN File Security V4.5", 3, 0));
             }
             else
             {
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Security V6", 4, 0));
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Antivirus V6", 5, 0));
-                this.comboBoxEdit1.Properties.Items.Add((object)new DeploymentCreateFromMenu.Item("SOLVEREN File Security V6", 6, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Security V6", 4, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN Endpoint Antivirus V6", 5, 0));
+                this.comboBoxEdit1.Properties.Items.Add(new DeploymentCreateFromMenu.Item("SOLVEREN File Security V6", 6, 0));
             }
             // The first entry is preselected, so a product shows as chosen as soon as a server is.
             this.comboBoxEdit1.SelectedIndex = 0;

@@ -10,6 +10,8 @@
 namespace GarmeVio.CONTROLS
 {
     using System;
+    using System.Data;
+    using System.Linq;
     using GarmeVio.Forms.Actions;
 
     public partial class ESET_UI_MAIN : System.Windows.Forms.Form
@@ -24,30 +26,25 @@ namespace GarmeVio.CONTROLS
         {
             // GetSelectedRows returns grid row handles, not indexes into the bound table, so each
             // handle must be resolved through GetDataRow before its column can be read.
-            int[] selectedRows = (this.gridViewEndpoints).GetSelectedRows();
+            int[] selectedRows = this.gridViewEndpoints.GetSelectedRows();
             System.Collections.Generic.List<string> macs = new System.Collections.Generic.List<string>();
-            int[] rowHandles = selectedRows;
-            int index = 0;
-            System.Data.DataRow dataRow;
-            while (index < rowHandles.Length)
+            foreach (int rowHandle in selectedRows)
             {
-                int rowHandle = rowHandles[index];
-                dataRow = (this.gridViewEndpoints).GetDataRow(rowHandle);
+                System.Data.DataRow dataRow = this.gridViewEndpoints.GetDataRow(rowHandle);
                 // Every selected row must carry a mac_address column; the value is compared as a
                 // string, so it has to match the Threats column text exactly, for example the same
                 // case and the same separators.
                 macs.Add(dataRow["mac_address"].ToString());
-                index++;
             }
             // Scans every Threats row and keeps those whose mac_address appears in the collected
             // list. Duplicate MACs in the list are harmless because Contains only tests
             // membership.
-            System.Collections.Generic.IEnumerable<System.Data.DataRow> matchingRows = System.Linq.Enumerable.Where<System.Data.DataRow>(System.Linq.Enumerable.Cast<System.Data.DataRow>((this.Threats.Rows)), (System.Data.DataRow myRow) => macs.Contains(myRow["mac_address"].ToString()));
+            System.Collections.Generic.IEnumerable<System.Data.DataRow> matchingRows = this.Threats.Rows.Cast<System.Data.DataRow>().Where(myRow => macs.Contains(myRow["mac_address"].ToString()));
             // CopyToDataTable throws on a sequence with no rows, so an empty match falls back to
             // Clone, which copies only the columns. The grid then shows the threat columns with no
             // rows instead of failing.
-            this.EndpointThreats = (System.Linq.Enumerable.Any<System.Data.DataRow>(matchingRows) ? System.Data.DataTableExtensions.CopyToDataTable<System.Data.DataRow>(matchingRows) : this.Threats.Clone());
-            (this.gridEndpointThreats).DataSource = this.EndpointThreats;
+            this.EndpointThreats = matchingRows.Any() ? matchingRows.CopyToDataTable() : this.Threats.Clone();
+            this.gridEndpointThreats.DataSource = this.EndpointThreats;
         }
 
         /// <summary>
@@ -59,19 +56,19 @@ namespace GarmeVio.CONTROLS
         private void GridSelectionChanged(object sender, DevExpress.Data.SelectionChangedEventArgs e)
         {
             DevExpress.XtraGrid.Views.Grid.GridView gridView = (DevExpress.XtraGrid.Views.Grid.GridView)sender;
-            int selectedCount = (gridView).SelectedRowsCount;
+            int selectedCount = gridView.SelectedRowsCount;
             // These two flags drive every case below: zero rows disables, one row enables
             // everything, and more than one row enables only the actions that accept several rows.
             bool hasSelection = selectedCount > 0;
             bool multipleSelected = selectedCount > 1;
-            string viewName = (gridView).Name.ToString();
+            string viewName = gridView.Name;
             switch (viewName)
             {
                 case "gridViewEndpoints":
                     if (hasSelection)
                     {
-                        (this.simpleButton3).Enabled = true;
-                        (this.simpleButton4).Enabled = true;
+                        this.simpleButton3.Enabled = true;
+                        this.simpleButton4.Enabled = true;
                         // The threats are reloaded before the single-row checks, so the threat
                         // grid is updated for multi-row selections as well.
                         this.LoadEndpointThreats();
@@ -79,15 +76,15 @@ namespace GarmeVio.CONTROLS
                         // last single selection set it.
                         if (multipleSelected)
                         {
-                            (this.simpleButton5Primary).Enabled = false;
+                            this.simpleButton5Primary.Enabled = false;
                         }
                         else
                         {
-                            (this.simpleButton5Primary).Enabled = true;
+                            this.simpleButton5Primary.Enabled = true;
                             // Reads the multiple_era_check text of the one selected endpoint; it
                             // is taken from GetSelectedRows()[0], which is safe here only because
                             // this branch runs when exactly one row is selected.
-                            string eraCheck = (this.gridViewEndpoints).GetDataRow((this.gridViewEndpoints).GetSelectedRows()[0])["multiple_era_check"].ToString();
+                            string eraCheck = this.gridViewEndpoints.GetDataRow(this.gridViewEndpoints.GetSelectedRows()[0])["multiple_era_check"].ToString();
                             int[] eraIds = Functions.SplitStringIntoInts(eraCheck);
                             System.Collections.Generic.List<int> seenIds = new System.Collections.Generic.List<int>();
                             System.Collections.Generic.List<int> distinctIds = new System.Collections.Generic.List<int>();
@@ -97,13 +94,10 @@ namespace GarmeVio.CONTROLS
                             // 3, the zero is skipped, the second 3 sets duplicateId, and
                             // distinctIds is [3], so the MAC message is shown. With [1,2,5],
                             // distinctIds has three entries, so the server message wins.
-                            if (System.Linq.Enumerable.Count<int>(eraIds) > 2)
+                            if (eraIds.Length > 2)
                             {
-                                int[] ids = eraIds;
-                                int index = 0;
-                                while (index < ids.Length)
+                                foreach (int id in eraIds)
                                 {
-                                    int id = ids[index];
                                     // Zero ids are skipped entirely, so they neither count as
                                     // duplicates nor as extra servers.
                                     if (id != 0)
@@ -121,7 +115,6 @@ namespace GarmeVio.CONTROLS
                                         // size decides the multiple-servers case.
                                         seenIds.Add(id);
                                     }
-                                    index++;
                                 }
                                 // More than one distinct id takes priority over a repeated id, so
                                 // a list with both shows only the server message.
@@ -132,8 +125,7 @@ namespace GarmeVio.CONTROLS
                                 }
                                 else
                                 {
-                                    bool multipleEndpoints = duplicateId;
-                                    if (multipleEndpoints)
+                                    if (duplicateId)
                                     {
                                         this.label17.Text = "Multiple endpoints are reporting the same MAC address.";
                                     }
@@ -155,10 +147,10 @@ namespace GarmeVio.CONTROLS
                         // of the Threats columns, so no threats from an earlier selection stay on
                         // screen.
                         this.EndpointThreats = this.Threats.Clone();
-                        (this.gridEndpointThreats).DataSource = this.EndpointThreats;
-                        (this.simpleButton3).Enabled = false;
-                        (this.simpleButton4).Enabled = false;
-                        (this.simpleButton5Primary).Enabled = false;
+                        this.gridEndpointThreats.DataSource = this.EndpointThreats;
+                        this.simpleButton3.Enabled = false;
+                        this.simpleButton4.Enabled = false;
+                        this.simpleButton5Primary.Enabled = false;
                     }
                     break;
                 // Server actions all need exactly one server row; any other count disables all
@@ -168,25 +160,25 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton9Primary).Enabled = false;
-                            (this.simpleButton10).Enabled = false;
-                            (this.simpleButton11).Enabled = false;
-                            (this.simpleButton12).Enabled = false;
+                            this.simpleButton9Primary.Enabled = false;
+                            this.simpleButton10.Enabled = false;
+                            this.simpleButton11.Enabled = false;
+                            this.simpleButton12.Enabled = false;
                         }
                         else
                         {
-                            (this.simpleButton9Primary).Enabled = true;
-                            (this.simpleButton10).Enabled = true;
-                            (this.simpleButton11).Enabled = true;
-                            (this.simpleButton12).Enabled = true;
+                            this.simpleButton9Primary.Enabled = true;
+                            this.simpleButton10.Enabled = true;
+                            this.simpleButton11.Enabled = true;
+                            this.simpleButton12.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton9Primary).Enabled = false;
-                        (this.simpleButton10).Enabled = false;
-                        (this.simpleButton11).Enabled = false;
-                        (this.simpleButton12).Enabled = false;
+                        this.simpleButton9Primary.Enabled = false;
+                        this.simpleButton10.Enabled = false;
+                        this.simpleButton11.Enabled = false;
+                        this.simpleButton12.Enabled = false;
                     }
                     break;
                 // In the templates grid, simpleButton18 is the only action that stays enabled for
@@ -196,28 +188,28 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton18).Enabled = true;
-                            (this.simpleButton14).Enabled = false;
-                            (this.simpleButton19).Enabled = false;
-                            (this.simpleButton27).Enabled = false;
-                            (this.simpleButton17).Enabled = false;
+                            this.simpleButton18.Enabled = true;
+                            this.simpleButton14.Enabled = false;
+                            this.simpleButton19.Enabled = false;
+                            this.simpleButton27.Enabled = false;
+                            this.simpleButton17.Enabled = false;
                         }
                         else
                         {
-                            (this.simpleButton14).Enabled = true;
-                            (this.simpleButton18).Enabled = true;
-                            (this.simpleButton19).Enabled = true;
-                            (this.simpleButton27).Enabled = true;
-                            (this.simpleButton17).Enabled = true;
+                            this.simpleButton14.Enabled = true;
+                            this.simpleButton18.Enabled = true;
+                            this.simpleButton19.Enabled = true;
+                            this.simpleButton27.Enabled = true;
+                            this.simpleButton17.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton14).Enabled = false;
-                        (this.simpleButton18).Enabled = false;
-                        (this.simpleButton19).Enabled = false;
-                        (this.simpleButton27).Enabled = false;
-                        (this.simpleButton17).Enabled = false;
+                        this.simpleButton14.Enabled = false;
+                        this.simpleButton18.Enabled = false;
+                        this.simpleButton19.Enabled = false;
+                        this.simpleButton27.Enabled = false;
+                        this.simpleButton17.Enabled = false;
                     }
                     break;
                 // The threats, scans and tasks grids follow one rule: the Primary button needs
@@ -227,19 +219,19 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton20Primary).Enabled = false;
-                            (this.simpleButton21).Enabled = true;
+                            this.simpleButton20Primary.Enabled = false;
+                            this.simpleButton21.Enabled = true;
                         }
                         else
                         {
-                            (this.simpleButton20Primary).Enabled = true;
-                            (this.simpleButton21).Enabled = true;
+                            this.simpleButton20Primary.Enabled = true;
+                            this.simpleButton21.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton20Primary).Enabled = false;
-                        (this.simpleButton21).Enabled = false;
+                        this.simpleButton20Primary.Enabled = false;
+                        this.simpleButton21.Enabled = false;
                     }
                     break;
                 case "gridViewScans":
@@ -247,19 +239,19 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton22Primary).Enabled = false;
-                            (this.simpleButton23).Enabled = true;
+                            this.simpleButton22Primary.Enabled = false;
+                            this.simpleButton23.Enabled = true;
                         }
                         else
                         {
-                            (this.simpleButton22Primary).Enabled = true;
-                            (this.simpleButton23).Enabled = true;
+                            this.simpleButton22Primary.Enabled = true;
+                            this.simpleButton23.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton22Primary).Enabled = false;
-                        (this.simpleButton23).Enabled = false;
+                        this.simpleButton22Primary.Enabled = false;
+                        this.simpleButton23.Enabled = false;
                     }
                     break;
                 case "gridViewTasks":
@@ -267,19 +259,19 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton24Primary).Enabled = false;
-                            (this.simpleButton25).Enabled = true;
+                            this.simpleButton24Primary.Enabled = false;
+                            this.simpleButton25.Enabled = true;
                         }
                         else
                         {
-                            (this.simpleButton24Primary).Enabled = true;
-                            (this.simpleButton25).Enabled = true;
+                            this.simpleButton24Primary.Enabled = true;
+                            this.simpleButton25.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton24Primary).Enabled = false;
-                        (this.simpleButton25).Enabled = false;
+                        this.simpleButton24Primary.Enabled = false;
+                        this.simpleButton25.Enabled = false;
                     }
                     break;
                 // In the deployment grid, simpleButton29 and simpleButton1 accept any non-empty
@@ -289,22 +281,22 @@ namespace GarmeVio.CONTROLS
                     {
                         if (multipleSelected)
                         {
-                            (this.simpleButton29).Enabled = true;
-                            (this.simpleButton30).Enabled = false;
-                            (this.simpleButton1).Enabled = true;
+                            this.simpleButton29.Enabled = true;
+                            this.simpleButton30.Enabled = false;
+                            this.simpleButton1.Enabled = true;
                         }
                         else
                         {
-                            (this.simpleButton29).Enabled = true;
-                            (this.simpleButton30).Enabled = true;
-                            (this.simpleButton1).Enabled = true;
+                            this.simpleButton29.Enabled = true;
+                            this.simpleButton30.Enabled = true;
+                            this.simpleButton1.Enabled = true;
                         }
                     }
                     else
                     {
-                        (this.simpleButton29).Enabled = false;
-                        (this.simpleButton30).Enabled = false;
-                        (this.simpleButton1).Enabled = false;
+                        this.simpleButton29.Enabled = false;
+                        this.simpleButton30.Enabled = false;
+                        this.simpleButton1.Enabled = false;
                     }
                     break;
             }
@@ -339,7 +331,7 @@ namespace GarmeVio.CONTROLS
         /// </summary>
         private void dropDownButton2_Click(object sender, EventArgs e)
         {
-            (this.filter_Dropdown_G2Style).ShowDropDown();
+            this.filter_Dropdown_G2Style.ShowDropDown();
         }
 
         /// <summary>
@@ -359,7 +351,7 @@ namespace GarmeVio.CONTROLS
             }
             // Any value containing a pipe splits into two or more parts and is treated as a date
             // range. A count such as "500" gives one part.
-            bool isDateRange = System.Linq.Enumerable.Count<string>(parts) > 1;
+            bool isDateRange = parts.Length > 1;
             if (isDateRange)
             {
                 System.DateTime startDate = default(System.DateTime);
@@ -368,26 +360,23 @@ namespace GarmeVio.CONTROLS
                 System.DateTime.TryParse(parts[0], out startDate);
                 System.DateTime endDate = default(System.DateTime);
                 System.DateTime.TryParse(parts[1], out endDate);
-                (this.filter_Dropdown_G2Style).Text = $"Filter Logs:\r\n{startDate.ToString("d")} - {endDate.ToString("d")}";
+                this.filter_Dropdown_G2Style.Text = $"Filter Logs:\r\n{startDate.ToString("d")} - {endDate.ToString("d")}";
             }
             else
             {
-                string logFilter = Global.LogFilter;
-                string filterValue = logFilter;
                 // "7" is the one token shown as days; every other single value is shown as "Last
                 // N", for example "Last 500".
-                bool isLastSevenDays = filterValue == "7";
+                bool isLastSevenDays = Global.LogFilter == "7";
                 if (isLastSevenDays)
                 {
-                    (this.filter_Dropdown_G2Style).Text = "Filter Logs:\r\nLast 7 Days";
+                    this.filter_Dropdown_G2Style.Text = "Filter Logs:\r\nLast 7 Days";
                 }
                 else
                 {
-                    (this.filter_Dropdown_G2Style).Text = $"Filter Logs:\r\nLast {Global.LogFilter}";
+                    this.filter_Dropdown_G2Style.Text = $"Filter Logs:\r\nLast {Global.LogFilter}";
                 }
             }
-            bool doRefresh = refresh;
-            if (doRefresh)
+            if (refresh)
             {
                 // loadAllData runs after the caption and setting are updated, so the reload sees
                 // the new filter.
@@ -438,18 +427,18 @@ namespace GarmeVio.CONTROLS
         /// </summary>
         private void treeGroups_SelectionChanged(object sender, EventArgs e)
         {
-            bool hasSelection = (this.treeGroups.Selection).Count > 0;
+            bool hasSelection = this.treeGroups.Selection.Count > 0;
             if (hasSelection)
             {
-                (this.simpleButton6Primary).Enabled = true;
-                (this.simpleButton8).Enabled = true;
-                (this.simpleButton26).Enabled = true;
+                this.simpleButton6Primary.Enabled = true;
+                this.simpleButton8.Enabled = true;
+                this.simpleButton26.Enabled = true;
             }
             else
             {
-                (this.simpleButton6Primary).Enabled = false;
-                (this.simpleButton8).Enabled = false;
-                (this.simpleButton26).Enabled = false;
+                this.simpleButton6Primary.Enabled = false;
+                this.simpleButton8.Enabled = false;
+                this.simpleButton26.Enabled = false;
             }
         }
 
@@ -460,7 +449,7 @@ namespace GarmeVio.CONTROLS
         private void TimeBringToFront_Tick(object sender, EventArgs e)
         {
             this.BringToFront();
-            (this.TimeBringToFront).Enabled = false;
+            this.TimeBringToFront.Enabled = false;
         }
 
         /// <summary>
@@ -482,7 +471,7 @@ namespace GarmeVio.CONTROLS
         {
             bool walking = true;
             System.Collections.Generic.List<int> path = new System.Collections.Generic.List<int>();
-            DevExpress.XtraTreeList.Nodes.TreeListNode node = (this.treeList2).FocusedNode;
+            DevExpress.XtraTreeList.Nodes.TreeListNode node = this.treeList2.FocusedNode;
             // The handler assumes a focused node exists; node.Id is read before any null check.
             int focusedId = node.Id;
             ELog.Send(focusedId.ToString());
@@ -510,13 +499,13 @@ namespace GarmeVio.CONTROLS
             {
                 case 0:
                     {
-                        (this.LeftNavTabs).SelectedTabPageIndex = 0;
+                        this.LeftNavTabs.SelectedTabPageIndex = 0;
                         // Focusing the section node itself, with no child, opens the first top
                         // tab.
                         bool noChildSelected = path.Count < 2;
                         if (noChildSelected)
                         {
-                            (this.TopTabs).SelectedTabPageIndex = 0;
+                            this.TopTabs.SelectedTabPageIndex = 0;
                         }
                         else
                         {
@@ -525,16 +514,16 @@ namespace GarmeVio.CONTROLS
                             switch (path[1])
                             {
                                 case 1:
-                                    (this.TopTabs).SelectedTabPageIndex = 0;
+                                    this.TopTabs.SelectedTabPageIndex = 0;
                                     break;
                                 case 2:
-                                    (this.TopTabs).SelectedTabPageIndex = 1;
+                                    this.TopTabs.SelectedTabPageIndex = 1;
                                     break;
                                 case 3:
-                                    (this.TopTabs).SelectedTabPageIndex = 2;
+                                    this.TopTabs.SelectedTabPageIndex = 2;
                                     break;
                                 case 4:
-                                    (this.TopTabs).SelectedTabPageIndex = 3;
+                                    this.TopTabs.SelectedTabPageIndex = 3;
                                     break;
                                 case 5:
                                     {
@@ -549,23 +538,23 @@ namespace GarmeVio.CONTROLS
                                         }
                                         else
                                         {
-                                            (this.TopTabs).SelectedTabPageIndex = 4;
+                                            this.TopTabs.SelectedTabPageIndex = 4;
                                             // Node 5 with no deeper child opens the first policy
                                             // tab; children 6 and 7 choose policy tab 0 or 1.
                                             bool noPolicySelected = path.Count < 3;
                                             if (noPolicySelected)
                                             {
-                                                (this.PolicyTabs).SelectedTabPageIndex = 0;
+                                                this.PolicyTabs.SelectedTabPageIndex = 0;
                                             }
                                             else
                                             {
                                                 switch (path[2])
                                                 {
                                                     case 6:
-                                                        (this.PolicyTabs).SelectedTabPageIndex = 0;
+                                                        this.PolicyTabs.SelectedTabPageIndex = 0;
                                                         break;
                                                     case 7:
-                                                        (this.PolicyTabs).SelectedTabPageIndex = 1;
+                                                        this.PolicyTabs.SelectedTabPageIndex = 1;
                                                         break;
                                                 }
                                             }
@@ -573,13 +562,13 @@ namespace GarmeVio.CONTROLS
                                         break;
                                     }
                                 case 8:
-                                    (this.TopTabs).SelectedTabPageIndex = 6;
+                                    this.TopTabs.SelectedTabPageIndex = 6;
                                     break;
                                 case 9:
-                                    (this.TopTabs).SelectedTabPageIndex = 5;
+                                    this.TopTabs.SelectedTabPageIndex = 5;
                                     break;
                                 case 10:
-                                    (this.TopTabs).SelectedTabPageIndex = 7;
+                                    this.TopTabs.SelectedTabPageIndex = 7;
                                     break;
                             }
                         }
@@ -615,7 +604,7 @@ namespace GarmeVio.CONTROLS
                                 }
                                 else
                                 {
-                                    (this.LeftNavTabs).SelectedTabPageIndex = 1;
+                                    this.LeftNavTabs.SelectedTabPageIndex = 1;
                                 }
                             }
                         }
@@ -624,14 +613,14 @@ namespace GarmeVio.CONTROLS
                 // Opens the reports tab and shows green OK or red Missing for the report directory
                 // and for the definitions report file.
                 case 12:
-                    (this.LeftNavTabs).SelectedTabPageIndex = 2;
-                    (this.lblLTShare).Text = (System.IO.Directory.Exists(Global.ReportDirectory) ? "OK" : "Missing");
-                    (this.lblLTShare).ForeColor = (System.IO.Directory.Exists(Global.ReportDirectory) ? System.Drawing.Color.Green : System.Drawing.Color.Red);
-                    (this.lblESETReports).Text = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? "OK" : "Missing");
-                    (this.lblESETReports).ForeColor = (System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? System.Drawing.Color.Green : System.Drawing.Color.Red);
+                    this.LeftNavTabs.SelectedTabPageIndex = 2;
+                    this.lblLTShare.Text = System.IO.Directory.Exists(Global.ReportDirectory) ? "OK" : "Missing";
+                    this.lblLTShare.ForeColor = System.IO.Directory.Exists(Global.ReportDirectory) ? System.Drawing.Color.Green : System.Drawing.Color.Red;
+                    this.lblESETReports.Text = System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? "OK" : "Missing";
+                    this.lblESETReports.ForeColor = System.IO.File.Exists(Global.ReportDirectory + "SOLVEREN_Definitions.rpt") ? System.Drawing.Color.Green : System.Drawing.Color.Red;
                     break;
                 case 13:
-                    (this.LeftNavTabs).SelectedTabPageIndex = 5;
+                    this.LeftNavTabs.SelectedTabPageIndex = 5;
                     break;
             }
         }
@@ -660,13 +649,13 @@ namespace GarmeVio.CONTROLS
                     // Both progress events use -5 as the percentage, a tag that ProgressChanged
                     // checks for, and prefix the ERA name. ReportProgress needs
                     // WorkerReportsProgress set on this worker, or it throws.
-                    era.OnProgressUpdate += delegate (string a)
+                    era.OnProgressUpdate += delegate (string progress)
                     {
-                        backgroundWorker.ReportProgress(-5, "Sync Progress: " + eraName + Environment.NewLine + a);
+                        backgroundWorker.ReportProgress(-5, "Sync Progress: " + eraName + Environment.NewLine + progress);
                     };
-                    meld.OnProgressUpdate += delegate (string a)
+                    meld.OnProgressUpdate += delegate (string progress)
                     {
-                        backgroundWorker.ReportProgress(-5, "Sync Progress: " + eraName + Environment.NewLine + a);
+                        backgroundWorker.ReportProgress(-5, "Sync Progress: " + eraName + Environment.NewLine + progress);
                     };
                     // A false SyncCheck means another sync is running, so this run does nothing
                     // except add the already-synchronizing message.
@@ -725,7 +714,7 @@ namespace GarmeVio.CONTROLS
             bool isSyncProgress = e.ProgressPercentage == -5;
             if (isSyncProgress)
             {
-                (this.ButtonStatus).Text = e.UserState.ToString();
+                this.ButtonStatus.Text = e.UserState.ToString();
             }
         }
 
@@ -740,7 +729,7 @@ namespace GarmeVio.CONTROLS
             {
                 System.Windows.Forms.MessageBox.Show(string.Join(Environment.NewLine, this.msgs.ToArray()));
             }
-            (this.ButtonStatus).Text = "";
+            this.ButtonStatus.Text = "";
         }
 
         /// <summary>

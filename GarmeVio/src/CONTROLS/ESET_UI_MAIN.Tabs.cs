@@ -55,9 +55,9 @@ namespace GarmeVio.CONTROLS
             chartDefinitions.Series[0].ValueDataMembers.Clear();
             chartDefinitions.Series[0].ValueDataMembers.AddRange(new string[] { "DefinitionValue" });
 
-            DataTable data2 = new DataTable();
-            data2.Columns.Add("Date", typeof(String));
-            data2.Columns.Add("ThreatsValue", typeof(int));
+            DataTable chartThreatsData = new DataTable();
+            chartThreatsData.Columns.Add("Date", typeof(String));
+            chartThreatsData.Columns.Add("ThreatsValue", typeof(int));
 
             if (Threats.Rows.Count > 0)
             {
@@ -65,24 +65,23 @@ namespace GarmeVio.CONTROLS
                 DataTable result = Threats.AsEnumerable()
                                         .GroupBy(r => r.Field<DateTime>("date_occurred").Date)
                                         .Select(g => g.First()).OrderByDescending(r => r.Field<DateTime>("date_occurred")).Take(7).OrderBy(r => r.Field<DateTime>("date_occurred")).CopyToDataTable();
-                int totalCount2 = 0;
+                int endpointCount = 0;
                 foreach (DataRow row in result.Rows)
                 {
                     DateTime newDate = DateTime.Parse(row["date_occurred"].ToString());
-                    totalCount2 = Threats.Rows.Cast<DataRow>().Where(myRow => ((DateTime)myRow.Field<DateTime>("date_occurred")).Date == newDate.Date).GroupBy(r => r.Field<String>("mac_address")).Count();
-                    DateTime _date = DateTime.Parse(row["date_occurred"].ToString());
-                    data2.Rows.Add(new Object[] { _date.ToString("d"), totalCount2 });
+                    endpointCount = Threats.Rows.Cast<DataRow>().Where(myRow => myRow.Field<DateTime>("date_occurred").Date == newDate.Date).GroupBy(r => r.Field<String>("mac_address")).Count();
+                    chartThreatsData.Rows.Add(new Object[] { newDate.ToString("d"), endpointCount });
                 }
             }
             else
             {
                 // data for no threats.
-                data2.Rows.Add(new Object[] { "No Threats", 0 });
+                chartThreatsData.Rows.Add(new Object[] { "No Threats", 0 });
             }
 
-            if (data2.Rows.Count > 0)
+            if (chartThreatsData.Rows.Count > 0)
             {
-                chartThreats.DataSource = data2;
+                chartThreats.DataSource = chartThreatsData;
                 chartThreats.Series[0].ArgumentDataMember = "Date";
                 chartThreats.Series[0].ValueDataMembers.Clear();
                 chartThreats.Series[0].ValueDataMembers.AddRange(new string[] { "ThreatsValue" });
@@ -167,7 +166,7 @@ namespace GarmeVio.CONTROLS
 
                 #endregion
                 label11.Text = Threats.Rows.Count.ToString();
-                label12.Text = Threats.Rows.Cast<DataRow>().Select<DataRow, DataRow>(myRow => myRow).GroupBy(r => r.Field<String>("threat")).Count().ToString();
+                label12.Text = Threats.Rows.Cast<DataRow>().GroupBy(r => r.Field<String>("threat")).Count().ToString();
                 label16.Text = esetAntiVirus.ToString();
                 label20.Text = Endpoints.Rows.Count.ToString();
                 label21.Text = (esetAntiVirus - Endpoints.Rows.Count).ToString();
@@ -200,20 +199,20 @@ namespace GarmeVio.CONTROLS
         private void barButtonItemArchiveScan_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             GridView view = gridViewScans;
-            int[] idsToDelete = view.GetSelectedRows();
+            int[] rowHandles = view.GetSelectedRows();
             var dataRows = new System.Collections.Generic.List<DataRow>();
-            int[] threatIDs = new int[idsToDelete.Count()];
+            int[] scanIDs = new int[rowHandles.Count()];
             int i = 0;
-            foreach (int id in idsToDelete)
+            foreach (int rowHandle in rowHandles)
             {
-                DataRow data = view.GetDataRow(id);
+                DataRow data = view.GetDataRow(rowHandle);
                 int currentid = (int)data["id"];
-                threatIDs[i] = currentid;
+                scanIDs[i] = currentid;
                 i++;
 
                 dataRows.Add(data);
             }
-            var mysqlIN = string.Join("','", threatIDs.Select(p => p.ToString()).ToArray()
+            var mysqlIN = string.Join("','", scanIDs.Select(p => p.ToString()).ToArray()
 );
             ESETLTDB.LtQuery(string.Format("UPDATE plugin_eset_ra_scan SET archive=1 WHERE id IN ('{0}')", mysqlIN));
             foreach (var data in dataRows)
@@ -307,7 +306,7 @@ namespace GarmeVio.CONTROLS
 
         private void moveTemplate(object sender, EventArgs e)
         {
-            Button b = (Button)sender;
+            Button button = (Button)sender;
             var gridView = gridViewTemplateAssignment;
             gridView.GridControl.Focus();
             int rowHandle = gridView.FocusedRowHandle;
@@ -315,7 +314,7 @@ namespace GarmeVio.CONTROLS
             int moveResult;
             assignmentSaved = false;
 
-            switch (b.Name.ToString())
+            switch (button.Name)
             {
                 case "moveUp":
                     if (rowHandle > 0)
@@ -546,16 +545,15 @@ namespace GarmeVio.CONTROLS
 
         public int MoveRow(DataRow row, int direction)
         {
-            DataRow moveRow = row;
             DataRow newRow = Assignment.NewRow();
-            newRow.ItemArray = moveRow.ItemArray;
+            newRow.ItemArray = row.ItemArray;
             int DataRowIndex = Assignment.Rows.IndexOf(row);
             if (direction == MoveDown)
             {
 
                 int nextRowIndex = DataRowIndex + 1;
 
-                int priority = Convert.ToInt32(moveRow["priority"].ToString());
+                int priority = Convert.ToInt32(row["priority"].ToString());
                 int nextpriority = Convert.ToInt32(Assignment.Rows[nextRowIndex]["priority"].ToString());
                 if (priority != nextpriority)
                 {
@@ -563,7 +561,7 @@ namespace GarmeVio.CONTROLS
                 }
                 if (DataRowIndex < Assignment.Rows.Count)
                 {
-                    Assignment.Rows.Remove(moveRow);
+                    Assignment.Rows.Remove(row);
                     Assignment.Rows.InsertAt(newRow, nextRowIndex);
                     return Assignment.Rows.IndexOf(newRow);
                 }
@@ -571,7 +569,7 @@ namespace GarmeVio.CONTROLS
             if (direction == MoveUp)
             {
                 int nextRowIndex = DataRowIndex - 1;
-                int priority = Convert.ToInt32(moveRow["priority"].ToString());
+                int priority = Convert.ToInt32(row["priority"].ToString());
                 int nextpriority = Convert.ToInt32(Assignment.Rows[nextRowIndex]["priority"].ToString());
                 if (priority != nextpriority)
                 {
@@ -579,7 +577,7 @@ namespace GarmeVio.CONTROLS
                 }
                 if (DataRowIndex > 0)
                 {
-                    Assignment.Rows.Remove(moveRow);
+                    Assignment.Rows.Remove(row);
                     Assignment.Rows.InsertAt(newRow, nextRowIndex);
                     return Assignment.Rows.IndexOf(newRow);
                 }
@@ -623,10 +621,10 @@ namespace GarmeVio.CONTROLS
             var view = ThreatGrid();
             Int32[] selectedRowsHandles = view.SelectedRowsCount > 0 ? view.GetSelectedRows() : null;
             bool selectionExists = selectedRowsHandles != null;
-            bool IsMultiSession = selectedRowsHandles != null && selectedRowsHandles.Length > 1;
+            bool multipleSelected = selectedRowsHandles != null && selectedRowsHandles.Length > 1;
             if (selectionExists)
             {
-                if (!IsMultiSession)
+                if (!multipleSelected)
                 {
                     barButtonItem13.Enabled = true;
                     barButtonItem14.Enabled = true;
@@ -647,13 +645,13 @@ namespace GarmeVio.CONTROLS
         private void barButtonItem14_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             GridView view = ThreatGrid();
-            int[] idsToDelete = view.GetSelectedRows();
+            int[] rowHandles = view.GetSelectedRows();
             var dataRows = new System.Collections.Generic.List<DataRow>();
-            int[] threatIDs = new int[idsToDelete.Count()];
+            int[] threatIDs = new int[rowHandles.Count()];
             int i = 0;
-            foreach (int id in idsToDelete)
+            foreach (int rowHandle in rowHandles)
             {
-                DataRow data = view.GetDataRow(id);
+                DataRow data = view.GetDataRow(rowHandle);
                 int currentid = (int)data["id"];
                 threatIDs[i] = currentid;
                 i++;

@@ -193,18 +193,18 @@ namespace GarmeVio.CONTROLS
         {
             if (clientList.SelectedIndex != 0)
             {
-                int index = Convert.ToInt32(clientList.GetItemValue(clientList.SelectedIndex).ToString());
-                if (currentClient != index)
+                int clientId = Convert.ToInt32(clientList.GetItemValue(clientList.SelectedIndex).ToString());
+                if (currentClient != clientId)
                 {
-                    string disp = clientList.GetItemText(clientList.SelectedIndex).ToString();
+                    string disp = clientList.GetItemText(clientList.SelectedIndex);
                     if (disp.Length > 19)
                     {
-                        disp = String.Format("{0}...", clientList.GetItemText(clientList.SelectedIndex).ToString().Substring(0, 19));
+                        disp = String.Format("{0}...", clientList.GetItemText(clientList.SelectedIndex).Substring(0, 19));
                     }
 
                     clients_Dropdown_G2Style.Text = disp;
-                    currentClient = index;
-                    Global.ClientFilter = index;
+                    currentClient = clientId;
+                    Global.ClientFilter = clientId;
                     loadAllData();
                     ELog.Send(clientList.SelectedIndex.ToString());
                 }
@@ -433,8 +433,8 @@ namespace GarmeVio.CONTROLS
         private void barButtonItem13_ItemClick(object sender, ItemClickEventArgs e)
         {
 
-            int item = ThreatGrid().GetSelectedRows()[0];
-            int id = (int)ThreatGrid().GetDataRow(item)["ThreatID"];
+            int selectedRow = ThreatGrid().GetSelectedRows()[0];
+            int id = (int)ThreatGrid().GetDataRow(selectedRow)["ThreatID"];
             threatProperties thP = new threatProperties(id);
             thP.ShowDialog();
         }
@@ -454,7 +454,7 @@ namespace GarmeVio.CONTROLS
 
                 DevExpress.XtraGrid.Views.Grid.GridView grid = (DevExpress.XtraGrid.Views.Grid.GridView)sender;
                 DataRow row = grid.GetDataRow(e.RowHandle);
-                string gridName = grid.Name.ToString();
+                string gridName = grid.Name;
 
                 if (gridName == "gridViewEndpointThreats")
                 {
@@ -531,8 +531,7 @@ namespace GarmeVio.CONTROLS
         {
             DataRow connectionRow = gridViewServers.GetDataRow(gridViewServers.GetSelectedRows()[0]);
             string lastConnected = connectionRow["last_connected"].ToString();
-            DateTime lastConnectedDate;
-            lastConnectedDate = new DateTime();
+            DateTime lastConnectedDate = new DateTime();
             DateTime.TryParse(lastConnected, out lastConnectedDate);
             
             DateTime hourAgo = DateTime.Now.Add(new TimeSpan(-1, 0, 0));
@@ -860,8 +859,8 @@ namespace GarmeVio.CONTROLS
         {
             if (!assignmentSaved)
             {
-                DialogResult item = MessageBox.Show("Do you want to save the updated policy assignment?", "Confirm", MessageBoxButtons.YesNo);
-                if (item == DialogResult.Yes)
+                DialogResult answer = MessageBox.Show("Do you want to save the updated policy assignment?", "Confirm", MessageBoxButtons.YesNo);
+                if (answer == DialogResult.Yes)
                 {
                     saveAssignment();
                 }
@@ -879,8 +878,8 @@ namespace GarmeVio.CONTROLS
         {
             if (!assignmentSaved)
             {
-                DialogResult item = MessageBox.Show("Do you want to save the updated policy assignment?", "Confirm", MessageBoxButtons.YesNo);
-                if (item == DialogResult.Yes)
+                DialogResult answer = MessageBox.Show("Do you want to save the updated policy assignment?", "Confirm", MessageBoxButtons.YesNo);
+                if (answer == DialogResult.Yes)
                 {
                     saveAssignment();
                 }

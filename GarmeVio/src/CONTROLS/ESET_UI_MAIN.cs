@@ -454,16 +454,14 @@ namespace GarmeVio.CONTROLS
         private void barButtonItemDeployRR_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             int[] selected = this.gridViewDeployment.GetSelectedRows();
-            List<DataRow> selectedRows = new List<DataRow>();
             int[] ids = new int[selected.Count()];
             int i = 0;
             foreach (int index in selected)
             {
-                System.Data.DataRow tempRow = (DataRow)this.gridViewDeployment.GetDataRow(index);
+                System.Data.DataRow tempRow = this.gridViewDeployment.GetDataRow(index);
                 int tempid = (int)tempRow["id"];
                 ids[i] = tempid;
                 i++;
-                selectedRows.Add(tempRow);
             }
 
 
@@ -482,7 +480,7 @@ namespace GarmeVio.CONTROLS
             {
                 return;
             }
-            System.Data.DataRow row = (DataRow)gridViewDeployment.GetDataRow(selected[0]);
+            System.Data.DataRow row = gridViewDeployment.GetDataRow(selected[0]);
             deploymentProperties frmProperties = new deploymentProperties((int)row["id"]);
             frmProperties.ShowDialog();
         }

@@ -199,7 +199,7 @@ namespace GarmeVio.CONTROLS {
 									Policy p;
 
 									using ( System.IO.FileStream fs = System.IO.File.OpenRead( openFileDialog1.FileName ) ) {
-										p = (js.ReadObject(fs)) as Policy;
+										p = js.ReadObject(fs) as Policy;
 										product.policy_data.data = p.v6.GetProductByID( product.id ).policy_data.data;
 									}
 									e.ReturnValue = true;
