@@ -11,8 +11,7 @@ namespace GarmeVio
         //Simply runs DB queries on lt server
         public static DataSet LtQuery(string argQuery)
         {
-            var dss = Global.ControlCenterHost.GetDataSet(argQuery);
-            return dss;
+            return Global.ControlCenterHost.GetDataSet(argQuery);
         }
 
         //Is simply extends LtQuery to use a string. replace {0} {1}, etc then send to use LtQuery()
@@ -22,9 +21,8 @@ namespace GarmeVio
             {
                 for (var i = 0; i != args.Count(); i++)
                     args[i] = Functions.sqlEscape(args[i].ToString());
-                var s = String.Format(argQuery, args);
-                var ds = Global.ControlCenterHost.GetDataSet(s);
-                return ds;
+                var query = String.Format(argQuery, args);
+                return Global.ControlCenterHost.GetDataSet(query);
             }
             catch (Exception e)
             {
@@ -46,8 +44,7 @@ namespace GarmeVio
             {
                 for (var i = 0; i != args.Count(); i++)
                     args[i] = Functions.sqlEscape(args[i].ToString());
-                var s = String.Format(argQuery, args);
-                return s;
+                return String.Format(argQuery, args);
             }
             catch (Exception e)
             {
@@ -142,11 +139,11 @@ namespace GarmeVio
                     SetProperty("Version", Global.Version.ToString());
                 }
 
-                ELog.Send(String.Format("Database is set up."));
+                ELog.Send("Database is set up.");
             }
             catch (Exception)
             {
-                ELog.Send(String.Format("Database is not set up... installing"));
+                ELog.Send("Database is not set up... installing");
                 try
                 {
                     LtQuery(Properties.Resources.LTCreateDeploymentTableSQL);
@@ -182,7 +179,7 @@ namespace GarmeVio
                     SetProperty("DBCleanup", "0");
 
                     LtQuery("INSERT INTO remotecommands (ID,Name,Description,Level)VALUES(3538,'ESET Installation','Install ESET Software',2)");
-                    ELog.Send(String.Format("Database setup complete"));
+                    ELog.Send("Database setup complete");
                     LtQuery("INSERT INTO reports (NAME,FolderID,SearchID,GUID) VALUES('ESET_Definitions',7,0,'7736ba50-d388-4d95-a6d8-0d4b5c324865')");
                 }
                 catch (Exception e)
@@ -197,17 +194,17 @@ namespace GarmeVio
             try
             {
                 //Get Products from ESET Servers
-                var ds = LtQuery(String.Format(@"SELECT CONCAT(plugin_eset_ra_endpoint.product_name,' | ',plugin_eset_ra_endpoint.product_version) AS product,COUNT(computers.ComputerID) AS managed,COUNT(plugin_eset_ra_endpoint.product_name) AS total FROM computers RIGHT OUTER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address GROUP BY plugin_eset_ra_endpoint.product_name,plugin_eset_ra_endpoint.product_version UNION SELECT RoleName AS product, 0 AS managed,COUNT(ComputerId) AS total FROM computerroledefinitions INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY product", SOLVERENRoles.Servers.sql)).Tables[0];
-                var ds1 = LtQuery("SELECT (SELECT COUNT(ComputerID) FROM computers INNER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address) AS eset, (SELECT COUNT(ComputerID) FROM computers) AS total, (SELECT COUNT(era_id) FROM plugin_eset_ra_era) AS era, (SELECT Title FROM controlcenterconfig LIMIT 1) AS title").Tables[0];
-                var initialize = Convert.ToInt32(ds1.Rows[0]["total"].ToString());
-                var endpoints_total = Convert.ToInt32(ds1.Rows[0]["eset"].ToString());
-                var servers_total = Convert.ToInt32(ds1.Rows[0]["era"].ToString());
-                var installation = ds1.Rows[0]["title"].ToString();
+                var productTable = LtQuery(String.Format(@"SELECT CONCAT(plugin_eset_ra_endpoint.product_name,' | ',plugin_eset_ra_endpoint.product_version) AS product,COUNT(computers.ComputerID) AS managed,COUNT(plugin_eset_ra_endpoint.product_name) AS total FROM computers RIGHT OUTER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address GROUP BY plugin_eset_ra_endpoint.product_name,plugin_eset_ra_endpoint.product_version UNION SELECT RoleName AS product, 0 AS managed,COUNT(ComputerId) AS total FROM computerroledefinitions INNER JOIN roledefinitions ON computerroledefinitions.RoleDefinitionId = roledefinitions.RoleDefinitionId WHERE roledefinitions.RoleDetectionGuid IN ({0}) GROUP BY product", SOLVERENRoles.Servers.sql)).Tables[0];
+                var totals = LtQuery("SELECT (SELECT COUNT(ComputerID) FROM computers INNER JOIN plugin_eset_ra_endpoint ON computers.MAC = plugin_eset_ra_endpoint.mac_address) AS eset, (SELECT COUNT(ComputerID) FROM computers) AS total, (SELECT COUNT(era_id) FROM plugin_eset_ra_era) AS era, (SELECT Title FROM controlcenterconfig LIMIT 1) AS title").Tables[0];
+                var computers_total = Convert.ToInt32(totals.Rows[0]["total"].ToString());
+                var endpoints_total = Convert.ToInt32(totals.Rows[0]["eset"].ToString());
+                var servers_total = Convert.ToInt32(totals.Rows[0]["era"].ToString());
+                var installation = totals.Rows[0]["title"].ToString();
 
-                var eStats = new EStats(initialize, endpoints_total, servers_total);
+                var eStats = new EStats(computers_total, endpoints_total, servers_total);
                 eStats.Installation_name = "LabTech - " + installation;
                 var products = new System.Collections.Generic.List<EStats.Product>();
-                foreach (DataRow row in ds.Rows)
+                foreach (DataRow row in productTable.Rows)
                     products.Add(new EStats.Product(row["product"].ToString(), Convert.ToInt32(row["total"].ToString()), Convert.ToInt32(row["managed"].ToString())));
 
                 var key = GetProperty("InstallationKey");
@@ -242,7 +239,7 @@ namespace GarmeVio
             LtQuery("INSERT INTO `plugin_eset_ra_property` (value,name) VALUES('{0}','{1}') ON DUPLICATE KEY UPDATE value='{0}'", value, argName);
         }
 
-        //Get clients to populate LTEDIT_tbl_endpoint. is scharried by client id
+        //Get clients to populate LTEDIT_tbl_endpoint. is filtered by client id
         public static DataTable GetClients(int client)
         {
             var query = "";
@@ -407,10 +404,10 @@ namespace GarmeVio
             var table = LtQuery(query).Tables[0];
             foreach (DataRow row in table.Rows)
             {
-                string a = row["complete"].ToString();
-                string b = row["total"].ToString();
+                string complete = row["complete"].ToString();
+                string total = row["total"].ToString();
 
-                row["state"] = a + "/" + b;
+                row["state"] = complete + "/" + total;
 
                 DateTime date;
                 DateTime.TryParse(row["date_received"].ToString(), out date);

@@ -92,7 +92,6 @@ namespace GarmeVio
                     name = data.Rows[0]["template_name"].ToString();
                     merge = data.Rows[0]["merge"].ToString() == "1";
                     DateTime date = new DateTime();
-                    date = default(DateTime);
                     ELog.Send(data.Rows[0]["updated"].ToString());
                     Functions.TryParseDate(data.Rows[0]["updated"].ToString(), ref date);
                     updated = date;
@@ -158,24 +157,24 @@ namespace GarmeVio
                     using (ERA client = new ERA(era_id))
                     {
                         // Get Client Melds
-                        string mesh = dr["data"].ToString();
+                        string melds = dr["data"].ToString();
 
                         // Examine Client Melds
                         // Entries separated by semicolon: Policy Key/Policy IDs separated by comma/Applied Groups separated by comma/MeldExists
-                        string[] policies = mesh.Split(';');
+                        string[] policies = melds.Split(';');
                         foreach (string policy in policies)
                         {
-                            string[] data2 = policy.Split('/');
-                            string policy_key = data2[0];
+                            string[] fields = policy.Split('/');
+                            string policy_key = fields[0];
 
                             /* Add Policy Meld - If melds dont exist
                              * ReMerge Policy
                              * Send Policy and Reapply Groups
                              * Clean Up Policies
                              */
-                            string[] templateList = data2[1].Split(',');
-                            string[] groups = data2[2].Split(',');
-                            bool exists = data2[3].ToString() == "1";
+                            string[] templateList = fields[1].Split(',');
+                            string[] groups = fields[2].Split(',');
+                            bool exists = fields[3] == "1";
                             ELog.Send("Policy {0} Exists: {1}", policy_key, exists.ToString());
 
                             // Create Policy
@@ -324,7 +323,7 @@ namespace GarmeVio
 
             public bool HasData()
             {
-                return data.Length > 1  ? true : false;
+                return data.Length > 1;
             }
 
             public static int Count(string xml)
@@ -353,10 +352,9 @@ namespace GarmeVio
                 return outputBuilder.ToString();
             }
 
-            public static string SQLToString(byte[] doc)
+            public static string SQLToString(byte[] bytes)
             {
-                string data = Encoding.Default.GetString(doc);
-                return data;
+                return Encoding.Default.GetString(bytes);
             }
 
             public static bool VerifyValidPolicy(string xml)
@@ -364,7 +362,7 @@ namespace GarmeVio
                 try
                 {
                     XDocument doc = XDocument.Load(XmlReader.Create(new StringReader(xml), SafeXmlSettings()));
-                    return (doc.Element("ESET") != null ? 1 : 0) != 0;
+                    return doc.Element("ESET") != null;
                 }
                 catch (Exception)
                 {
@@ -390,8 +388,7 @@ namespace GarmeVio
 
                         string srcActive = "";
                         string currentprofilename = "@My profile";
-                        string productletter = "";
-                        productletter = (srcprof.Parent.Name == "PLUGIN") ? "P" : "S";
+                        string productletter = (srcprof.Parent.Name == "PLUGIN") ? "P" : "S";
 
                         string productname = srcprof.Parent.Name == "PLUGIN" ? "PLUGIN" : "SCANNER";
 
@@ -401,7 +398,6 @@ namespace GarmeVio
                         // for each profile file, there are NODEs (should just be names)
                         foreach (XElement node in srcprof.Elements("NODE")) {
 
-                            string valueattrname = node.Attribute("NAME").Value;
                             string deletestate = (node.Attribute("DELETE") != null) ? node.Attribute("DELETE").Value : "0";
 
                             currentprofilename = node.Attribute("NAME").Value;                              

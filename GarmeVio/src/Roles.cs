@@ -167,8 +167,7 @@ namespace GarmeVio
             //Encode the supplied domain string as md5
             var hashed = md5Hasher.ComputeHash(Encoding.Default.GetBytes(value));
             //convert md5 encoded domain to GUID
-            var ret = new Guid(hashed).ToString("D").ToLower();
-            return ret;
+            return new Guid(hashed).ToString("D").ToLower();
             }
 
         //**************************************************************************************

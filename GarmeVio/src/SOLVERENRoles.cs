@@ -284,8 +284,7 @@ namespace GarmeVio
         {
             MD5 hasher = MD5.Create();
             byte[] data = hasher.ComputeHash(Encoding.Default.GetBytes(value));
-            String guid = new Guid(data).ToString("D").ToLower();
-            return guid;
+            return new Guid(data).ToString("D").ToLower();
         }
     }
 }
