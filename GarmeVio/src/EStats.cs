@@ -208,9 +208,8 @@ namespace GarmeVio
 
             using (WebClient webClient = new WebClient())
             {
-                Byte[] uploadValues = webClient.UploadValues(String.Format("{0}{1}", server_url, key), values);
-                string decodedValues = Encoding.Default.GetString(uploadValues);
-                returnValue = decodedValues;
+                Byte[] response = webClient.UploadValues(String.Format("{0}{1}", server_url, key), values);
+                returnValue = Encoding.Default.GetString(response);
             }
             return returnValue;
         }

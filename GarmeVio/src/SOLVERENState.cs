@@ -52,10 +52,10 @@ namespace GarmeVio
                                                          "Up-to-Date!"
                                                      };
 
-        private static void Update(DataRow r, Status s)
+        private static void Update(DataRow row, Status status)
         {
-            r["state"] = (int)s;
-            r["information"] = StatusDescriptions[(int)s];
+            row["state"] = (int)status;
+            row["information"] = StatusDescriptions[(int)status];
         }
 
         public static void Update(bool force = false)
@@ -129,7 +129,7 @@ namespace GarmeVio
                         string uri = Global.UpdateServer + row["download_v"].ToString() + "/" + row["filename"].ToString();
                         row["information"] = "Downloading...";
 
-                        client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownoadInProgress);
+                        client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressChanged);
                         client.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCompleted);
                         Downloads.Add(client, row);
                         client.DownloadFileAsync(new Uri(uri), Global.TempDirectory + row["filename"].ToString());
@@ -177,7 +177,7 @@ namespace GarmeVio
                             ServersFound = true;
                             ServersConnected = servers.Rows.Cast<DataRow>().Where(myRow => myRow["connected"].ToString() == "1").Any();
                             ELog.Send(String.Format("Found Connected Servers: {0}", ServersConnected.ToString()));
-                            Ready = (ServersConnected) ? true : false;
+                            Ready = ServersConnected;
                         }
                     }
                     ELog.Send("Checking for ERA Servers...Done");
@@ -214,7 +214,7 @@ namespace GarmeVio
             }
 
         }
-        private static void DownoadInProgress(Object sender, DownloadProgressChangedEventArgs e)
+        private static void DownloadProgressChanged(Object sender, DownloadProgressChangedEventArgs e)
         {
             //Update the Progress Field
             Downloads[(WebClient)sender]["percent"] = e.ProgressPercentage;

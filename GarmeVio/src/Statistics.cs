@@ -282,8 +282,7 @@ namespace GarmeVio
             using (var wb = new WebClient())
             {
                 var response = wb.UploadValues(string.Format("{0}{1}", server_url, key), values);
-                string responseInString = Encoding.Default.GetString(response);
-                rtn = responseInString;
+                rtn = Encoding.Default.GetString(response);
             }
             return rtn;
         }

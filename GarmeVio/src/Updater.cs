@@ -70,7 +70,7 @@ namespace GarmeVio {
                     Uri uri_7za = new Uri(extract_url);
                     if(uri_7za.Scheme != Uri.UriSchemeHttps)
                         throw new WebException("Updates are downloaded over https only: " + extract_url);
-                    if(!File.Exists(directory + "\\7za.exe")){
+                    if(!File.Exists(sevenzip_filename)){
                         fileTransfer.DownloadFile(uri_7za.AbsoluteUri, sevenzip_filename);
                     }
                     System.Diagnostics.ProcessStartInfo procStartInfo = new System.Diagnostics.ProcessStartInfo();
@@ -95,9 +95,8 @@ namespace GarmeVio {
 
             using (System.Net.WebClient fileTransfer = new System.Net.WebClient())
             {
-                byte[] responsebytes = fileTransfer.UploadValues(string.Format("{0}", server_url), parameters);
-                String responsebody = System.Text.Encoding.UTF8.GetString(responsebytes);
-                response = responsebody;
+                byte[] responsebytes = fileTransfer.UploadValues(server_url, parameters);
+                response = System.Text.Encoding.UTF8.GetString(responsebytes);
             }
             
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(Release));
