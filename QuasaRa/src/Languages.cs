@@ -6,10 +6,10 @@ namespace QuasaRa
 		{
 			input = input.ToLower();
 
-			foreach (Language rad in Languages.all)
+			foreach (Language language in Languages.all)
 			{
-				if (input == rad.friendly.ToLower() || input == rad.ntCode.ToLower() || input == rad.shortID.ToLower())
-				{ return rad; }
+				if (input == language.friendly.ToLower() || input == language.ntCode.ToLower() || input == language.shortID.ToLower())
+				{ return language; }
 			}
 
 			return null;

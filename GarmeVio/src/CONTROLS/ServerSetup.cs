@@ -39,8 +39,8 @@ namespace GarmeVio.CONTROLS
         {
             if (this.dataGridView1.CurrentRow == null)
                 return;
-            serverConnection sc = new serverConnection(Convert.ToInt32(((System.Data.DataRowView)this.dataGridView1.CurrentRow.DataBoundItem)["era_id"]));
-            sc.ShowDialog();
+            serverConnection connection = new serverConnection(Convert.ToInt32(((System.Data.DataRowView)this.dataGridView1.CurrentRow.DataBoundItem)["era_id"]));
+            connection.ShowDialog();
             this.LoadServers();
         }
 
