@@ -21,8 +21,8 @@ namespace GarmeVio
         public void Execute(int computerId, System.Windows.Forms.Form sourceForm,
         ref System.Collections.Hashtable replacements) {
 
-            bool done = Application.OpenForms.OfType<DeploymentCreateFromMenu>().Any();
-            if (!done) {
+            bool isOpen = Application.OpenForms.OfType<DeploymentCreateFromMenu>().Any();
+            if (!isOpen) {
                 this.deploymentUI = new DeploymentCreateFromMenu();
                 if (this.deploymentUI.ready)
                     this.deploymentUI.Show();
@@ -78,7 +78,7 @@ namespace GarmeVio
         }
 
         public int ShellFlags {
-            get { return (int)0; }
+            get { return 0; }
         }
         #endregion
 

@@ -16,31 +16,29 @@ namespace GarmeVio
             tsMain.Items.Add("ESET Dashboard", Properties.Resources.egui, new EventHandler(this.ESETmenu)).Name = "ESET Dashboard";
             tsMain.Items[tsMain.Items.Count - 1].ImageScaling = ToolStripItemImageScaling.None;
             tsMain = null;
-            MenuItem[] itemArray = new MenuItem[1];
-            itemArray[0] = new MenuItem {
+            MenuItem miESET = new MenuItem {
                 Text = "ESET"
             };
-            MenuItem miESET = itemArray[0];
-            MenuItem temp = new MenuItem {
+            MenuItem version = new MenuItem {
                 Text = Assembly.GetAssembly(typeof(ERA)).GetName().Version.ToString(),
                 Enabled = false
             };
-            MenuItem temp2 = new MenuItem {
+            MenuItem dashboard = new MenuItem {
                 Text = "Dashboard"
             };
-            temp2.Click += new EventHandler(this.ESETmenu);
-            MenuItem temp3 = new MenuItem {
+            dashboard.Click += new EventHandler(this.ESETmenu);
+            MenuItem about = new MenuItem {
                 Text = "About"
             };
-            temp3.Click += new EventHandler(this.ESETabout);
-            MenuItem temp4 = new MenuItem {
+            about.Click += new EventHandler(this.ESETabout);
+            MenuItem feedback = new MenuItem {
                 Text = "Feedback"
             };
-            temp4.Click += new EventHandler(this.ESETfeedback);
-            miESET.MenuItems.Add(temp2);
+            feedback.Click += new EventHandler(this.ESETfeedback);
+            miESET.MenuItems.Add(dashboard);
             miESET.MenuItems.Add("-");
-            miESET.MenuItems.Add(temp4);
-            miESET.MenuItems.Add(temp3);
+            miESET.MenuItems.Add(feedback);
+            miESET.MenuItems.Add(about);
             return new MenuItem[] { miESET };
         }
 

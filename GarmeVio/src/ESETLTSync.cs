@@ -61,15 +61,14 @@ namespace GarmeVio
                     }
                 }
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
-                ELog.Send(exception1.ToString());
+                ELog.Send(ex.ToString());
             }
             finally
             {
                 ELog.Send("-----------------ISync2 Sync Done-----------------");
-                System.DateTime now = System.DateTime.Now;
-                GarmeVio.ESETLTDB.SetProperty("LastERASync", now.ToString("G"));
+                GarmeVio.ESETLTDB.SetProperty("LastERASync", System.DateTime.Now.ToString("G"));
             }
         }
 
@@ -85,22 +84,22 @@ namespace GarmeVio
                         iera.SetSyncCheck(true);
                         if (iera.isConnected)
                         {
-                            ELog.Send("{0}:Sync started...", new object[] { iera.server_name });
+                            ELog.Send("{0}:Sync started...", iera.server_name);
                             iera.syncEndpoints();
                             iera.syncScans(-1);
                             iera.syncThreats(-1);
                             iera.SyncTasks(0);
                             iera.syncLicenses();
                             meld.UpdateEra(iera);
-                            ELog.Send("{0}:Sync successful.", new object[] { iera.server_name });
+                            ELog.Send("{0}:Sync successful.", iera.server_name);
                             return "Sync Successful";
                         }
                         ELog.Send(string.Format("Server ID: {0} *DISCONNECTED*", era_id));
                         return "Server Disconnected";
                     }
-                    catch (Exception exception1)
+                    catch (Exception ex)
                     {
-                        ELog.Send(string.Format("Error syncing server:{0}", exception1.ToString()));
+                        ELog.Send(string.Format("Error syncing server:{0}", ex.ToString()));
                         return "Error Syncing Server - Check ESET logs";
                     }
                     finally

@@ -27,10 +27,10 @@ namespace GarmeVio
                     {
                         SplashForm.CloseSplash(SplashTypeOfMessage.Success, string.Empty, false);
                     }
-                    string property = ESETLTDB.GetProperty("ServerState");
-                    if (property != "READY")
+                    string serverState = ESETLTDB.GetProperty("ServerState");
+                    if (serverState != "READY")
                     {
-                        MessageBox.Show(string.Format("The LabTech server is missing ESET dependencies{0}Details:{0}{0}{1}{0}{0}*If you recently updated the plug-in this could be temporary while the server downloads new dependencies.", Environment.NewLine, property));
+                        MessageBox.Show(string.Format("The LabTech server is missing ESET dependencies{0}Details:{0}{0}{1}{0}{0}*If you recently updated the plug-in this could be temporary while the server downloads new dependencies.", Environment.NewLine, serverState));
                     }
                     else
                     {
@@ -99,9 +99,9 @@ namespace GarmeVio
                         }
                     }
                 }
-                catch (Exception exception2)
+                catch (Exception ex)
                 {
-                    ELog.Send("Error:" + exception2.Message);
+                    ELog.Send("Error:" + ex.Message);
                     throw;
                 }
         }

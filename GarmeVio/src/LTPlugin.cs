@@ -124,7 +124,7 @@ namespace GarmeVio
             ELog.Send("SOLVEREN Dashboard button clicked");
             // Only the constructor is called here; the dashboard is never shown from this handler,
             // so it has to display itself.
-            ESET_UI dashboard = new ESET_UI();
+            new ESET_UI();
             }
 
         //displays DesLock+ Dashboard

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 
 namespace GarmeVio
@@ -9,7 +8,7 @@ namespace GarmeVio
     internal class PolicyEditorV5 : IDisposable
     {
         private readonly string tmpFile;
-        private readonly Process p = new Process();
+        private readonly Process editor = new Process();
         private string level = "";
         private readonly string LTEDITBasic = "";
 
@@ -21,7 +20,6 @@ namespace GarmeVio
             }
             LTEDITBasic = Path.Combine(Global.BinDirectory, "LTEDITBasic.xml");
             Properties.Settings.Default.Advanced = true;
-            var rand = new Random();
             tmpFile = Path.GetTempFileName();
             if (File.Exists(tmpFile))
             {
@@ -33,7 +31,7 @@ namespace GarmeVio
                 writer.WriteLine("<SOLVEREN>");
                 writer.WriteLine("</SOLVEREN>");
             }
-            p.StartInfo.FileName = Global.CfgEditor;
+            editor.StartInfo.FileName = Global.CfgEditor;
 
 
         }
@@ -53,11 +51,9 @@ namespace GarmeVio
 
         public string GetConfig()
         {
-            using (var fs = File.OpenText(tmpFile))
+            using (var reader = File.OpenText(tmpFile))
             {
-                var sb = new StringBuilder();
-                sb.Append(fs.ReadToEnd());
-                return sb.ToString();
+                return reader.ReadToEnd();
             }
         }
 
@@ -92,14 +88,14 @@ namespace GarmeVio
             }
 
 
-            p.StartInfo.Arguments = arguments;
-            p.Start();
-            p.WaitForExit();
+            editor.StartInfo.Arguments = arguments;
+            editor.Start();
+            editor.WaitForExit();
         }
 
         public void Dispose()
         {
-            p.Dispose();
+            editor.Dispose();
             File.Delete(tmpFile);
         }
     }

@@ -51,19 +51,19 @@ namespace GarmeVio
 
                     string OStargets = string.Join("|",OS);
 
-                    string deptype = "";
+                    string targetQuery = "";
 
                     if (status == 2 && Persist != 1)
                     {
                         //mark relevant records as pending in this one use same as normal but with pending state rather than group                
-                         deptype = string.Format(@"SELECT computers.ComputerID,computers.ComputerID,OS,VirusScanner,virusscanners.Name AS scanner_name,(SELECT era_id FROM plugin_eset_ra_deployment WHERE id = {0}) AS era_id,computers.Name FROM plugin_eset_ra_deployment_details INNER JOIN computers ON plugin_eset_ra_deployment_details.computer_id = computers.ComputerID LEFT OUTER JOIN virusscanners ON computers.VirusScanner = virusscanners.VScanID WHERE deployment_id={0} AND state = 0", depid);
+                         targetQuery = string.Format(@"SELECT computers.ComputerID,computers.ComputerID,OS,VirusScanner,virusscanners.Name AS scanner_name,(SELECT era_id FROM plugin_eset_ra_deployment WHERE id = {0}) AS era_id,computers.Name FROM plugin_eset_ra_deployment_details INNER JOIN computers ON plugin_eset_ra_deployment_details.computer_id = computers.ComputerID LEFT OUTER JOIN virusscanners ON computers.VirusScanner = virusscanners.VScanID WHERE deployment_id={0} AND state = 0", depid);
                     }
                     else
                     {
-                        deptype = string.Format(@"SELECT subgroupwchildren.ComputerID,Computers.Name,Computers.OS,Computers.VirusScanner,VirusScanners.Name AS scanner_name,plugin_eset_ra_endpoint.era_id FROM subgroupwchildren INNER JOIN Computers ON subgroupwchildren.ComputerID = Computers.ComputerID LEFT OUTER JOIN VirusScanners ON VirusScanners.VScanID = Computers.VirusScanner LEFT OUTER JOIN plugin_eset_ra_endpoint ON plugin_eset_ra_endpoint.mac_address = computers.MAC LEFT OUTER JOIN plugin_eset_ra_deployment_details ON Computers.ComputerID = plugin_eset_ra_deployment_details.computer_id AND plugin_eset_ra_deployment_details.deployment_id = {0} WHERE subgroupwchildren.groupid = {1} AND Computers.OS REGEXP '{2}' AND (STATE IS NULL OR STATE = 0) GROUP BY Computers.ComputerID", depid, groupid, OStargets.Replace("'", "''"));
+                        targetQuery = string.Format(@"SELECT subgroupwchildren.ComputerID,Computers.Name,Computers.OS,Computers.VirusScanner,VirusScanners.Name AS scanner_name,plugin_eset_ra_endpoint.era_id FROM subgroupwchildren INNER JOIN Computers ON subgroupwchildren.ComputerID = Computers.ComputerID LEFT OUTER JOIN VirusScanners ON VirusScanners.VScanID = Computers.VirusScanner LEFT OUTER JOIN plugin_eset_ra_endpoint ON plugin_eset_ra_endpoint.mac_address = computers.MAC LEFT OUTER JOIN plugin_eset_ra_deployment_details ON Computers.ComputerID = plugin_eset_ra_deployment_details.computer_id AND plugin_eset_ra_deployment_details.deployment_id = {0} WHERE subgroupwchildren.groupid = {1} AND Computers.OS REGEXP '{2}' AND (STATE IS NULL OR STATE = 0) GROUP BY Computers.ComputerID", depid, groupid, OStargets.Replace("'", "''"));
                     }
 
-                    DataTable dt = ESETLTDB.LtQuery(deptype).Tables[0];
+                    DataTable dt = ESETLTDB.LtQuery(targetQuery).Tables[0];
                     //select appropriate installers from computers per filters
 
                     foreach (DataRow dr in dt.Rows)
@@ -159,13 +159,13 @@ namespace GarmeVio
             }
         }
 
-        private static bool CheckOSMatch(string[] OS,string os)
+        private static bool CheckOSMatch(string[] targets,string os)
         {
             if (os.IndexOf("R2") == -1)
                 return true;
             else
             {
-                foreach (string s in OS)
+                foreach (string s in targets)
                 {
                     if (s.IndexOf("R2") > -1 && os.IndexOf("R2") > -1)
                         return true;

@@ -71,10 +71,10 @@ namespace GarmeVio
             {
 
             //Add entry for each server managing endpoints
-            int[] eras_array = Computers.Rows.Cast<DataRow>().Select(myRow => myRow.Field<int>("era_id")).Distinct().ToArray();
+            int[] eraIds = Computers.Rows.Cast<DataRow>().Select(myRow => myRow.Field<int>("era_id")).Distinct().ToArray();
             // One queue row is written per managing server, each carrying only the endpoint ids
             // that server manages.
-            foreach (int era_id in eras_array)
+            foreach (int era_id in eraIds)
                 {
                 //Send list of endpoints which are managed by this server
                 string[] endpoints = Computers.Rows.Cast<DataRow>().Where(myRow => (int)myRow["era_id"] == era_id).Select(myRow => myRow.Field<string>("id")).Distinct().ToArray();
@@ -93,7 +93,7 @@ namespace GarmeVio
                 {
                 // Only servers that are marked connected and were just given a queue row are
                 // processed now; the rest pick up their rows on the next scheduled sync.
-                if (ERAserver["connected"].ToString() == "1" && eras_array.Contains((int)ERAserver["era_id"]))
+                if (ERAserver["connected"].ToString() == "1" && eraIds.Contains((int)ERAserver["era_id"]))
                     {
                     // ERA is disposed after each server so its connection is not held open while
                     // the loop moves on.

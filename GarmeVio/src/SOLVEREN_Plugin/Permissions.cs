@@ -20,16 +20,16 @@ namespace GarmeVio.SOLVEREN_Plugin
             else
                 {
                 // The user id is concatenated straight into the SQL, so it has to stay an int.
-                string queryGroupPermissionString = @"SELECT GROUP_CONCAT(`mastergroups`.`GroupID`,',') FROM `mastergroups` LEFT JOIN `users` ON `users`.userid = " + Global.CurrentUserID +
+                string topGroupQuery = @"SELECT GROUP_CONCAT(`mastergroups`.`GroupID`,',') FROM `mastergroups` LEFT JOIN `users` ON `users`.userid = " + Global.CurrentUserID +
                     @" WHERE(((SELECT BIT_OR(`userclasses`.`Permissions`) & 1 FROM `userclasses` WHERE FIND_IN_SET(`userclasses`.`ClassID`,`users`.`ClientID`)) = 1) OR FIND_IN_SET(`GroupID`, (SELECT CONCAT(`users`.`Secondary`, GROUP_CONCAT(`mastergroups`.`Children` SEPARATOR '')) FROM `mastergroups`))) AND `ParentID`= 0";
-                string queryGroupPermissionString2 = @"SELECT GROUP_CONCAT(A.GroupID, A.Children) FROM mastergroups A JOIN users B ON B.UserID = " + Global.CurrentUserID + " LEFT JOIN mastergroups D ON A.ParentID = D.GroupID WHERE A.GroupType <> 2 AND A.ParentID > 0 AND FIND_IN_SET(A.GroupID, B.Secondary)";
+                string childGroupQuery = @"SELECT GROUP_CONCAT(A.GroupID, A.Children) FROM mastergroups A JOIN users B ON B.UserID = " + Global.CurrentUserID + " LEFT JOIN mastergroups D ON A.ParentID = D.GroupID WHERE A.GroupType <> 2 AND A.ParentID > 0 AND FIND_IN_SET(A.GroupID, B.Secondary)";
 
-                string groupPermissionString = DB.QueryValue(queryGroupPermissionString);
-                string groupPermissionString2 = DB.QueryValue(queryGroupPermissionString2);
+                string topGroups = DB.QueryValue(topGroupQuery);
+                string childGroups = DB.QueryValue(childGroupQuery);
                 // Either query may return an empty value, and empty entries are removed by the
                 // split on the next line.
-                string groupPermissionString3 = groupPermissionString + "," + groupPermissionString2;
-                string[] groupPermission = groupPermissionString3.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                string allGroups = topGroups + "," + childGroups;
+                string[] groupPermission = allGroups.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 return groupPermission;
                 }
             }
