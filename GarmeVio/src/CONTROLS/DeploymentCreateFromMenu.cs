@@ -139,7 +139,7 @@ namespace GarmeVio.CONTROLS
         {
         }
 
-        private void deploymentCreateEdit_Load(object sender, EventArgs e)
+        private void DeploymentCreateFromMenu_Load(object sender, EventArgs e)
         {
         }
 
@@ -447,7 +447,7 @@ namespace GarmeVio.CONTROLS
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "SOLVEREN Deployment";
             this.FormClosed += new FormClosedEventHandler(this.DeploymentCreateFromMenu_FormClosed);
-            this.Load += new EventHandler(this.deploymentCreateEdit_Load);
+            this.Load += new EventHandler(this.DeploymentCreateFromMenu_Load);
             ((ISupportInitialize)this.layoutControlGroup1).EndInit();
             ((ISupportInitialize)this.layoutControlGroup2).EndInit();
             ((ISupportInitialize)this.layoutControl1).EndInit();

@@ -755,7 +755,7 @@ namespace GarmeVio.CONTROLS
             DataRow row = SelectedServer();
             using (ERA era = new ERA((int)row["era_id"]))
             {
-                MessageBox.Show(era.isConnected ? dictionary[2] : dictionary[-1], row["server_name"].ToString());
+                MessageBox.Show(era.isConnected ? statusMessages[2] : statusMessages[-1], row["server_name"].ToString());
             }
         }
         #endregion

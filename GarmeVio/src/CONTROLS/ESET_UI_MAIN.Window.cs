@@ -38,7 +38,7 @@ namespace GarmeVio.CONTROLS
         DataTable DeploymentTasks = new DataTable();
         DataTable Overview = new DataTable();
         List<string> msgs = new List<string>();
-        Dictionary<int, string> dictionary = new Dictionary<int, string>();
+        Dictionary<int, string> statusMessages = new Dictionary<int, string>();
         bool assignmentSaved = true;
         int[] RefreshInts = { 5, 15, 30, 45, 60, 120, 0 };
         public ESET_UI_MAIN()
@@ -91,35 +91,35 @@ namespace GarmeVio.CONTROLS
                 ERASyncTimer.Enabled = true;
                 checkLastSync();
 
-                dictionary.Add(-1, "Connection Failed");
+                statusMessages.Add(-1, "Connection Failed");
 
-                dictionary.Add(0, "Testing Connection:");
+                statusMessages.Add(0, "Testing Connection:");
 
-                dictionary.Add(2, "Connection Successful!");
+                statusMessages.Add(2, "Connection Successful!");
 
-                dictionary.Add(4, "Synchronizing ERA Server...");
+                statusMessages.Add(4, "Synchronizing ERA Server...");
 
                
-                    dictionary.Add(10, "Endpoints...");
+                    statusMessages.Add(10, "Endpoints...");
                
 
-                    dictionary.Add(11, "Endpoints...Done");
+                    statusMessages.Add(11, "Endpoints...Done");
                 
                
-                    dictionary.Add(12, "Scans...");
+                    statusMessages.Add(12, "Scans...");
                 
 
-                    dictionary.Add(13, "Scans...Done");
+                    statusMessages.Add(13, "Scans...Done");
                
 
-                    dictionary.Add(14, "Theats...");
+                    statusMessages.Add(14, "Theats...");
                 
 
-                    dictionary.Add(15, "Theats...Done");
+                    statusMessages.Add(15, "Theats...Done");
                
 
 
-                dictionary.Add(100, "Sync Successful!");
+                statusMessages.Add(100, "Sync Successful!");
                 if (IsOnScreen(Properties.Settings.Default.Location))
                 {
                     Location = Properties.Settings.Default.Location;
