@@ -152,13 +152,17 @@ namespace GarmeVio
                 foreach (WebClient idle in Downloads.Keys.Where(c => !c.IsBusy).ToList())
                     Downloads.Remove(idle);
                 DownloadInProgress = Downloads.Count > 0;
-                Errors.Add(String.Format("Error setting up dependencies: {0}", ex.Message));
-                if (!Global.LTClient)
-                {
-                    ESETLTDB.SetProperty("ServerState", "An error occurred setting up dependencies.\\nCheck SOLVEREN log.");
-                }
-                ELog.Send("Error setting up dependencies: {0}", ex);
+                DependencyError(ex);
             }
+        }
+        private static void DependencyError(Exception ex)
+        {
+            Errors.Add(String.Format("Error setting up dependencies: {0}", ex.Message));
+            if (!Global.LTClient)
+            {
+                ESETLTDB.SetProperty("ServerState", "An error occurred setting up dependencies.\\nCheck SOLVEREN log.");
+            }
+            ELog.Send("Error setting up dependencies: {0}", ex);
         }
         private static void CheckERA()
         {
@@ -347,12 +351,7 @@ namespace GarmeVio
             catch (Exception ex)
             {
                 //a copy that failed otherwise than on permissions (a locked file, a declined elevation)
-                Errors.Add(String.Format("Error setting up dependencies: {0}", ex.Message));
-                if (!Global.LTClient)
-                {
-                    ESETLTDB.SetProperty("ServerState", "An error occurred setting up dependencies.\\nCheck SOLVEREN log.");
-                }
-                ELog.Send("Error setting up dependencies: {0}", ex);
+                DependencyError(ex);
             }
             finally
             {
