@@ -52,10 +52,7 @@ namespace GarmeVio {
 
             public void DownloadUpdate(string directory, bool extract_zip = true){
                 using System.Net.WebClient fileTransfer = new System.Net.WebClient();
-                Uri uri_download = new Uri(download_url);
-                //the update and its extractor are run once downloaded, so they come only over a verified TLS connection
-                if(uri_download.Scheme != Uri.UriSchemeHttps)
-                    throw new WebException("Updates are downloaded over https only: " + download_url);
+                Uri uri_download = HttpsUri(download_url);
                 directory = Path.GetFullPath(directory);
                 string extension = Path.GetExtension(uri_download.LocalPath);
 
@@ -67,9 +64,7 @@ namespace GarmeVio {
                 fileTransfer.DownloadFile(uri_download.AbsoluteUri, downloaded_path);
 
                 if(extract_zip){
-                    Uri uri_7za = new Uri(extract_url);
-                    if(uri_7za.Scheme != Uri.UriSchemeHttps)
-                        throw new WebException("Updates are downloaded over https only: " + extract_url);
+                    Uri uri_7za = HttpsUri(extract_url);
                     if(!File.Exists(sevenzip_filename)){
                         fileTransfer.DownloadFile(uri_7za.AbsoluteUri, sevenzip_filename);
                     }
@@ -81,6 +76,14 @@ namespace GarmeVio {
                     using System.Diagnostics.Process process = System.Diagnostics.Process.Start(procStartInfo);
                     process.WaitForExit();
                 }
+            }
+
+            //the update and its extractor are run once downloaded, so they come only over a verified TLS connection
+            private static Uri HttpsUri(string url){
+                Uri uri = new Uri(url);
+                if(uri.Scheme != Uri.UriSchemeHttps)
+                    throw new WebException("Updates are downloaded over https only: " + url);
+                return uri;
             }
         }
         
